@@ -1,0 +1,9 @@
+/*
+ * Declares an empty HelmetScrollView class with no members or behaviour.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+using Utils;
+public class HelmetScrollView
+{
+}

@@ -1,0 +1,48 @@
+/*
+ * Blocking notice shown while the store works. Show sets the three texts, queues the dialog and
+ * registers for the store-answered event, which closes it. Disabling the object unregisters, and
+ * the back button does nothing.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LoadingDialog : Dialog<LoadingDialog>, IDDEventObserver
+{
+    [SerializeField] private Text _title = null;
+    [SerializeField] private  Text _desc = null;
+    [SerializeField] private Text _smallPrint = null;
+
+    public void Show(string title, string desc, string smallPrint)
+    {
+        _title.text = title;
+        _desc.text = desc;
+        _smallPrint.text = smallPrint;
+        DialogManager.Instance.QueueDialog(this);
+
+        CalveViaEventManager.AddObserver(this, CalveViaEvents.Store_Answered);
+    }
+
+    public void EventHappened(DDEvent se)
+    {
+        // Events are matched by name against the enum value's string form.
+        if(se.EventName == CalveViaEvents.Store_Answered.ToString())
+        {
+            DialogManager.Instance.CloseDialog();
+        }
+    }
+
+    public string ObserverId()
+    {
+        return "LoadingDialog";
+    }
+
+    public void OnDisable()
+    {
+        CalveViaEventManager.RemoveObserver(this, CalveViaEvents.Store_Answered);
+    }
+
+    public override void CloseDialogWithBackButton()
+    {   
+        // Always prevent player from closing dialog via back button.
+    }
+}

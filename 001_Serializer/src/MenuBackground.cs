@@ -1,0 +1,10 @@
+/*
+ * Marker component whose transform Menu animates on show and close.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MenuBackground : MonoBehaviour
+{
+
+}
