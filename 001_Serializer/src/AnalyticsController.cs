@@ -11,8 +11,6 @@ using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.Analytics;
-using UnityEngine.Monetization;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 
 public class AnalyticsController : SingletonBase<AnalyticsController>

@@ -7,7 +7,6 @@
  * camera.
  */
 using UnityEngine;
-using UnityEngine.Assertions;
 
 public class ArenaBackgroundMotorsports : MonoBehaviour 
 {	

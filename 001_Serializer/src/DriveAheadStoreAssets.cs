@@ -9,7 +9,6 @@
 using System.Collections.Generic;
 using NewIAPSetup;
 using UnityEngine;
-using UnityEngine.Monetization;
 using UnityEngine.UI;
 
 public class DriveAheadStoreAssets

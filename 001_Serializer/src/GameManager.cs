@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.Networking;
-using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Administration;
 using Utils;
@@ -26,7 +25,6 @@ using ThirdParties.PlayFab.UPDATEUSERDATA;
 using NewIAPSetup;
 using UI.DialogTypes;
 using UI.WidgetTypes;
-using Spine.Unity;
 using Sports;
 using UI_Effects;
 

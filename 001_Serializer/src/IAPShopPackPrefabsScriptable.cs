@@ -4,7 +4,6 @@
  * and exposed only through read-only properties.
  */
 using UnityEngine;
-using UnityEngine.Serialization;
 
 [CreateAssetMenu(fileName = "IAPPackPrefabsAssets.asset", menuName = "Data/Iap Pack Prefabs Asset")]
 public class IAPShopPackPrefabsScriptable : ScriptableObject

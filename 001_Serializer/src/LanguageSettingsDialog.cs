@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using mattmc3.dotmore.Collections.Generic;
 
 public class LanguageSettingsDialog : Dialog<LanguageSettingsDialog>
 {

@@ -10,7 +10,6 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 public class PortraitScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener

@@ -6,9 +6,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 
 public class QualitySettingsManager : SingletonBase<QualitySettingsManager> {

@@ -6,7 +6,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LunarConsolePlugin;
 using NextGenRecorder;
 using NextGenRecorder.IO;
 

@@ -6,7 +6,6 @@
  * impulse. It then sets t, which FixedUpdate counts down and which blocks further impulses for 0.2
  * s. The physics body, AddedVelocity and the sound timers come from the Football base class.
  */
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -15,11 +15,14 @@ namespace Networking
 
     public class NtpClient
     {
+        // The time server the parameterless overload asks; a setting, so that a run can point it elsewhere.
+        public static string TimeServer = "pool.ntp.org";
+
         public static DateTime GetNetworkTime()
         {
             try
             {
-                return GetNetworkTime("pool.ntp.org");
+                return GetNetworkTime(TimeServer);
             }
             catch (Exception)
             {

@@ -1,14 +1,11 @@
 using PlayFab;
 using PlayFab.ClientModels;
 using SimpleJSON;
-using BansheeGz.BGDatabase;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
-using UnityEngine.Scripting;
 
 namespace NewIAPSetup
 {

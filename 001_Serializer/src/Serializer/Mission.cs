@@ -15,7 +15,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Serializer;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Utils;
 
 namespace Serializer

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Serializer;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Utils;
 
 namespace Serializer

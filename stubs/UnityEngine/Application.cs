@@ -1,0 +1,40 @@
+// Stand-in for UnityEngine.Application (Unity engine), not the real thing: the data folder (GAME_DATA_DIR, else
+// one under the system temp folder), the platform and reachability that StandInHost chooses, and URLs opened
+// only recorded.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		/// <summary>Every URL the game asked to open, in order; nothing is opened.</summary>
+		public static readonly List<string> OpenedURLs = new List<string>();
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Path.GetTempPath(), "game-data");
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
+		}
+
+		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+		public static RuntimePlatform platform { get { return StandInHost.Platform; } }
+		public static NetworkReachability internetReachability { get { return StandInHost.Reachability; } }
+		public static bool isEditor { get { return false; } }
+		public static string version { get; set; } = "1.0.0";
+		public static int targetFrameRate { get; set; } = -1;
+
+		public static void OpenURL(string url) { OpenedURLs.Add(url); }
+		public static void Quit() { }
+	}
+
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+}

@@ -1,0 +1,93 @@
+// Stand-in for UnityEngine.SceneManagement (Unity engine), not the real thing: scenes are not written, so a
+// loaded scene is empty. LoadScene records the scene, in Single mode destroys what is not DontDestroyOnLoad,
+// and raises sceneLoaded.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+
+	public struct Scene
+	{
+		readonly string sceneName;
+		internal Scene(string name) { sceneName = name; }
+		public string name { get { return sceneName; } }
+		public bool isLoaded { get { return sceneName != null && SceneManager.loaded.Contains(sceneName); } }
+		public bool IsValid() { return sceneName != null; }
+		public GameObject[] GetRootGameObjects()
+		{
+			string n = sceneName;
+			return GameObject.all.Where(g => !g.destroyed && g.transform.parent == null && g.sceneName == n && !g.dontDestroy).ToArray();
+		}
+	}
+
+	public static class SceneManager
+	{
+		internal static string activeSceneName;
+		internal static readonly List<string> loaded = new List<string>();
+		/// <summary>Not Unity's: every scene load asked for, in order.</summary>
+		public static readonly List<string> LoadHistory = new List<string>();
+
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		public static event UnityAction<Scene> sceneUnloaded;
+
+		internal static void ResetScenes()
+		{
+			activeSceneName = null;
+			loaded.Clear();
+			LoadHistory.Clear();
+		}
+
+		public static Scene GetActiveScene() { return new Scene(activeSceneName); }
+
+		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			LoadHistory.Add(sceneName);
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (GameObject go in GameObject.all.ToArray())
+					if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) go.DestroyNow();
+				foreach (string old in loaded.ToArray()) Unload(old);
+				activeSceneName = sceneName;
+			}
+			if (activeSceneName == null) activeSceneName = sceneName;
+			loaded.Add(sceneName);
+			sceneLoaded?.Invoke(new Scene(sceneName), mode);
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		{
+			var op = new AsyncOperation();
+			bool done = false;
+			int frame = Time.frameCount;
+			op.doneWhen = () =>
+			{
+				if (!done && op.allowSceneActivation && Time.frameCount > frame)
+				{
+					done = true;
+					LoadScene(sceneName, mode);
+				}
+				return done;
+			};
+			return op;
+		}
+
+		public static AsyncOperation UnloadSceneAsync(string sceneName)
+		{
+			Unload(sceneName);
+			foreach (GameObject go in GameObject.all.ToArray())
+				if (!go.destroyed && go.transform.parent == null && go.sceneName == sceneName && !go.dontDestroy) go.DestroyNow();
+			return new AsyncOperation();
+		}
+
+		static void Unload(string sceneName)
+		{
+			if (!loaded.Remove(sceneName)) return;
+			sceneUnloaded?.Invoke(new Scene(sceneName));
+		}
+	}
+}
