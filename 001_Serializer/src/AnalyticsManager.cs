@@ -11,6 +11,7 @@ using Serializer;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 
 public class AnalyticsManager : SingletonBase<AnalyticsManager>

@@ -8,6 +8,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class AnalyticsManagerV2 : SingletonBase<AnalyticsManagerV2>
 {

@@ -157,7 +157,7 @@ public class AudioManager : SingletonBase<AudioManager>
     /// Uses a pooled source of its own, because setting volume, pitch and pan on the shared fx
     /// source would change every sound playing on it.
     /// </summary>
-    public void FXPlayOneShot(string audioID, float volume, float pitch, float pan, bool playInMenu = false)
+    public void FXPlayOneShot(string audioID, float volume, float pitch = 1f, float pan = 0f, bool playInMenu = false)
     {
         if (!playInMenu && SingletonBase<GameManager>.Instance.matchSettings.demoMode)
         {
@@ -187,7 +187,7 @@ public class AudioManager : SingletonBase<AudioManager>
 
     }
 
-    public void PlayRandomFXOneShot(string[] fxSoundFileNames)
+    public void PlayRandomFXOneShot(params string[] fxSoundFileNames)
     {
         // Rounds a float taken from 0 to Length-1, so for a non-empty array the index always lands
         // inside it; with one name it is always 0.
@@ -195,7 +195,7 @@ public class AudioManager : SingletonBase<AudioManager>
         this.FXPlayOneShot(fxSoundFileNames[audioFileToPlayIndex]);
     }
 
-    public void PlayRandomFXOneShot(string[] fxSoundFileNames, float volume, float pitch, float pan)
+    public void PlayRandomFXOneShot(string[] fxSoundFileNames, float volume, float pitch = 1f, float pan = 0f)
     {
         int audioFileToPlayIndex = Mathf.RoundToInt(Random.Range(0.0f, fxSoundFileNames.Length - 1));
         this.FXPlayOneShot(fxSoundFileNames[audioFileToPlayIndex], volume, pitch, pan);

@@ -1059,7 +1059,7 @@ public partial class BaseScene : MonoBehaviour
         var levelIds = new List<int>();
         foreach (Arena level in StaticDataObjects.Levels)
         {
-            if (level.unlockedBy != Rarities.DEFAULT && (int) level.theme == themeValue && _gman.PlayerData.openLevelIds.Contains(level.id))
+            if (level.unlockedBy != UnlockedBy.None && (int) level.theme == themeValue && _gman.PlayerData.openLevelIds.Contains(level.id))
                 levelIds.Add(level.id);
         }
         int[] result = new int[levelIds.Count];
@@ -1079,7 +1079,7 @@ public partial class BaseScene : MonoBehaviour
 
         foreach (int levelId in _gman.PlayerData.openLevelIds)
         {
-            if (kothMode && !_gman.GetLevel(levelId).allowedInKothMode || _gman.GetLevel(levelId).unlockedBy == Rarities.DEFAULT)
+            if (kothMode && !_gman.GetLevel(levelId).allowedInKothMode || _gman.GetLevel(levelId).unlockedBy == UnlockedBy.None)
                 continue;
             levelIds.Add(levelId);
         }
@@ -1348,7 +1348,7 @@ public partial class BaseScene : MonoBehaviour
     {
         int index = UnityEngine.Random.Range(0, pool.Length);
         var carBehavior = _gman.GetCar(pool[index]);
-        while (carBehavior.unlockedBy == Rarities.DEFAULT)
+        while (carBehavior.unlockedBy == UnlockedBy.None)
         {
             index = UnityEngine.Random.Range(0, pool.Length);
             carBehavior = _gman.GetCar(pool[index]);
@@ -1367,7 +1367,7 @@ public partial class BaseScene : MonoBehaviour
         var candidates = new List<CarBehavior>();
         foreach (CarBehavior car in StaticDataObjects.Cars)
         {
-            if (car.unlockedBy != Rarities.DEFAULT)
+            if (car.unlockedBy != UnlockedBy.None)
                 candidates.Add(car);
         }
         // Sorting by size fixes the order in which cumulative weights are added, so equal rolls

@@ -8,6 +8,7 @@
 using Serializer;
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class BaseWrapper : IAnalyticsWrapper
 {

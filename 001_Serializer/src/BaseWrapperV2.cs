@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The default V2 analytics service, which writes each call to the debug log as "Analytics
 /// BaseWrapperV2: &lt;message&gt; called", joining the arguments with " : ". For example,

@@ -242,8 +242,7 @@ public class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener
 		// sprites.
 		if(objectId > 0)
 		{
-			carPrefab = GameManager.Instance.GetThumbnail(objectId, isBlue, -1, xOffsetPercentage:-0.12f,  lockedUI: !GameManager.Instance.PlayerData.openCarIds.Contains(objectId),
-				outlineMaterial:AssetManager.Instance.GetAsset<Material>("OutlineUI"));
+			carPrefab = GameManager.Instance.GetThumbnail(objectId, isBlue, -1);
 			
 			// Setting transform.parent keeps the world position and scale, so z and scale are
 			// reset afterwards to sit flat inside the item.

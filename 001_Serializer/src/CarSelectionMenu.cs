@@ -370,11 +370,11 @@ public class CarSelectionMenu : MenuScreenBase {
             AnalyticsController.Event("Car Selection P2", new string[] { "Game", "Start" }, new Dictionary<string, string>() { { "Car", car2Name } });
 
 
-            AnalyticsManager.Instance.LogEventCustom(AnalyticsManager.SportsCustomEventType._2player, new Dictionary<string, string> { { "level", _gman.matchSettings.level.ToString() } });
+            AnalyticsManager.Instance.LogEventCustom(AnalyticsManager.SportsCustomEventType.StartNormalMatch2P, new Dictionary<string, string> { { "level", _gman.matchSettings.level.ToString() } });
             Debug.Log("Log car p1 " + car1Name + " car p2 " + car2Name + " level " + levelName);
         }
         else {
-            AnalyticsManager.Instance.LogEventCustom(AnalyticsManager.SportsCustomEventType._1player, new Dictionary<string, string> { { "level", _gman.matchSettings.level.ToString() } });
+            AnalyticsManager.Instance.LogEventCustom(AnalyticsManager.SportsCustomEventType.StartNormalMatchAI, new Dictionary<string, string> { { "level", _gman.matchSettings.level.ToString() } });
             Debug.Log("Log car p1 " + car1Name + " level " + levelName);
         }
     }

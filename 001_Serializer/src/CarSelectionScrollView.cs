@@ -69,7 +69,7 @@ public class CarSelectionScrollView : ScrollViewBehavior, ScrollViewBehavior.Lis
         foreach (CarBehavior car in StaticDataObjects.Cars)
         {
             // Only cars with NA as their unlock route are left out of the list.
-            if (car.unlockedBy == UnlockedBy.NA) { continue; }
+            if (car.unlockedBy == UnlockedBy.None) { continue; }
             _cars.Add(car);
         }
 
@@ -264,7 +264,7 @@ public class CarSelectionScrollView : ScrollViewBehavior, ScrollViewBehavior.Lis
         CarSelectionScrollViewItem item = obj.GetComponent<CarSelectionScrollViewItem>();
         // Shows several sprites only when there is more than one, which only the random entry can
         // have. The lock flag is true for any unowned real car.
-        item.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(objectId), Utils.ItemType.Car, isBlue: isBlue, objectId: objectId);
+        item.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, objectId != 0 && !SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(objectId), Utils.ItemType.Car, isBlue: isBlue, id: objectId);
         item.objectId = objectId;
 
         

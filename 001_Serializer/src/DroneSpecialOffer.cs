@@ -5,7 +5,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using DDSportsEvents;
 
 public class DroneSpecialOffer : MonoBehaviour {
 

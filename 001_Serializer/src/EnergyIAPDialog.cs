@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Purchasing;
 
 public class EnergyIAPDialog : Dialog<EnergyIAPDialog>
 {

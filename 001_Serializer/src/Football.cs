@@ -13,6 +13,8 @@ using UnityEngine;
 /// </summary>
 public class Football : MonoBehaviour
 {
+    /// <summary>Extra acceleration a ball adds to its body every physics step.</summary>
+    protected Vector2 AddedVelocity;
     /// <summary>
     /// BallType
     /// </summary>

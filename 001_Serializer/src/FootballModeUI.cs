@@ -398,7 +398,7 @@ public partial class FootballModeUI : MonoBehaviour
                     // time. ShowKothEnding then sets the time scale itself.
                     Invoke("ShowKothEnding", 1f);
                 }
-                Slider.BtnDelegate closeDelSave = _sceneScript.PlayReplay;
+                Popup.BtnDelegate closeDelSave = _sceneScript.PlayReplay;
                 break;
         }
     }

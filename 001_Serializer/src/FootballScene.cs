@@ -12,7 +12,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Serializer;
-using UI;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;

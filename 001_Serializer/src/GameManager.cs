@@ -9,24 +9,10 @@ using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.Networking;
 using UnityEngine.Purchasing;
-using Administration;
 using Utils;
-using DynamicTime.Management;
-using UI_Textures;
 using Serializer;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
-using ThirdParties.PlayFab;
-using ThirdParties.PlayFab.ADDUSERVIRTUALCURRENCY;
-using ThirdParties.PlayFab.GETSTOREITEMS;
-using ThirdParties.PlayFab.GETTITLEDATA;
-using ThirdParties.PlayFab.GETUSERDATA;
-using ThirdParties.PlayFab.UPDATEUSERDATA;
 using NewIAPSetup;
-using UI.DialogTypes;
-using UI.WidgetTypes;
-using Sports;
-using UI_Effects;
 
 public class GameManager : SingletonBase<GameManager>
 {
@@ -120,7 +106,7 @@ public class GameManager : SingletonBase<GameManager>
 	public int analyticsIncome = 0;	// how many coins recieved this session
 
 	private SportsAchievementManager _achievementManager = new SportsAchievementManager();
-	private SportsMissionManager _sportsMissionManager;
+	private NewSportsMissionManager _sportsMissionManager;
 	public KothChallengeManager kothChallengeManager
 	{
 		get

@@ -8,7 +8,6 @@
  * analytics and saved at once.
  */
 using System.Collections;
-using DDSportsEvents;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -46,7 +45,7 @@ public class GameModesMenu : MenuScreenBase, IDDEventObserver
     /// </summary>
     public void EventHappened(DDEvent se)
     {
-        if (se.EventName == DDSportsEvents.DDSportsEvents.FTUE.ToString())
+        if (se.EventName == DDSportsEvents.FTUE.ToString())
         {
             string data = (string)se.EventObject;
             if (data == "introduction")
@@ -63,7 +62,7 @@ public class GameModesMenu : MenuScreenBase, IDDEventObserver
                 BobbleheadUI.ShowMessage();
             }
         }
-        else if (se.EventName == DDSportsEvents.DDSportsEvents.Navigate.ToString())
+        else if (se.EventName == DDSportsEvents.Navigate.ToString())
         {
             TransitionToNextScreen((Utils.Menus)se.EventObject);
             BobbleheadUI.HideMessages();
@@ -87,15 +86,15 @@ public class GameModesMenu : MenuScreenBase, IDDEventObserver
 
         // These removals pair with the adds in OnEnable, so a disabled menu gets no FTUE or
         // Navigate events.
-        DDSportsEventManager.RemoveObserver(this, DDSportsEvents.DDSportsEvents.FTUE);
-        DDSportsEventManager.RemoveObserver(this, DDSportsEvents.DDSportsEvents.Navigate);
+        DDSportsEventManager.RemoveObserver(this, DDSportsEvents.FTUE);
+        DDSportsEventManager.RemoveObserver(this, DDSportsEvents.Navigate);
     }
 
     protected override void OnEnable()
     {
         base.OnEnable();
-        DDSportsEventManager.AddObserver(this, DDSportsEvents.DDSportsEvents.FTUE);
-        DDSportsEventManager.AddObserver(this, DDSportsEvents.DDSportsEvents.Navigate);
+        DDSportsEventManager.AddObserver(this, DDSportsEvents.FTUE);
+        DDSportsEventManager.AddObserver(this, DDSportsEvents.Navigate);
     }
 
     public override void WillEnterMenu()
@@ -176,7 +175,7 @@ public class GameModesMenu : MenuScreenBase, IDDEventObserver
         {
             GameManager.Instance.PlayerData.gamePhase++;
             GameManager.Instance.PlayerData.starterPackSpecialOfferShown = true;
-            DDSportsEventManager.AddSportsEvent(DDSportsEvents.DDSportsEvents.Show_Special_Offer_Dialog, SKUEnum.sku_starter_pack3);
+            DDSportsEventManager.AddSportsEvent(DDSportsEvents.Show_Special_Offer_Dialog, SKUEnum.sku_starter_pack3);
             AnalyticsManager.Instance.LogFirstTimeFlow(GameManager.Instance.PlayerData.gamePhase);
             GameManager.Instance.SaveGame();
         }

@@ -19,13 +19,13 @@ public class LoadingDialog : Dialog<LoadingDialog>, IDDEventObserver
         _smallPrint.text = smallPrint;
         DialogManager.Instance.QueueDialog(this);
 
-        CalveViaEventManager.AddObserver(this, CalveViaEvents.Store_Answered);
+        DDSportsEventManager.AddObserver(this, DDSportsEvents.Store_Answered);
     }
 
     public void EventHappened(DDEvent se)
     {
         // Events are matched by name against the enum value's string form.
-        if(se.EventName == CalveViaEvents.Store_Answered.ToString())
+        if(se.EventName == DDSportsEvents.Store_Answered.ToString())
         {
             DialogManager.Instance.CloseDialog();
         }
@@ -38,7 +38,7 @@ public class LoadingDialog : Dialog<LoadingDialog>, IDDEventObserver
 
     public void OnDisable()
     {
-        CalveViaEventManager.RemoveObserver(this, CalveViaEvents.Store_Answered);
+        DDSportsEventManager.RemoveObserver(this, DDSportsEvents.Store_Answered);
     }
 
     public override void CloseDialogWithBackButton()

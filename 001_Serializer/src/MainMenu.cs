@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Collections;
-using Pribevik.SharedCode;
 
 public class MainMenu : MenuScreenBase 
 {
@@ -819,7 +818,7 @@ public class MainMenu : MenuScreenBase
 		
 		foreach (CarBehavior car in StaticDataObjects.Cars)
 		{
-			if (car.unlockedBy == PrizeType.NONE)
+			if (car.unlockedBy == UnlockedBy.None)
 			{
 				continue;
 			}
@@ -829,7 +828,7 @@ public class MainMenu : MenuScreenBase
 		
 		foreach (Arena l in StaticDataObjects.Levels)
 		{
-			if (l.unlockedBy == PrizeType.NONE)
+			if (l.unlockedBy == UnlockedBy.None)
 			{
 				continue;
 			}

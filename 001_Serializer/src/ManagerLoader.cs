@@ -9,14 +9,6 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using DataStats;
-using DDAP;
-using DDAP.SuperSoccer;
-using Pribevik.AnalyticsV2;
-using Pribevik.RemoteSettings;
-using Pribevik.Tutorial;
-using Purchasing;
-using SuperSoccer.Analytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Purchasing;
 
 public class MaximumTicketsPurchasedDialog : Dialog<MaximumTicketsPurchasedDialog>
 {

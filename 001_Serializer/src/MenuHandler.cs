@@ -355,7 +355,7 @@ public class MenuHandler : MonoBehaviour {
             // event was Missions) or as the last event, with "Menu" appended.
             string lastActiveSport = string.Empty;
             
-            if(GameManager.Instance.lastActiveEvent == EventTypes.Missions)
+            if(GameManager.Instance.lastActiveEvent == SpecialEventType.Missions)
             {
                 lastActiveSport = GameManager.Instance.lastActiveSports.ToString() + "Menu";
             }

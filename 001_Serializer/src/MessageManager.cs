@@ -6,7 +6,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Purchasing;
 
 public class MessageManager : SingletonBase<MessageManager>
 {

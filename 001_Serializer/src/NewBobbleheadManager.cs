@@ -20,7 +20,8 @@ public class NewBobbleheadManager : SingletonBase<NewBobbleheadManager>
 		TitleDescriptionWith1Button,
 		TitleDescriptionAndImageWith1Button,
 		Unique,
-		FirstTimeFlow
+		FirstTimeFlow,
+		Conversation
 	}
 
 	[SerializeField]

@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Purchasing;
 
 // Notification dialog
 public class NotificationDialog : Dialog<NotificationDialog>

@@ -3,7 +3,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Purchasing;
 
 public class OkDialog : Dialog<OkDialog>
 {

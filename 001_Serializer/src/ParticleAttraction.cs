@@ -6,7 +6,6 @@
  * steps or retires each one, writes them back, and calls targetReachedDelegate once per arriving
  * particle.
  */
-using VelrinoUtils;
 using UnityEngine;
 
 [RequireComponent(typeof(ParticleSystem))]

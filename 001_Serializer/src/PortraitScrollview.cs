@@ -68,8 +68,8 @@ public class PortraitScrollView : ScrollViewBehavior, ScrollViewBehavior.Listene
 
         foreach (CarBehavior d in StaticDataObjects.Cars)
         {
-            // Cars with UnlockType.None never appear in the carousel.
-            if (d.unlockedBy == Utils.UnlockType.None)
+            // Cars with UnlockedBy.None never appear in the carousel.
+            if (d.unlockedBy == Utils.UnlockedBy.None)
             {
                 continue;
             }

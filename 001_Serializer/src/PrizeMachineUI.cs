@@ -174,7 +174,7 @@ public class PrizeMachineUI : MonoBehaviour
 
         // During the first-time flow, the spin button is highlighted. WinAPrize clears the
         // highlight when a spin starts.
-        if (GameManager.Instance.PlayerData.gamePhase == (int)GameManager.GamePhaseType.PrizeMachine)
+        if (GameManager.Instance.PlayerData.gamePhase == (int)FTFPhase.PrizeMachine)
         {
             FirstTimeFlowHighlighter.Instance.ResetHighlight();
             FirstTimeFlowHighlighter.Instance.Highlight(PrizeMachineButton.gameObject, new Vector2(-1, 0), 35);
@@ -242,7 +242,7 @@ public class PrizeMachineUI : MonoBehaviour
 
                 // In the first-time flow, the phase advances exactly once, on the first completed
                 // spin.
-                if (GameManager.Instance.PlayerData.gamePhase == (int)GameManager.GamePhaseType.PrizeMachine)
+                if (GameManager.Instance.PlayerData.gamePhase == (int)FTFPhase.PrizeMachine)
                 {
                     GameManager.Instance.PlayerData.gamePhase++;
 
@@ -484,7 +484,7 @@ public class PrizeMachineUI : MonoBehaviour
 
             StartCoroutine(Play());
 
-            if (GameManager.Instance.PlayerData.gamePhase == (int)GameManager.GamePhaseType.PrizeMachine)
+            if (GameManager.Instance.PlayerData.gamePhase == (int)FTFPhase.PrizeMachine)
             {
                 FirstTimeFlowHighlighter.Instance.ResetHighlight();
             }

@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Purchasing;
 
 public class ProbabilitiesDialog : Dialog<ProbabilitiesDialog>
 {

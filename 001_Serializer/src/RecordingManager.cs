@@ -6,8 +6,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using NextGenRecorder;
-using NextGenRecorder.IO;
+using renrilix;
 
 public class RecordingManager : SingletonBase<RecordingManager> {
     private bool isRecording = false;

@@ -158,7 +158,7 @@ public class SceneController : SingletonBase<SceneController> {
             return false;
         }
 
-        if(SingletonBase<BoosterManager>.Instance.GetActiveBooster() != Utils.Booster.BoosterType.None) {
+        if(SingletonBase<BoosterManager>.Instance.GetActiveBooster() != Boosters.None) {
             return false;
         }
 

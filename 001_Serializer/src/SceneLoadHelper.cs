@@ -8,7 +8,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LKUnityShared;
 
 public class SceneLoadHelper : MonoBehaviour {
 

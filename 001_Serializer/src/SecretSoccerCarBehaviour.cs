@@ -29,6 +29,11 @@ public class SecretSoccerCarBehaviour : CarBehavior
     /// is true, GainShootCharge increases the shoot charge.
     /// </summary>
     public bool IsAiming;
+    /// <summary>
+    /// Towards the nearest ball, and the way the next jump goes; both set by CalculateJumpDirection.
+    /// </summary>
+    public Vector2 AimDirection;
+    public Vector2 JumpDirection;
     public bool IsGainingShootPower;
     private Transform _transform;
     protected float _chargeTimer;
@@ -267,7 +272,7 @@ public class SecretSoccerCarBehaviour : CarBehavior
             }
         }
 
-        CalveViaEventManager.AcalveViaEvent(CalveViaEvents.Car_Spawned, this);
+        DDSportsEventManager.AddSportsEvent(DDSportsEvents.Car_Spawned, this);
     }
 
     /// <summary>

@@ -873,7 +873,7 @@ public partial class SecretSoccerScene : ClassicScene
 		EndGame();
 		// Reported as a finishing score for player 1 whichever side triggered the goal, and both
 		// flags are cleared.
-		OnPlayerScored(1, GameManager.Instance.footballScore1, footballLose: true);
+		OnPlayerScored(1, GameManager.Instance.footballScore1, playerWon: true);
 		_p2Goal = false;
 		_p1Goal = false;
 	}

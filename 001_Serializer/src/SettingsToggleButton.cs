@@ -7,7 +7,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using LKUnityShared;
 
 public class SettingsToggleButton : LabeledToggleButton {
 	

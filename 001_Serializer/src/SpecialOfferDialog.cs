@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Purchasing;
 
 public class SpecialOfferDialog : Dialog<SpecialOfferDialog>
 {

@@ -6,7 +6,6 @@
  * ahead, and then refresh the UI. Reward nodes use a different child layout for colouring and skip
  * straight from unlockable to unlocked.
  */
-using DDExtensions;
 using Serializer;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,7 +18,7 @@ public class SportsNode : GameObjectNode
 	[SerializeField]
 	private int nodeID = -1;
 	[SerializeField]
-	private TreeNodeDataObject.NodeType nodeType = TreeNodeDataObject.NodeType.Node;
+	private TreeNodeDataObject.NodeType nodeType = TreeNodeDataObject.NodeType.MissionNode;
 	[SerializeField]
 	private int dataId = -1;
 	[SerializeField]
@@ -227,7 +226,7 @@ public class SportsNode : GameObjectNode
 		this.Finished.SetActive (false);
 		this.Unlockable.SetActive (false);
 
-		if (this.nodeType == TreeNodeDataObject.NodeType.Node) {
+		if (this.nodeType == TreeNodeDataObject.NodeType.MissionNode) {
 			this.SetupColors (givenStatus);
 		} else {
 			this.SetupColorsReward(givenStatus);

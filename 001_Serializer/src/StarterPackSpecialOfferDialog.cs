@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Purchasing;
 
 public class StarterPackSpecialOfferDialog : Dialog<StarterPackSpecialOfferDialog>
 {
@@ -26,7 +25,7 @@ public class StarterPackSpecialOfferDialog : Dialog<StarterPackSpecialOfferDialo
 	{
 		// Listeners are added on every call to Show.
 		_closeButton.onClick.AddListener(() => { 
-			CalveViaEventManager.AcalveViaEvent(CalveViaEvents.Navigate, Utils.Menus.IAPShop);
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Navigate, Utils.Menus.IAPShop);
 
 			// Only phase 31 advances. After the first click moves it to 32, further clicks on
 			// either button change nothing.

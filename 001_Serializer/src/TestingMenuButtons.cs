@@ -342,7 +342,7 @@ public class TestingMenuButtons : MonoBehaviour
 			// Cars unlocked by Default are skipped; only the other cars are added to openCarIds.
 			// The car check compares against the Arena.UnlockedBy enum, the same one used for
 			// arenas.
-			if (car.unlockedBy == Arena.UnlockedBy.Default)
+			if (car.unlockedBy == Utils.UnlockedBy.None)
 				continue;
 
 			GameManager.Instance.PlayerData.openCarIds.Add (car.id);
@@ -350,7 +350,7 @@ public class TestingMenuButtons : MonoBehaviour
 		}
 
 		foreach (Arena arena in StaticDataObjects.Levels) {
-			if (arena.unlockedBy == Arena.UnlockedBy.Default)
+			if (arena.unlockedBy == Utils.UnlockedBy.None)
 				continue;
 
 			GameManager.Instance.PlayerData.openLevelIds.Add (arena.id);

@@ -1,6 +1,6 @@
 /*
  * Wires a debug panel of buttons in Start and refreshes their labels in Update. Each click flips a
- * purchase flag on the player data, raises an event through GartaVosEventManager, buys the SKU
+ * purchase flag on the player data, raises an event through DDSportsEventManager, buys the SKU
  * picked in the dropdown, toggles the starter pack 3 timer entry, or opens the coin pack dialog.
  * All state lives in the GameManager and IAPManager singletons. Update redraws every label from
  * that state each frame, so a click shows its result on the next frame.
@@ -8,7 +8,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using GartaVos.Sports_event_manager;
 using System.Collections.Generic;
 using NewIAPSetup;
 
@@ -59,11 +58,11 @@ public class TestingMenuButtonsIAP : MonoBehaviour
         {
             // The offer rides along as the event payload, so the listeners of Special_Offer pick
             // what to show.
-            GartaVosEventManager.AgartaVosEvent(GartaVo_UI.Sports_event_manager.GartaVosEvents.Special_Offer, SpecialOffers.Fox);
+            DDSportsEventManager.AddSportsEvent(DDSportsEvents.Special_Offer, SpecialOffers.Fox);
         });
         this.SpecialOfferChallenger.onClick.AddListener(() =>
         {
-            GartaVosEventManager.AgartaVosEvent(GartaVo_UI.Sports_event_manager.GartaVosEvents.Special_Offer, SpecialOffers.CoinsChallenger);
+            DDSportsEventManager.AddSportsEvent(DDSportsEvents.Special_Offer, SpecialOffers.CoinsChallenger);
         });
         BuySKU.onClick.AddListener(() => 
         {
@@ -107,10 +106,10 @@ public class TestingMenuButtonsIAP : MonoBehaviour
         {
              // Raises four events in this order with fixed test payloads: the starter pack 2 SKU,
              // 6 for Car_Gained, 20 for MaxTickets_Gained and 117 for Level_Gained.
-             GartaVosEventManager.AgartaVosEvent(GartaVo_UI.Sports_event_manager.GartaVosEvents.ItemBought, SKUEnum.sku_starter_pack_2.ToString());
-            GartaVosEventManager.AgartaVosEvent(GartaVo_UI.Sports_event_manager.GartaVosEvents.Car_Gained, 6);
-            GartaVosEventManager.AgartaVosEvent(GartaVo_UI.Sports_event_manager.GartaVosEvents.MaxTickets_Gained, 20);
-            GartaVosEventManager.AgartaVosEvent(GartaVo_UI.Sports_event_manager.GartaVosEvents.Level_Gained, 117);
+             DDSportsEventManager.AddSportsEvent(DDSportsEvents.ItemBought, SKUEnum.sku_starter_pack_2.ToString());
+            DDSportsEventManager.AddSportsEvent(DDSportsEvents.Car_Gained, 6);
+            DDSportsEventManager.AddSportsEvent(DDSportsEvents.MaxTickets_Gained, 20);
+            DDSportsEventManager.AddSportsEvent(DDSportsEvents.Level_Gained, 117);
         });
 
         DebugPaymentProcessing.onClick.AddListener(()=> 

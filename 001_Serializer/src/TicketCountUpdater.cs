@@ -92,13 +92,13 @@ public class TicketCountUpdater : CountUpdater
 	protected override void GainedItems(int diff)
 	{
 
-		GartaVos.Animation.DDBasicAnimations.SimpleTransformScaling(TicketText.transform, 0.5f, CurveOnChangeMore);
+		DDBasicAnimations.SimpleTransformScaling(TicketText.transform, 0.5f, CurveOnChangeMore);
 
         // With no source recorded, the new count is shown at once and no particles fly.
         if (float.IsNaN(PositionTicketsAreComingFrom.x) && PositionListWhereTicketsAreComingFrom.Count <= 0)
         {
             SetText(currentCount);
-            GartaVos.Animation.DDBasicAnimations.SimpleTransformScaling(TicketText.transform, 0.5f, CurveOnChangeMore);
+            DDBasicAnimations.SimpleTransformScaling(TicketText.transform, 0.5f, CurveOnChangeMore);
             return;
         }
 
@@ -122,7 +122,7 @@ public class TicketCountUpdater : CountUpdater
 
 	protected override void LostItems(int diff)
 	{
-		GartaVos.Animation.DDBasicAnimations.SimpleTransformScaling(TicketText.transform, 0.5f, CurveOnChangeLess);
+		DDBasicAnimations.SimpleTransformScaling(TicketText.transform, 0.5f, CurveOnChangeLess);
 
 		SetText(currentCount);
 
@@ -146,7 +146,7 @@ public class TicketCountUpdater : CountUpdater
 		// Shows the count minus the tickets still in flight, so 10 tickets with 3 buffered shows
 		// 7.
 		SetText(currentCount - itemBuffer);
-		GartaVos.Animation.DDBasicAnimations.SimpleTransformScaling(itemImage.transform, 0.2f, CurveOnChangeMore);
+		DDBasicAnimations.SimpleTransformScaling(itemImage.transform, 0.2f, CurveOnChangeMore);
 
 		if (itemBuffer <= 0)
 		{

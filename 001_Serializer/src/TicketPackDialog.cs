@@ -1,7 +1,6 @@
 /*
  * Queues a ticket pack dialog. Closing it asks the DialogManager to close its current dialog.
  */
-using Purchasing;
 
 public class TicketPackDialog : Dialog<TicketPackDialog>
 {

@@ -98,7 +98,7 @@ public class TournamentInfoUI : MonoBehaviour,IDDEventObserver {
     public void OnClickSkinSelection()
     {
         CustomizeSkinDialog customizeSkinDialog = SingletonBase<DialogManager>.Instance.GetDialog<CustomizeSkinDialog>() as CustomizeSkinDialog;
-        customizeSkinDialog.Show(CarID.formula);
+        customizeSkinDialog.Show(CarID.formula, true);
     }
 
 

@@ -127,7 +127,7 @@ public class TransitionScreen : MonoBehaviour
 		{
 			for (int i = 0; i < _transitionElements.Length; i++)
 			{
-				StartCoroutine(_transitionElements[i].AnimatedElement.GetInAnimation(_transitionElements[i].InDelay, onAnimationComplete: delegate {
+				StartCoroutine(_transitionElements[i].AnimatedElement.GetInAnimation(_transitionElements[i].InDelay, OnAnimationComplete: delegate {
 					finishedElements++;
 					if(finishedElements >= _transitionElements.Length) run = false;
 				}));
@@ -140,7 +140,7 @@ public class TransitionScreen : MonoBehaviour
          
 			for (int i = _transitionElements.Length - 1; i >= 0; i--)
 			{
-				StartCoroutine(_transitionElements[i].AnimatedElement.GetOutAnimation(_transitionElements[i].OutDelay,onAnimationComplete: delegate {
+				StartCoroutine(_transitionElements[i].AnimatedElement.GetOutAnimation(_transitionElements[i].OutDelay,OnAnimationComplete: delegate {
 					finishedElements++;
 					if(finishedElements >= _transitionElements.Length) run = false;
 				}));

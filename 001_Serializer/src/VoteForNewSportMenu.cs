@@ -16,7 +16,7 @@ public class VoteForNewSportMenu : MenuScreenBase
 		Dictionary<string, string> eventParams = new Dictionary<string, string>();
 		eventParams.Add("New Sport 1", "Boxing");
 		
-		AnalyticsController.Event(eventName, param2: eventParams);
+		AnalyticsController.Event(eventName, parameters: eventParams);
 		
 		// Both options add the same key, so it marks that a vote happened, not which sport won it.
 		_gman.PlayerData.seenGuideItems.Add("BoxingBasketballVote");
@@ -30,7 +30,7 @@ public class VoteForNewSportMenu : MenuScreenBase
 		Dictionary<string, string> eventParams = new Dictionary<string, string>();
 		eventParams.Add("New Sport 1", "Basketball");
 		
-		AnalyticsController.Event(eventName, param2: eventParams);
+		AnalyticsController.Event(eventName, parameters: eventParams);
 		
 		_gman.PlayerData.seenGuideItems.Add("BoxingBasketballVote");
 		MenuHandlerScript.TransitionToNextScreen(Utils.Menus.Main);

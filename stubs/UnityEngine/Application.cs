@@ -30,11 +30,20 @@ namespace UnityEngine
 		public static string version { get; set; } = "1.0.0";
 		public static int targetFrameRate { get; set; } = -1;
 
+		public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+
+		/// <summary>The stand-in device has no advertising id: the callback answers an empty id, tracking off.</summary>
+		public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
+		{
+			delegateMethod("", false, "no advertising identifier on this device");
+			return true;
+		}
+
 		public static void OpenURL(string url) { OpenedURLs.Add(url); }
 		public static void Quit() { }
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer, tvOS = 31 }
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 }

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal Func<bool> wait;
 		internal bool endOfFrame, done;
 		internal Coroutine parent;
+		internal string methodName;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{

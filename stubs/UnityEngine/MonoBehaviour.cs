@@ -92,10 +92,13 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = StandInHost.FindMessage(GetType(), methodName);
-			return StartCoroutine((IEnumerator)m.Invoke(this, null));
+			Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, null));
+			co.methodName = methodName;
+			return co;
 		}
 
 		public void StopCoroutine(Coroutine routine) { StandInHost.Stop(this, routine); }
+		public void StopCoroutine(string methodName) { StandInHost.Stop(this, methodName); }
 		public void StopCoroutine(IEnumerator routine) { StandInHost.Stop(this, routine); }
 		public void StopAllCoroutines() { StandInHost.StopCoroutines(this); }
 

@@ -199,7 +199,7 @@ namespace UnityEngine
 		internal static void Stop(MonoBehaviour owner, object routine)
 		{
 			foreach (Coroutine co in coroutines.ToArray())
-				if (co.owner == (object)owner && (co == routine || co.routine == routine))
+				if (co.owner == (object)owner && (co == routine || co.routine == routine || (routine is string name && co.methodName == name)))
 					StopTree(co);
 		}
 

@@ -142,7 +142,7 @@ public class DorvarixRecorder : IVideoRecorder
 	/// </summary>
 	private void RecordingExported(long sessionId, string path, renrilix.NextGenRecorder.ErrorCode errorCode)
 	{
-		if (errorCode == renrilix.NextGenRecorder.ErrorCode.Success)
+		if (errorCode == renrilix.NextGenRecorder.ErrorCode.NoError)
 		{
 			_videoPath = path;
 

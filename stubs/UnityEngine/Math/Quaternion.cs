@@ -135,6 +135,22 @@ namespace UnityEngine
 			return new Quaternion((float)(rx / norm), (float)(ry / norm), (float)(rz / norm), (float)(rw / norm));
 		}
 
+		// The shortest rotation that turns fromDirection onto toDirection.
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			Vector3 a = fromDirection.normalized;
+			Vector3 b = toDirection.normalized;
+			float dot = a.x * b.x + a.y * b.y + a.z * b.z;
+			if (dot < -0.999999f)
+			{
+				Vector3 axis = Mathf.Abs(a.x) < 0.9f ? new Vector3(0f, -a.z, a.y) : new Vector3(a.z, 0f, -a.x);
+				return AngleAxis(180f, axis.normalized);
+			}
+			var q = new Quaternion(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x, 1f + dot);
+			float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+		}
+
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -1,0 +1,9 @@
+/*
+ * The booster container's anchored position being laid out.
+ */
+using UnityEngine;
+
+public partial class BoosterUIManager
+{
+	private Vector2 aPos;
+}

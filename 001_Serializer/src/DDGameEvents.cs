@@ -1,0 +1,8 @@
+/*
+ * Match control events posted through DDEventManager.
+ */
+
+public enum DDGameEvents
+{
+	PauseGame
+}

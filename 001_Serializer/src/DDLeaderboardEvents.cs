@@ -1,0 +1,8 @@
+/*
+ * Leaderboard events posted through DDEventManager.
+ */
+
+public enum DDLeaderboardEvents
+{
+	LeaderboardUpdated
+}

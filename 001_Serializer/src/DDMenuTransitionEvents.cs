@@ -1,0 +1,8 @@
+/*
+ * Menu transition events posted through DDEventManager.
+ */
+
+public enum DDMenuTransitionEvents
+{
+	ScreenTransitionEnded
+}

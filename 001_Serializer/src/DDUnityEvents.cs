@@ -1,0 +1,8 @@
+/*
+ * Engine-side events posted through DDEventManager: Unity's remote settings have been updated.
+ */
+
+public enum DDUnityEvents
+{
+	RemoteSettingsUpdated
+}

@@ -1,0 +1,12 @@
+/*
+ * The stages of a match that BaseScene announces through its GameStateChanged event, in the order
+ * a match goes through them.
+ */
+
+public enum GameStateEvent
+{
+	GameStarted,
+	RoundStarted,
+	RoundEnded,
+	GameEnded
+}

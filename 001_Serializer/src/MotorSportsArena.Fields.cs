@@ -1,0 +1,9 @@
+/*
+ * Where the last level piece was placed.
+ */
+using UnityEngine;
+
+public partial class MotorSportsArena
+{
+	private Vector3 previousPosition;
+}

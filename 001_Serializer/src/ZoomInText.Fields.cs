@@ -1,0 +1,9 @@
+/*
+ * Where the text sits at the start.
+ */
+using UnityEngine;
+
+public partial class ZoomInText
+{
+	private Vector3 origPos;
+}
