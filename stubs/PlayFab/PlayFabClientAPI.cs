@@ -1,4 +1,4 @@
-// Stand-in for PlayFab.PlayFabClientAPI (PlayFab SDK), not the real thing: answers each call at once from what
+// Stand-in for PlayFab.PlayFabClientAPI (PlayFab SDK), not the real thing: answers each call on the next frame from what
 // PlayFabStandInServer holds, through the result callback, or through the error callback when the server has
 // nothing for it (no such account, not signed in, an unknown function, a receipt already used).
 using System;
@@ -36,7 +36,7 @@ namespace PlayFab
 				return;
 			}
 			PlayFabStandInServer.LoggedInPlayFabId = playFabId;
-			if (resultCallback != null) resultCallback(new LoginResult { PlayFabId = playFabId, NewlyCreated = created });
+			Answer(resultCallback, new LoginResult { PlayFabId = playFabId, NewlyCreated = created });
 		}
 
 		/// <summary>Runs the named function that the server holds, with FunctionParameter.</summary>
@@ -53,8 +53,7 @@ namespace PlayFab
 				Fail(errorCallback, PlayFabErrorCode.CloudScriptNotFound, "no cloud script function " + request.FunctionName);
 				return;
 			}
-			if (resultCallback != null)
-				resultCallback(new ExecuteCloudScriptResult { FunctionName = request.FunctionName, FunctionResult = result });
+			Answer(resultCallback, new ExecuteCloudScriptResult { FunctionName = request.FunctionName, FunctionResult = result });
 		}
 
 		/// <summary>Accepts each receipt once; a receipt seen before answers ReceiptAlreadyUsed.</summary>
@@ -75,7 +74,7 @@ namespace PlayFab
 				Fail(errorCallback, PlayFabErrorCode.ReceiptAlreadyUsed, "receipt already used");
 				return;
 			}
-			if (resultCallback != null) resultCallback(new ValidateGooglePlayPurchaseResult());
+			Answer(resultCallback, new ValidateGooglePlayPurchaseResult());
 		}
 
 		static void Fail(Action<PlayFabError> errorCallback, PlayFabErrorCode code, string message)
@@ -83,7 +82,13 @@ namespace PlayFab
 			int httpCode = code == PlayFabErrorCode.NotAuthenticated ? 401 : 400;
 			var error = new PlayFabError(code, httpCode, httpCode == 401 ? "Unauthorized" : "BadRequest", message);
 			Debug.Log("PlayFab stand-in: " + error);
-			if (errorCallback != null) errorCallback(error);
+			Answer(errorCallback, error);
+		}
+
+		// A server answers over the network: the callback runs on a later frame, not inside the call.
+		static void Answer<T>(Action<T> callback, T answer)
+		{
+			if (callback != null) StandInHost.NextFrame(() => callback(answer));
 		}
 	}
 }

@@ -89,6 +89,7 @@ namespace UnityEngine
 					foreach (Type needed in req.types)
 						if (GetComponent(needed) == null) AttachComponent(needed);
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (withRequired) InitSerializedFields(c, 0);
 			c.Attach(this);
 			components.Add(c);
 			return c;

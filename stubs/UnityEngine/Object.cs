@@ -137,6 +137,38 @@ namespace UnityEngine
 			return value;
 		}
 
+		/// <summary>
+		/// What Unity's serialiser gives a new script object: serialised fields (public or [SerializeField]) that
+		/// hold a string, an array, a List or a [Serializable] class start empty rather than null.
+		/// </summary>
+		internal static void InitSerializedFields(object target, int depth)
+		{
+			if (depth > 7) return;
+			for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+			{
+				if (t.Assembly == typeof(Object).Assembly) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (f.GetValue(target) != null || f.FieldType.IsValueType) continue;
+					object value = EmptyValue(f.FieldType, depth);
+					if (value != null) f.SetValue(target, value);
+				}
+			}
+		}
+
+		static object EmptyValue(Type type, int depth)
+		{
+			if (type == typeof(string)) return "";
+			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			if (typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.IsGenericType || !type.IsSerializable || typeof(Delegate).IsAssignableFrom(type)) return null;
+			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+			object value = Activator.CreateInstance(type, true);
+			InitSerializedFields(value, depth + 1);
+			return value;
+		}
+
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }

@@ -10,6 +10,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			InitSerializedFields(so, 0);
 			so.name = type.Name;
 			StandInHost.FindMessage(type, "OnEnable")?.Invoke(so, null);
 			return so;

@@ -26,6 +26,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+		static readonly List<Action> nextFrame = new List<Action>();
 
 		class InvokeEntry
 		{
@@ -47,6 +48,9 @@ namespace UnityEngine
 			CallAll("FixedUpdate");
 			CallAll("Update");
 			RunInvokes();
+			Action[] answers = nextFrame.ToArray();
+			nextFrame.Clear();
+			foreach (Action answer in answers) Run(answer);
 			ResumeCoroutines(false);
 			CallAll("LateUpdate");
 			ResumeCoroutines(true);
@@ -77,6 +81,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			destroyQueue.Clear();
+			nextFrame.Clear();
 			Faults.Clear();
 			SceneManagement.SceneManager.ResetScenes();
 			PlayerPrefs.Reload();
@@ -87,6 +92,19 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && mb.Runs) mb.Call(message);
+		}
+
+		/// <summary>For the stand-ins of outside services: runs the action in the next frame, as an answer over the network arrives.</summary>
+		internal static void NextFrame(Action action) { nextFrame.Add(action); }
+
+		static void Run(Action action)
+		{
+			try { action(); }
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				Fault(e);
+			}
 		}
 
 		internal static void Register(MonoBehaviour mb) { behaviours.Add(mb); }
