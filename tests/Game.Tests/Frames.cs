@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,6 +24,22 @@ namespace Game.Tests
 		protected static void Frames(int count)
 		{
 			for (int i = 0; i < count; i++) StandInHost.Step();
+		}
+
+		/// <summary>Starts the game as its boot scene does and runs frames until the initial scene is loaded.</summary>
+		protected static void Boot(string initialMenu = "Menu")
+		{
+			BootScene.Build(initialMenu);
+			StandInHost.StepUntil(() => SceneManager.GetActiveScene().name != "Boot" || StandInHost.Faults.Count > 0, 600);
+			Assert.Empty(StandInHost.Faults);
+			Frames(1);
+		}
+
+		/// <summary>A new run of the game on the same device: the world goes, the data folder stays.</summary>
+		protected static void Restart()
+		{
+			StandInHost.Reset();
+			Boot();
 		}
 	}
 }

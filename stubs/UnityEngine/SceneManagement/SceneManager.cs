@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine), not the real thing: scenes are not written, so a
-// loaded scene is empty. LoadScene records the scene, in Single mode destroys what is not DontDestroyOnLoad,
+// loaded scene is empty. The player starts in its first scene, named "Boot" here. LoadScene records the scene, in Single mode destroys what is not DontDestroyOnLoad,
 // and raises sceneLoaded.
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +25,9 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		internal static string activeSceneName;
-		internal static readonly List<string> loaded = new List<string>();
+		const string FirstScene = "Boot";
+		internal static string activeSceneName = FirstScene;
+		internal static readonly List<string> loaded = new List<string> { FirstScene };
 		/// <summary>Not Unity's: every scene load asked for, in order.</summary>
 		public static readonly List<string> LoadHistory = new List<string>();
 
@@ -35,8 +36,9 @@ namespace UnityEngine.SceneManagement
 
 		internal static void ResetScenes()
 		{
-			activeSceneName = null;
+			activeSceneName = FirstScene;
 			loaded.Clear();
+			loaded.Add(FirstScene);
 			LoadHistory.Clear();
 		}
 
@@ -53,7 +55,6 @@ namespace UnityEngine.SceneManagement
 				foreach (string old in loaded.ToArray()) Unload(old);
 				activeSceneName = sceneName;
 			}
-			if (activeSceneName == null) activeSceneName = sceneName;
 			loaded.Add(sceneName);
 			sceneLoaded?.Invoke(new Scene(sceneName), mode);
 		}

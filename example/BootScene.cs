@@ -1,0 +1,45 @@
+// The boot scene's part, as the start and the tests run it: the object that holds ManagerLoader and the
+// manager objects the scene holds, with the fields and assets the scene wires (blank where they are art).
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Audio;
+
+public static class BootScene
+{
+	public static ManagerLoader Build(string initialMenu)
+	{
+		// The network time server is a setting: this machine, not the public pool.
+		Networking.NtpClient.TimeServer = "127.0.0.1";
+		var boot = new GameObject("ManagerLoader");
+		boot.SetActive(false);
+		ManagerLoader loader = boot.AddComponent<ManagerLoader>();
+		Wire(loader, "initialMenu", initialMenu);
+		var transitionCanvas = new GameObject("TransitionCanvas");
+		var transitionScreen = new GameObject("TransitionScreen").AddComponent<TransitionScreen>();
+		transitionScreen.transform.SetParent(transitionCanvas.transform);
+		Wire(transitionScreen, "_tipLabel", new GameObject("Tip").AddComponent<UnityEngine.UI.Text>());
+		Wire(loader, "TransitionCanvas", transitionCanvas);
+		// The scene controller's object, with the transition screen it plays.
+		var scenes = new GameObject("SceneController");
+		scenes.SetActive(false);
+		Wire(scenes.AddComponent<SceneController>(), "_transitionScreen", transitionScreen);
+		scenes.SetActive(true);
+		// The audio manager's object, with its music, effects and second music sources, and the mixer it loads.
+		Resources.Add("AudioMixer1", new AudioMixer("Master", "Master/Ambient", "Master/FX", "Master/CarEngine"));
+		var audio = new GameObject("AudioManager");
+		for (int i = 0; i < 3; i++) audio.AddComponent<AudioSource>();
+		audio.AddComponent<AudioManager>();
+		// The theme manager's object with its default theme.
+		var themes = new GameObject("ThemeManager");
+		themes.SetActive(false);
+		Wire(themes.AddComponent<ThemeManager>(), "_defaultThemeData", ScriptableObject.CreateInstance<ThemeDataScriptableObject>());
+		themes.SetActive(true);
+		boot.SetActive(true);
+		return loader;
+	}
+
+	static void Wire(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+}
