@@ -14,10 +14,13 @@ public static class BootScene
 		boot.SetActive(false);
 		ManagerLoader loader = boot.AddComponent<ManagerLoader>();
 		Wire(loader, "initialMenu", initialMenu);
+		// The transition canvas lives under the loader, which stays across scene loads.
 		var transitionCanvas = new GameObject("TransitionCanvas");
+		transitionCanvas.transform.SetParent(boot.transform);
 		var transitionScreen = new GameObject("TransitionScreen").AddComponent<TransitionScreen>();
 		transitionScreen.transform.SetParent(transitionCanvas.transform);
 		Wire(transitionScreen, "_tipLabel", new GameObject("Tip").AddComponent<UnityEngine.UI.Text>());
+		Wire(transitionScreen, "_tips", new[] { "" });
 		Wire(loader, "TransitionCanvas", transitionCanvas);
 		// The scene controller's object, with the transition screen it plays.
 		var scenes = new GameObject("SceneController");

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 
 public class AnalyticsController : SingletonBase<AnalyticsController>

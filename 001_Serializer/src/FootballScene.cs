@@ -13,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Serializer;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 

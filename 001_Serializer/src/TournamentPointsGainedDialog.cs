@@ -6,7 +6,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 
 public class TournamentPointsGainedDialog : Dialog<TournamentPointsGainedDialog>
 {

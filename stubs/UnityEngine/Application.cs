@@ -26,8 +26,6 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static RuntimePlatform platform { get { return StandInHost.Platform; } }
 		public static NetworkReachability internetReachability { get { return StandInHost.Reachability; } }
-		public static bool isEditor { get { return false; } }
-		public static string version { get; set; } = "1.0.0";
 		public static int targetFrameRate { get; set; } = -1;
 
 		public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
@@ -43,7 +41,7 @@ namespace UnityEngine
 		public static void Quit() { }
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer, tvOS = 31 }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, IPhonePlayer, Android, LinuxPlayer, tvOS = 31 }
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 }

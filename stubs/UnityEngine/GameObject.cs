@@ -42,7 +42,6 @@ namespace UnityEngine
 		{
 			get { return !destroyed && activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public SceneManagement.Scene scene { get { return new SceneManagement.Scene(sceneName); } }
 
 		public void SetActive(bool value)
 		{
@@ -99,7 +98,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return transform.GetComponent(type); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.GetComponentInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-		public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 
 		public static GameObject Find(string name)
@@ -149,5 +147,5 @@ namespace UnityEngine
 		}
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere, Quad }
 }

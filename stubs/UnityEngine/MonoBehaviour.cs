@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.MonoBehaviour (Unity engine), not the real thing: the life cycle messages
 // (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, private ones included,
-// found by reflection), coroutines, Invoke and InvokeRepeating, all driven by StandInHost's frame loop.
+// found by reflection), coroutines and Invoke, all driven by StandInHost's frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -103,10 +103,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { StandInHost.StopCoroutines(this); }
 
 		public void Invoke(string methodName, float time) { StandInHost.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { StandInHost.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { StandInHost.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { StandInHost.CancelInvokes(this, methodName); }
-		public bool IsInvoking(string methodName) { return StandInHost.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

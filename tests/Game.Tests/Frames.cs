@@ -17,6 +17,10 @@ namespace Game.Tests
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			StandInHost.Reset();
+			// No test reaches an outside host: on mobile data the game skips the store-page check, and with the
+			// country stored it skips the geo-IP lookup.
+			StandInHost.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+			PlayerPrefs.SetString("countryCode", "FI");
 		}
 
 		public void Dispose() { StandInHost.Reset(); }

@@ -50,13 +50,5 @@ namespace UnityEngine
 			bool parsed;
 			return bool.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), out parsed) ? parsed : defaultValue;
 		}
-
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			object value;
-			if (!values.TryGetValue(key, out value)) return defaultValue;
-			int parsed;
-			return int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed) ? parsed : defaultValue;
-		}
 	}
 }

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum RenderMode { ScreenSpaceCamera = 1 }
 
 	public class Camera : Behaviour
 	{

@@ -1,11 +1,11 @@
-// Stand-in for Unity's 2D physics (Rigidbody2D, the 2D colliders, Collision2D, Physics2D and their enums) (Unity engine), not the real thing: bodies and colliders keep the values and forces set on them; no physics runs, so nothing moves, touches or overlaps by itself, and a collision happens only when a caller hands one to a handler.
+// Stand-in for Unity's 2D physics (Rigidbody2D, the 2D colliders, Collision2D, Physics2D and their enums) (Unity engine), not the real thing: bodies and colliders keep the values and forces set on them; no physics runs, so nothing moves, touches or overlaps, and no collision happens.
 namespace UnityEngine
 {
 	public enum ForceMode2D { Force = 0, Impulse = 1 }
 
-	public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
+	public enum CollisionDetectionMode2D { Continuous = 1 }
 
-	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+	public enum RigidbodyConstraints2D { None = 0, FreezeAll = 7 }
 
 	public class Rigidbody2D : Component
 	{
@@ -91,9 +91,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		readonly Collider2D other;
-
-		/// <summary>Not Unity's: the collision with the given other collider, for a caller that calls a handler.</summary>
-		public Collision2D(Collider2D collider) { other = collider; }
 
 		public Collider2D collider { get { return other; } }
 		public Rigidbody2D rigidbody { get { return other.attachedRigidbody; } }

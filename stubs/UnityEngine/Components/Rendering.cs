@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
+	public enum SpriteMaskInteraction { VisibleInsideMask = 1, VisibleOutsideMask = 2 }
 
 	/// <summary>An axis-aligned box; of it only the size is kept, the game asking for nothing else.</summary>
 	public struct Bounds

@@ -26,6 +26,5 @@ namespace UnityEngine.Networking
 	public sealed class NetworkSettingsAttribute : Attribute
 	{
 		public int channel = 0;
-		public float sendInterval = 0.1f;
 	}
 }

@@ -17,13 +17,8 @@ namespace UnityEngine.Networking
 		/// <summary>True while a server runs in this process and the object is on the network.</summary>
 		public bool isServer { get { NetworkIdentity id = Identity; return id != null && id.IsServer; } }
 
-		/// <summary>True while a client runs in this process and the object is on the network.</summary>
-		public bool isClient { get { NetworkIdentity id = Identity; return id != null && id.IsClient; } }
-
 		/// <summary>True on the players of the host's own client (this process is the host's device).</summary>
 		public bool isLocalPlayer { get { NetworkIdentity id = Identity; return id != null && id.IsLocalPlayer; } }
-
-		public bool hasAuthority { get { NetworkIdentity id = Identity; return id != null && id.HasAuthority; } }
 
 		/// <summary>The channel from the class's [NetworkSettings], else the default channel 0.</summary>
 		public virtual int GetNetworkChannel()

@@ -15,8 +15,6 @@ namespace UnityEngine.Networking
 
 		internal bool IsServer { get { return NetworkServer.active && !unspawned; } }
 
-		internal bool IsClient { get { return NetworkClient.active && !unspawned; } }
-
 		internal bool IsLocalPlayer
 		{
 			get
@@ -26,8 +24,5 @@ namespace UnityEngine.Networking
 					&& conn.PlayerFor(playerControllerId) == this;
 			}
 		}
-
-		/// <summary>The host has authority over its own players and over the objects no client owns.</summary>
-		internal bool HasAuthority { get { return IsLocalPlayer || (connectionToClient == null && IsServer); } }
 	}
 }

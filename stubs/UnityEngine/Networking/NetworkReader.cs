@@ -10,11 +10,6 @@ namespace UnityEngine.Networking
 		readonly byte[] buffer;
 		int position;
 
-		public NetworkReader(byte[] buffer)
-		{
-			this.buffer = buffer ?? throw new ArgumentNullException(nameof(buffer));
-		}
-
 		ReadOnlySpan<byte> Take(int count)
 		{
 			if (position + count > buffer.Length)

@@ -29,8 +29,5 @@ namespace UnityEngine.Networking
 			BinaryPrimitives.WriteSingleLittleEndian(bytes, value);
 			foreach (byte b in bytes) buffer.Add(b);
 		}
-
-		/// <summary>A copy of everything written so far.</summary>
-		public byte[] ToArray() { return buffer.ToArray(); }
 	}
 }

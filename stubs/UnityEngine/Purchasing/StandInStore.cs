@@ -33,22 +33,6 @@ namespace UnityEngine.Purchasing
 		static readonly Dictionary<string, string> pending = new Dictionary<string, string>();
 		static int transactions;
 
-		/// <summary>The title and price the store lists for a product id; unlisted products have an empty title and no price.</summary>
-		public static void SetListing(string productId, string title, decimal price, string isoCurrencyCode)
-		{
-			listings[productId] = new Listing { title = title, price = price, currency = isoCurrencyCode };
-		}
-
-		/// <summary>Forgets listings, owned and pending purchases, and sets purchases back to unpaid.</summary>
-		public static void Reset()
-		{
-			Paid = false;
-			listings.Clear();
-			owned.Clear();
-			pending.Clear();
-			transactions = 0;
-		}
-
 		/// <summary>Forgets the purchases this device recorded, owned and unfinished.</summary>
 		internal static void ClearLog()
 		{

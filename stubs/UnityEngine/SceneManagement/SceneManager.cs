@@ -14,13 +14,6 @@ namespace UnityEngine.SceneManagement
 		readonly string sceneName;
 		internal Scene(string name) { sceneName = name; }
 		public string name { get { return sceneName; } }
-		public bool isLoaded { get { return sceneName != null && SceneManager.loaded.Contains(sceneName); } }
-		public bool IsValid() { return sceneName != null; }
-		public GameObject[] GetRootGameObjects()
-		{
-			string n = sceneName;
-			return GameObject.all.Where(g => !g.destroyed && g.transform.parent == null && g.sceneName == n && !g.dontDestroy).ToArray();
-		}
 	}
 
 	public static class SceneManager

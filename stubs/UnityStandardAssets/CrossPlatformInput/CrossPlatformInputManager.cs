@@ -1,7 +1,7 @@
 // Stand-in for UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager (Unity Standard Assets), not the
-// real thing: a registry of virtual axes and buttons that code registers by name and sets (on-screen controls, a
-// test); GetAxis/GetButtonDown... read them back. Nothing is registered or pressed by default, and a name that is
-// not registered reads as 0 / not pressed.
+// real thing: a registry of virtual axes that code registers by name and sets (on-screen controls, a test);
+// GetAxis/GetAxisRaw read them back. Nothing is registered by default, a name that is not registered reads as 0,
+// and no virtual button can be registered here, so GetButtonDown/GetButtonUp read as not pressed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,16 +20,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 				return;
 			}
 			axes.Add(axis.name, axis);
-		}
-
-		public static void RegisterVirtualButton(VirtualButton button)
-		{
-			if (buttons.ContainsKey(button.name))
-			{
-				Debug.LogError("There is already a virtual button named " + button.name + " registered.");
-				return;
-			}
-			buttons.Add(button.name, button);
 		}
 
 		public static float GetAxis(string name) { return FindAxis(name)?.value ?? 0f; }
@@ -79,35 +69,10 @@ namespace UnityStandardAssets.CrossPlatformInput
 			}
 		}
 
-		/// <summary>A button that code presses and releases.</summary>
+		/// <summary>A virtual button (none can be registered here).</summary>
 		public class VirtualButton
 		{
 			internal int pressedFrame = -1, releasedFrame = -1;
-			bool held;
-
-			internal readonly string name;
-
-			public VirtualButton(string name) { this.name = name; }
-
-			public void Pressed()
-			{
-				if (held) return;
-				held = true;
-				pressedFrame = Time.frameCount;
-			}
-
-			public void Released()
-			{
-				if (!held) return;
-				held = false;
-				releasedFrame = Time.frameCount;
-			}
-
-			/// <summary>Unregisters the button, which frees its name.</summary>
-			public void Remove()
-			{
-				if (buttons.TryGetValue(name, out VirtualButton registered) && registered == this) buttons.Remove(name);
-			}
 		}
 	}
 }

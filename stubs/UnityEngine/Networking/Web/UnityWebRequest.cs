@@ -47,8 +47,6 @@ namespace UnityEngine.Networking
 			downloadHandler = new DownloadHandler();
 		}
 
-		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", null); }
-
 		public static UnityWebRequest Post(string uri, WWWForm formData) { return new UnityWebRequest(uri, "POST", formData); }
 
 		public DownloadHandler downloadHandler { get; private set; }
@@ -158,8 +156,5 @@ namespace UnityEngine.Networking
 		internal DownloadHandler() { }
 
 		internal void Receive(byte[] body) { data = body; }
-
-		/// <summary>The body read as UTF-8 text; null before an answer came.</summary>
-		public string text { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
 	}
 }

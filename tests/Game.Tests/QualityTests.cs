@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class QualityTests : OfflineGameTest
+	{
+		[Fact]
+		public void ADeviceRunningAtSixtyFramesASecondKeepsTheHigherQuality()
+		{
+			Boot();
+			QualitySettingsManager quality = QualitySettingsManager.Instance;
+
+			// As the main menu does 2 s after each entry: the first call starts the measurement (5 s), the
+			// next one acts on its result.
+			quality.DetermineDevicePower();
+			Frames(320);
+			quality.DetermineDevicePower();
+
+			Assert.Equal(1, quality.GetQualityLevel());
+			Assert.Equal(-1, PlayerPrefs.GetInt("EveryplayEnabled"));
+			// Not Assert.Empty: the boot scene leaves DDDatabase's offer data unset, so OfferManager faults each second.
+			Assert.DoesNotContain(StandInHost.Faults, f => f.StackTrace.Contains(nameof(QualitySettingsManager)));
+		}
+	}
+}
