@@ -37,6 +37,14 @@ public static class BootScene
 		themes.SetActive(false);
 		Wire(themes.AddComponent<ThemeManager>(), "_defaultThemeData", ScriptableObject.CreateInstance<ThemeDataScriptableObject>());
 		themes.SetActive(true);
+		// The database's object with its offer rotation data.
+		var database = new GameObject("DDDatabase");
+		database.SetActive(false);
+		DDDatabase data = database.AddComponent<DDDatabase>();
+		OfferData offers = ScriptableObject.CreateInstance<OfferData>();
+		Wire(data, "_offerData", offers);
+		Wire(data, "_offerDataDebug", offers);
+		database.SetActive(true);
 		boot.SetActive(true);
 		return loader;
 	}
