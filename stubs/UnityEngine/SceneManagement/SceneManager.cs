@@ -25,11 +25,11 @@ namespace UnityEngine.SceneManagement
 		public static readonly List<string> LoadHistory = new List<string>();
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
 
 		internal static void ResetScenes()
 		{
 			activeSceneName = FirstScene;
+			sceneLoaded = null;
 			loaded.Clear();
 			loaded.Add(FirstScene);
 			LoadHistory.Clear();
@@ -80,8 +80,7 @@ namespace UnityEngine.SceneManagement
 
 		static void Unload(string sceneName)
 		{
-			if (!loaded.Remove(sceneName)) return;
-			sceneUnloaded?.Invoke(new Scene(sceneName));
+			loaded.Remove(sceneName);
 		}
 	}
 }
