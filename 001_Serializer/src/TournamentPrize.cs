@@ -45,6 +45,8 @@ public class TournamentPrize
 		switch (_type)
 		{
 			case PrizeType.Coins:
+				// AddCoins only runs the coin meter; the coins themselves are credited here, as the other prizes do.
+				playerData.coins += _amount;
 				SingletonBase<GameManager>.Instance.AddCoins(_amount);
 				break;
 			case PrizeType.Tickets:

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using NewIAPSetup;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class OfferTests : OfflineGameTest
+	{
+		static Button DialogButton(StarterPackSpecialOfferDialog dialog, string field)
+		{
+			return (Button)typeof(StarterPackSpecialOfferDialog).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+		}
+
+		[Fact]
+		public void ATimedBundleCountsDownThenEndsAndCanNoLongerBeBought()
+		{
+			ShopTests.BootWithStore(ShopTests.Product(SKUEnum.sku_starter_pack3, true, coins: 1000, minutesTheOfferLasts: 10));
+			var ended = new List<string>();
+			DDSportsEventManager.AddObserver(() => "OfferTests", e => ended.Add((string)e.EventObject), DDSportsEvents.IAPTimeEnded);
+
+			IAPManager.Instance.SawBundle("sku_starter_pack3");
+			var timer = new GameObject("TimedIAP");
+			timer.SetActive(false);
+			TimedIAP timed = timer.AddComponent<TimedIAP>();
+			Text label = new GameObject("Label").AddComponent<Text>();
+			ShopTests.Wire(timed, "SKUtoCheck", SKUEnum.sku_starter_pack3);
+			ShopTests.Wire(timed, "TextsToShowTimer", new List<Text> { label });
+			timer.SetActive(true);
+			Frames(2);
+
+			Assert.Matches(@": 09:5\d$", label.text);
+			Assert.True(IAPManager.Instance.CanPurchaseProduct("sku_starter_pack3"));
+			Assert.Empty(ended);
+
+			// The bundle was first seen eleven minutes ago.
+			var seen = GameManager.Instance.PlayerData.TimedBundleSeen;
+			seen["sku_starter_pack3"] = seen["sku_starter_pack3"].AddMinutes(-11);
+			Frames(2);
+
+			Assert.EndsWith(": 00:00", label.text);
+			Assert.Equal(new[] { "sku_starter_pack3" }, ended);
+			Assert.False(IAPManager.Instance.CanPurchaseProduct("sku_starter_pack3"));
+			Assert.Empty(StandInHost.Faults);
+		}
+	
+		[Fact]
+		public void TheStarterPackOfferShowsAtMostOnceIn15MinutesAndItsCloseAdvancesTheFirstTimeFlow()
+		{
+			// The dialog manager's object with the starter pack dialog prefab, as the scene holds them.
+			var prefab = new GameObject("StarterPackSpecialOfferDialog");
+			prefab.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(prefab); // a prefab is an asset: scene loads leave it
+			StarterPackSpecialOfferDialog dialogPrefab = prefab.AddComponent<StarterPackSpecialOfferDialog>();
+			ShopTests.Wire(dialogPrefab, "_button", new GameObject("Buy").AddComponent<Button>());
+			ShopTests.Wire(dialogPrefab, "_closeButton", new GameObject("Close").AddComponent<Button>());
+			ShopTests.Wire(dialogPrefab, "SetActiveFalse", new List<GameObject>());
+			foreach (string button in new[] { "_button", "_closeButton" })
+				DialogButton(dialogPrefab, button).transform.SetParent(prefab.transform);
+			var dialogs = new GameObject("DialogManager");
+			dialogs.SetActive(false);
+			DialogManager manager = dialogs.AddComponent<DialogManager>();
+			ShopTests.Wire(manager, "_dialogs", new Dialog[] { dialogPrefab });
+			dialogs.SetActive(true);
+			ShopTests.BootWithStore(ShopTests.Product(SKUEnum.sku_starter_pack3, true, coins: 1000, minutesTheOfferLasts: 60));
+			GameManager.Instance.PlayerData.gamePhase = 31;
+
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Show_Special_Offer_Dialog, SKUEnum.sku_starter_pack3);
+			Frames(2);
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Show_Special_Offer_Dialog, SKUEnum.sku_starter_pack3);
+			Frames(2);
+
+			StarterPackSpecialOfferDialog[] shown = manager.GetComponentsInChildren<StarterPackSpecialOfferDialog>(true);
+			Assert.Single(shown);
+			Assert.True(shown[0].gameObject.activeSelf);
+			Assert.True(GameManager.Instance.PlayerData.TimedBundleSeen.ContainsKey("sku_starter_pack3"));
+
+			Button close = DialogButton(shown[0], "_closeButton");
+			close.onClick.Invoke();
+			Frames(180); // the game saves on its next save tick
+
+			Assert.Equal(32, GameManager.Instance.PlayerData.gamePhase);
+			Assert.Empty(StandInHost.Faults);
+			Restart();
+			Assert.Equal(32, GameManager.Instance.PlayerData.gamePhase);
+		}
+	}
+}

@@ -1,0 +1,138 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SelectionTests : OfflineGameTest, IDisposable
+	{
+		/// <summary>The build's Resources "Cars/" and "Levels/": a few car and arena prefabs the data load reads at boot.</summary>
+		static void AddCarsAndArenas()
+		{
+			foreach (int id in new[] { 5, 7 })
+			{
+				var prefab = new GameObject("car" + id);
+				prefab.SetActive(false);
+				CarBehavior car = prefab.AddComponent<CarBehavior>();
+				car.id = id;
+				car.nameKey = "car" + id;
+				car.localizationKey = "car" + id;
+				Resources.Add("Cars/car" + id, prefab);
+			}
+			var arenaPrefab = new GameObject("level51");
+			arenaPrefab.SetActive(false);
+			Arena arena = arenaPrefab.AddComponent<Arena>();
+			arena.id = 51;
+			arena.nameKey = "level51";
+			Resources.Add("Levels/level51", arenaPrefab);
+		}
+
+		void IDisposable.Dispose()
+		{
+			Resources.Add("Cars/car5", null);
+			Resources.Add("Cars/car7", null);
+			Resources.Add("Levels/level51", null);
+			Dispose();
+		}
+
+		static void Wire(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		}
+
+		static GameObject Child(string name, Transform parent)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent);
+			return go;
+		}
+
+		[Fact]
+		public void PlayStartsTheVersusMatchWithTheChosenCarsAndArena()
+		{
+			AddCarsAndArenas();
+			Boot();
+			GameManager game = GameManager.Instance;
+			game.PlayerData.gamePhase = 40;
+			game.matchSettings.p1AIOn = true; // as the menu before it leaves them: neither branch of OnEnable
+			game.matchSettings.p2AIOn = true;
+
+			// The car selection screen with its lists (their items are art) and buttons.
+			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+			var canvas = new GameObject("Canvas");
+			var menuObject = new GameObject("CarSelectionMenu");
+			menuObject.SetActive(false);
+			menuObject.transform.SetParent(canvas.transform);
+			menuObject.AddComponent<Animator>();
+			menuObject.AddComponent<CanvasGroup>();
+			CarSelectionMenu menu = menuObject.AddComponent<CarSelectionMenu>();
+			Transform t = menuObject.transform;
+			GameObject arenas = Child("Arenas", t); arenas.SetActive(false); arenas.AddComponent<ArenaScrollView>();
+			GameObject blue = Child("Blue", t); blue.SetActive(false); blue.AddComponent<CarScrollView>();
+			GameObject red = Child("Red", t); red.SetActive(false); red.AddComponent<CarScrollView>();
+			menu.scrollViewArenas = arenas;
+			menu.scrollViewCarsBlue = blue;
+			menu.scrollViewCarsRed = red;
+			menu.startGameButton = Child("Start", t);
+			menu.startGameButton.AddComponent<SoundButton>();
+			menu.BackButton = Child("Back", t);
+			menu.SportsTypePopUp = Child("SportsType", t);
+			menu.ThemeButtonTutorial = Child("ThemeTutorial", t);
+			menu.tapToJoinButton = Child("TapToJoin", t);
+			menu.useCPUButton = Child("UseCPU", t);
+			menu.P2CarName = Child("P2CarName", t);
+			menu.scrollViewRedArrowsContainer = Child("RedArrows", t);
+			menu.scrollViewBgRed = Child("RedBg", t).AddComponent<Image>();
+			menu.bgRed = Resources.Load<Sprite>("Menu/bg_red");
+			menu.bgGray = Resources.Load<Sprite>("Menu/bg_gray");
+			menu.cpuOrP2Text = Child("CpuOrP2", t).AddComponent<Text>();
+			menuObject.SetActive(true);
+			menu.WillEnterMenu();
+			Frames(1);
+
+			// The lists' selections: car 5 for blue, car 7 for the CPU, arena 51.
+			game.matchSettings.p1AIOn = false;
+			game.matchSettings.p1Car = 5;
+			game.matchSettings.p2Car = 7;
+			game.matchSettings.level = 51;
+			menu.OnClickPlay();
+			StandInHost.StepUntil(() => SceneManager.GetActiveScene().name == "Game" || StandInHost.Faults.Count > 0, 600);
+			Assert.Empty(StandInHost.Faults);
+			Assert.Equal("Game", SceneManager.GetActiveScene().name);
+			Assert.Equal(Utils.GameMode.Football, game.matchSettings.gameMode);
+			Assert.Equal(-1, game.matchSettings.p1Helmet);
+			Assert.Equal(5, game.matchSettings.p1Car);
+			Assert.Equal(7, game.matchSettings.p2Car);
+			Assert.Equal(51, game.matchSettings.level);
+			Assert.Empty(StandInHost.Faults);
+		}
+
+		[Fact]
+		public void BuyingACarTakesItsPriceAndTooFewCoinsAreRefused()
+		{
+			AddCarsAndArenas();
+			Boot();
+			GameManager game = GameManager.Instance;
+			int price = DriveAheadStoreAssets.CHARACTERPRIZES[7];
+			game.PlayerData.openCarIds.Remove(7);
+			game.PlayerData.coins = price - 1;
+
+			Assert.False(game.BuyCharacter(7));
+			Assert.Equal(price - 1, game.PlayerData.coins);
+			Assert.DoesNotContain(7, game.PlayerData.openCarIds);
+
+			game.PlayerData.coins = price + 10;
+			Assert.True(game.BuyCharacter(7));
+			Assert.Equal(10, game.PlayerData.coins);
+			Assert.Contains(7, game.PlayerData.openCarIds);
+			game.SaveGameNow();
+			Restart();
+			Assert.Contains(7, GameManager.Instance.PlayerData.openCarIds);
+			Assert.Equal(10, GameManager.Instance.PlayerData.coins);
+			Assert.Empty(StandInHost.Faults);
+		}
+	}
+}
