@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -28,6 +29,20 @@ namespace Game.Tests
 		protected static void Frames(int count)
 		{
 			for (int i = 0; i < count; i++) StandInHost.Step();
+		}
+
+		/// <summary>Sets a field the scene wires, as the editor does for [SerializeField] fields.</summary>
+		protected static void Wire(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		}
+
+		/// <summary>A child object holding the component, as a prefab's hierarchy has it.</summary>
+		protected static T Child<T>(GameObject parent, string name) where T : Component
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform);
+			return child.AddComponent<T>();
 		}
 
 		/// <summary>Starts the game as its boot scene does and runs frames until the initial scene is loaded.</summary>

@@ -9,11 +9,6 @@ namespace Game.Tests
 {
 	public class MainMenuTests : OfflineGameTest
 	{
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
-
 		static bool SaveRequested()
 		{
 			return (bool)typeof(GameManager).GetField("saveGameCalled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);

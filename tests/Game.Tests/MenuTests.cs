@@ -8,18 +8,6 @@ namespace Game.Tests
 {
 	public class MenuTests : OfflineGameTest
 	{
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			var child = new GameObject(name);
-			child.transform.SetParent(parent.transform);
-			return child.AddComponent<T>();
-		}
-
 		[Fact]
 		public void PendingNoticesAreShownOnceInOrderThenClearedAndSaved()
 		{

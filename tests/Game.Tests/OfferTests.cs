@@ -26,8 +26,8 @@ namespace Game.Tests
 			timer.SetActive(false);
 			TimedIAP timed = timer.AddComponent<TimedIAP>();
 			Text label = new GameObject("Label").AddComponent<Text>();
-			ShopTests.Wire(timed, "SKUtoCheck", SKUEnum.sku_starter_pack3);
-			ShopTests.Wire(timed, "TextsToShowTimer", new List<Text> { label });
+			Wire(timed, "SKUtoCheck", SKUEnum.sku_starter_pack3);
+			Wire(timed, "TextsToShowTimer", new List<Text> { label });
 			timer.SetActive(true);
 			Frames(2);
 
@@ -54,15 +54,15 @@ namespace Game.Tests
 			prefab.SetActive(false);
 			UnityEngine.Object.DontDestroyOnLoad(prefab); // a prefab is an asset: scene loads leave it
 			StarterPackSpecialOfferDialog dialogPrefab = prefab.AddComponent<StarterPackSpecialOfferDialog>();
-			ShopTests.Wire(dialogPrefab, "_button", new GameObject("Buy").AddComponent<Button>());
-			ShopTests.Wire(dialogPrefab, "_closeButton", new GameObject("Close").AddComponent<Button>());
-			ShopTests.Wire(dialogPrefab, "SetActiveFalse", new List<GameObject>());
+			Wire(dialogPrefab, "_button", new GameObject("Buy").AddComponent<Button>());
+			Wire(dialogPrefab, "_closeButton", new GameObject("Close").AddComponent<Button>());
+			Wire(dialogPrefab, "SetActiveFalse", new List<GameObject>());
 			foreach (string button in new[] { "_button", "_closeButton" })
 				DialogButton(dialogPrefab, button).transform.SetParent(prefab.transform);
 			var dialogs = new GameObject("DialogManager");
 			dialogs.SetActive(false);
 			DialogManager manager = dialogs.AddComponent<DialogManager>();
-			ShopTests.Wire(manager, "_dialogs", new Dialog[] { dialogPrefab });
+			Wire(manager, "_dialogs", new Dialog[] { dialogPrefab });
 			dialogs.SetActive(true);
 			ShopTests.BootWithStore(ShopTests.Product(SKUEnum.sku_starter_pack3, true, coins: 1000, minutesTheOfferLasts: 60));
 			GameManager.Instance.PlayerData.gamePhase = 31;

@@ -11,11 +11,6 @@ namespace Game.Tests
 {
 	public class ProgressionTests : OfflineGameTest
 	{
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
 		static SportsMissionSetting Setting(SportsMissionSettingType type, string parameter)
 		{
 			var setting = new SportsMissionSetting();

@@ -47,11 +47,6 @@ namespace Game.Tests
 			Assert.True(job.Update()); // on the main thread, as CheckStoreForUpdates' WaitFor does
 		}
 
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
 		[Fact]
 		public void ANewerValidStoreVersionOpensTheUpdateDialog()
 		{

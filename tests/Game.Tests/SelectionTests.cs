@@ -38,11 +38,6 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
-
 		static GameObject Child(string name, Transform parent)
 		{
 			var go = new GameObject(name);

@@ -14,18 +14,6 @@ namespace Game.Tests
 {
 	public class SettingsTests : OfflineGameTest
 	{
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
-
-		static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			var child = new GameObject(name);
-			child.transform.SetParent(parent.transform);
-			return child.AddComponent<T>();
-		}
-
 		static GameObject Blank(GameObject parent, string name)
 		{
 			var child = new GameObject(name);

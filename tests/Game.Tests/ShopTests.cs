@@ -10,13 +10,6 @@ namespace Game.Tests
 {
 	public class ShopTests : OfflineGameTest
 	{
-		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic;
-
-		internal static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, Fields).SetValue(target, value);
-		}
-
 		internal static IAPInfo Product(SKUEnum sku, bool nonConsumable, int coins = 0, CarID[] cars = null, int minutesTheOfferLasts = 0)
 		{
 			IAPContent content = ScriptableObject.CreateInstance<IAPContent>();

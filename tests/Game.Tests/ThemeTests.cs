@@ -8,11 +8,6 @@ namespace Game.Tests
 {
 	public class ThemeTests : OfflineGameTest
 	{
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
 		[Fact]
 		public void TheHalloweenButtonIsThemedInsideTheEventDatesOnly()
 		{

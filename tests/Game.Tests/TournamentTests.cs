@@ -10,18 +10,6 @@ namespace Game.Tests
 {
 	public class TournamentTests : OfflineGameTest
 	{
-		static void Wire(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform);
-			return go.AddComponent<T>();
-		}
-
 		static GameObject Template<T>(string name) where T : Component
 		{
 			var go = new GameObject(name);
