@@ -106,7 +106,13 @@ namespace UnityEngine.Purchasing
 			/// DuplicateTransaction; otherwise the product gets a new receipt and goes to ProcessPurchase, and the
 			/// purchase is finished when that answers Complete.
 			/// </summary>
+			// The store's answer comes back on a later frame, as the device's store dialog answers after the call.
 			public void InitiatePurchase(Product product)
+			{
+				StandInHost.NextFrame(() => Answer(product));
+			}
+
+			void Answer(Product product)
 			{
 				string id = product.definition.id;
 				if (!Paid)
