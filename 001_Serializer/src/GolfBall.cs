@@ -1,56 +1,8 @@
 /*
- * Remembers which player last touched the golf ball and tints its trail in that player's colour
- * (blue for player 1, red for player 2), so a holed ball scores for whoever hit it last.
- * BallLauncher resets the trail to white when it launches the ball.
+ * The golf ball: it remembers which player last touched it and tints its trail in that player's
+ * colour, so a holed ball scores for whoever hit it last. BallLauncher resets the trail to white
+ * when it launches the ball.
  */
-using UnityEngine;
-
-public class GolfBall : MonoBehaviour
+public class GolfBall : TouchedBall
 {
-	[SerializeField] private TrailRenderer _trail;
-	[SerializeField] private Color _player1Color = new Color(0.2f, 1f, 1f);
-	[SerializeField] private Color _player2Color = new Color(1f, 0.42745098f, 0.3882353f);
-
-	/// <summary>
-	/// 0 until a car touches the ball, then that car's player number.
-	/// </summary>
-	public int lastTouchedPlayer;
-
-	private void OnCollisionEnter2D(Collision2D collision)
-	{
-		CarBehavior car = collision.gameObject.GetComponentInParent<CarBehavior>();
-		if (car == null)
-		{
-			return;
-		}
-
-		lastTouchedPlayer = car.GetPlayer();
-		Color color = lastTouchedPlayer == 1 ? _player1Color : _player2Color;
-		SetTrailColor(color, color);
-	}
-
-	/// <summary>
-	/// The trail fades from c1 at its head to c2 at its end, both at full opacity.
-	/// </summary>
-	public void SetTrailColor(Color c1, Color c2)
-	{
-		if (_trail == null)
-		{
-			return;
-		}
-
-		Gradient gradient = new Gradient();
-		GradientColorKey[] colorKeys = new GradientColorKey[2];
-		colorKeys[0].color = c1;
-		colorKeys[0].time = 0f;
-		colorKeys[1].color = c2;
-		colorKeys[1].time = 1f;
-		GradientAlphaKey[] alphaKeys = new GradientAlphaKey[2];
-		alphaKeys[0].alpha = 1f;
-		alphaKeys[0].time = 0f;
-		alphaKeys[1].alpha = 1f;
-		alphaKeys[1].time = 1f;
-		gradient.SetKeys(colorKeys, alphaKeys);
-		_trail.colorGradient = gradient;
-	}
 }

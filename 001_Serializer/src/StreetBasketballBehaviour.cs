@@ -1,36 +1,19 @@
 /*
- * Remembers which player last touched the street basketball and shows it: the trail, the ball's
- * background sprite and its glow take that player's colour (blue for player 1, red for player 2),
- * so a basket scores for whoever touched the ball last. BallLauncher resets all three to white and
- * lastTouchedPlayer to 0 when it launches the ball.
+ * The street basketball: it remembers which player last touched it and shows it: the trail, the
+ * ball's background sprite and its glow take that player's colour, so a basket scores for whoever
+ * touched the ball last. BallLauncher resets all three to white and lastTouchedPlayer to 0 when it
+ * launches the ball.
  */
 using UnityEngine;
 
-public class StreetBasketballBehaviour : MonoBehaviour
+public class StreetBasketballBehaviour : TouchedBall
 {
-	[SerializeField] private TrailRenderer _trail;
-	[SerializeField] private Color _player1Color = new Color(0.2f, 1f, 1f);
-	[SerializeField] private Color _player2Color = new Color(1f, 0.42745098f, 0.3882353f);
-
 	public SpriteRenderer ballBg;
 	public SpriteRenderer glow;
 
-	/// <summary>
-	/// 0 while nobody has touched the ball since its launch, then that car's player number.
-	/// </summary>
-	public int lastTouchedPlayer;
-
-	private void OnCollisionEnter2D(Collision2D collision)
+	protected override void ShowPlayerColor(Color color)
 	{
-		CarBehavior car = collision.gameObject.GetComponentInParent<CarBehavior>();
-		if (car == null)
-		{
-			return;
-		}
-
-		lastTouchedPlayer = car.GetPlayer();
-		Color color = lastTouchedPlayer == 1 ? _player1Color : _player2Color;
-		SetTrailColor(color, color);
+		base.ShowPlayerColor(color);
 		if (ballBg != null)
 		{
 			ballBg.color = color;
@@ -39,30 +22,5 @@ public class StreetBasketballBehaviour : MonoBehaviour
 		{
 			glow.color = color;
 		}
-	}
-
-	/// <summary>
-	/// The trail fades from c1 at its head to c2 at its end, both at full opacity.
-	/// </summary>
-	public void SetTrailColor(Color c1, Color c2)
-	{
-		if (_trail == null)
-		{
-			return;
-		}
-
-		Gradient gradient = new Gradient();
-		GradientColorKey[] colorKeys = new GradientColorKey[2];
-		colorKeys[0].color = c1;
-		colorKeys[0].time = 0f;
-		colorKeys[1].color = c2;
-		colorKeys[1].time = 1f;
-		GradientAlphaKey[] alphaKeys = new GradientAlphaKey[2];
-		alphaKeys[0].alpha = 1f;
-		alphaKeys[0].time = 0f;
-		alphaKeys[1].alpha = 1f;
-		alphaKeys[1].time = 1f;
-		gradient.SetKeys(colorKeys, alphaKeys);
-		_trail.colorGradient = gradient;
 	}
 }
