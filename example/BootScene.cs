@@ -45,6 +45,26 @@ public static class BootScene
 		Wire(data, "_offerData", offers);
 		Wire(data, "_offerDataDebug", offers);
 		database.SetActive(true);
+		// The game manager's object, with the daily-challenge leaderboards, the matchmaking and the multiplayer lobby
+		// beside it; the lobby's player prefabs are assets, kept under an inactive holder of their own.
+		var gameManager = new GameObject("GameManager");
+		gameManager.SetActive(false);
+		gameManager.AddComponent<GameManager>();
+		gameManager.AddComponent<SportsLeaderboardManager>();
+		gameManager.AddComponent<NetworkConnector>();
+		var prefabs = new GameObject("LobbyPrefabs");
+		prefabs.SetActive(false);
+		Object.DontDestroyOnLoad(prefabs);
+		MyNetworkManager lobby = gameManager.AddComponent<MyNetworkManager>();
+		var lobbyPlayer = new GameObject("LobbyPlayer");
+		lobbyPlayer.transform.SetParent(prefabs.transform);
+		lobby.lobbyPlayerPrefab = lobbyPlayer.AddComponent<LobbyPlayer>();
+		lobby.gamePlayerPrefab = new GameObject("GamePlayer");
+		lobby.gamePlayerPrefab.transform.SetParent(prefabs.transform);
+		lobby.gamePlayerPrefab.AddComponent<Multiplayer>();
+		lobby.playScene = "Game";
+		lobby.minPlayers = 2;
+		gameManager.SetActive(true);
 		boot.SetActive(true);
 		return loader;
 	}

@@ -1,7 +1,7 @@
 /*
  * Guards start, stop and playback calls to a NextGenRecorder IVideoRecorder, and only logs when no
  * recorder is set. isRecording turns repeated starts or repeated stops into no-ops, and it changes
- * only when a recorder handled the call. Init clears the recorder reference.
+ * only when a recorder handled the call. Init sets up the game's recorder.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,9 @@ public class RecordingManager : SingletonBase<RecordingManager> {
     private IVideoRecorder ActiveVideoRecorder;
 
     public IEnumerator Init() {
-        ActiveVideoRecorder = null;
+        DorvarixRecorder recorder = new DorvarixRecorder();
+        recorder.Initialize(new RecorderConfig());
+        ActiveVideoRecorder = recorder;
 
         yield return null;
     }

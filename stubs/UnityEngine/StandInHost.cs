@@ -28,6 +28,18 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 		static readonly List<Action> nextFrame = new List<Action>();
 
+		/// <summary>
+		/// The player loads every assembly it ships when it starts, the plug-ins' native bridges among them: here they
+		/// are the assemblies beside the program.
+		/// </summary>
+		static StandInHost()
+		{
+			var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+			foreach (string file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+				if (!loaded.Contains(System.IO.Path.GetFileNameWithoutExtension(file)))
+					try { Assembly.LoadFrom(file); } catch (BadImageFormatException) { } catch (System.IO.FileLoadException) { }
+		}
+
 		class InvokeEntry
 		{
 			public MonoBehaviour owner;

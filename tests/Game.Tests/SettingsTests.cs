@@ -179,7 +179,8 @@ namespace Game.Tests
 			WireDataRequestDialogs();
 			// The scene's network identity under the game manager, whose link gives the player's address.
 			NetworkIdentity identity = Child<NetworkIdentity>(GameManager.Instance.gameObject, "NetworkIdentity");
-			typeof(NetworkIdentity).GetProperty("connectionToClient").SetValue(identity, new NetworkConnection());
+			typeof(NetworkIdentity).GetProperty("connectionToClient").SetValue(identity,
+				Activator.CreateInstance(typeof(NetworkConnection), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { 0, "localClient" }, null));
 			SettingsMenu menu = SettingsScreen();
 
 			using (var listener = new HttpListener())

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Networking.NetworkConnection (UNET, Unity engine), not the real thing: the link between
-// the in-process server and one client. No sockets.
+// the in-process server and one client. Id 0 with address "localClient" is the host's own client; a client that
+// joins the host in this same process gets the next id (1, 2, ...) and the loopback address. No sockets.
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking
@@ -13,6 +14,12 @@ namespace UnityEngine.Networking
 		internal bool isReady;
 		/// <summary>The player object for each player controller id of this client.</summary>
 		internal readonly Dictionary<short, NetworkIdentity> players = new Dictionary<short, NetworkIdentity>();
+
+		internal NetworkConnection(int connectionId, string address)
+		{
+			this.connectionId = connectionId;
+			this.address = address;
+		}
 
 		public int connectionId { get; }
 

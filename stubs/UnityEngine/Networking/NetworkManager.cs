@@ -1,8 +1,9 @@
-// Stand-in for UnityEngine.Networking.NetworkManager (UNET, Unity engine), not the real thing: stops a host (the
-// server of this process plus its own client) or a client in this same process (no sockets), and raises the server
-// and client callbacks in the order a match goes through them: on a scene change the client's scene-changed then
-// the server's ready; on stopping, host stop, server shutdown (clients dropped), client stop. Nothing here starts
-// a host or a client (the game never does), so no server or client runs.
+// Stand-in for UnityEngine.Networking.NetworkManager (UNET, Unity engine), not the real thing: starts and stops a
+// host (the server of this process plus its own client) or a client that joins the host running in this same
+// process (no sockets), and raises the server and client callbacks in the order a match goes through them:
+// server start, host start, client start, server connect, client connect, add player; on a scene change the
+// client's scene-changed then the server's ready; on stopping, host stop, server shutdown (clients dropped), client
+// stop. A client started with no host in this process fails to connect and gets the client-disconnect callback.
 using System.Collections;
 using UnityEngine.SceneManagement;
 
@@ -37,6 +38,47 @@ namespace UnityEngine.Networking
 				client = null;
 			}
 			if (singleton == this) singleton = null;
+		}
+
+		public NetworkClient StartHost()
+		{
+			if (NetworkServer.active || client != null)
+			{
+				Debug.LogError("StartHost: a server or this manager's client is already running");
+				return null;
+			}
+			NetworkServer.Start(this);
+			networkSceneName = "";
+			OnStartServer();
+			OnStartHost();
+			return StartOwnClient(true);
+		}
+
+		public NetworkClient StartClient()
+		{
+			if (client != null)
+			{
+				Debug.LogError("StartClient: this manager's client is already running");
+				return null;
+			}
+			return StartOwnClient(false);
+		}
+
+		NetworkClient StartOwnClient(bool local)
+		{
+			NetworkClient started = NetworkClient.Start(this, local);
+			client = started;
+			OnStartClient(started);
+			if (!NetworkServer.active)
+			{
+				Debug.LogWarning("StartClient: no host runs in this process to connect to");
+				OnClientDisconnect(new NetworkConnection(0, "localhost"));
+				return started;
+			}
+			NetworkConnection conn = NetworkServer.Accept(started);
+			NetworkServer.owner.OnServerConnect(conn);
+			if (conn.connected && started.isRunning) OnClientConnect(conn);
+			return started;
 		}
 
 		public void StopHost()
@@ -81,9 +123,29 @@ namespace UnityEngine.Networking
 				if (conn.connected && conn.client.isRunning) conn.client.manager.OnClientSceneChanged(conn);
 		}
 
+		// The engine's callbacks. NetworkLobbyManager turns them into its OnLobby... callbacks.
+
+		internal virtual void OnStartServer() { }
+
+		internal virtual void OnStartHost() { }
+
+		internal virtual void OnStartClient(NetworkClient startedClient) { }
+
 		internal virtual void OnStopHost() { }
 
 		internal virtual void OnStopClient() { }
+
+		internal virtual void OnServerConnect(NetworkConnection conn) { }
+
+		/// <summary>The client is connected: it reports ready and asks the server for its player.</summary>
+		internal virtual void OnClientConnect(NetworkConnection conn)
+		{
+			if (!conn.connected || !NetworkServer.active) return;
+			NetworkServer.owner.OnServerReady(conn);
+			if (conn.connected && NetworkServer.active) NetworkServer.owner.OnServerAddPlayer(conn, 0);
+		}
+
+		internal virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId) { }
 
 		internal virtual void OnServerReady(NetworkConnection conn) { conn.isReady = true; }
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Networking.NetworkServer (UNET, Unity engine), not the real thing: the one server of
-// this process, run by a NetworkManager. It keeps its connections and the objects it spawned for them; `active` is
-// true while it runs (nothing here starts it). No sockets.
+// this process, run by the NetworkManager that started a host. It keeps its connections and the objects it spawned
+// for them; `active` is true while it runs. No sockets: clients join it in the same process.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,6 +12,7 @@ namespace UnityEngine.Networking
 		internal static NetworkManager owner;
 		internal static readonly List<NetworkConnection> connections = new List<NetworkConnection>();
 		internal static readonly List<NetworkIdentity> spawned = new List<NetworkIdentity>();
+		static int nextConnectionId = 1;
 
 		public static bool active { get; private set; }
 
@@ -32,6 +33,15 @@ namespace UnityEngine.Networking
 			spawned.Remove(identity);
 		}
 
+		internal static void Start(NetworkManager manager)
+		{
+			owner = manager;
+			active = true;
+			connections.Clear();
+			spawned.Clear();
+			nextConnectionId = 1;
+		}
+
 		/// <summary>Ends the server: every connection drops and the objects it spawned are destroyed.</summary>
 		internal static void Shutdown(bool tellClients)
 		{
@@ -42,6 +52,19 @@ namespace UnityEngine.Networking
 			foreach (NetworkIdentity identity in spawned.ToArray())
 				if (identity != null) Object.Destroy(identity.gameObject);
 			spawned.Clear();
+		}
+
+		/// <summary>Opens a link for a client; the host's own client gets id 0, any other the next id.</summary>
+		internal static NetworkConnection Accept(NetworkClient client)
+		{
+			NetworkConnection conn = client.isLocalClient
+				? new NetworkConnection(0, "localClient")
+				: new NetworkConnection(nextConnectionId++, "127.0.0.1");
+			conn.client = client;
+			conn.connected = true;
+			client.connection = conn;
+			connections.Add(conn);
+			return conn;
 		}
 
 		/// <summary>Closes a link and tells the server's and the client's managers as asked.</summary>

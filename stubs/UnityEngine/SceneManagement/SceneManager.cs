@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine), not the real thing: scenes are not written, so a
 // loaded scene is empty. The player starts in its first scene, named "Boot" here. LoadScene records the scene, in Single mode destroys what is not DontDestroyOnLoad,
 // and raises sceneLoaded.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -67,6 +68,10 @@ namespace UnityEngine.SceneManagement
 				}
 				return done;
 			};
+			// The load goes on whether or not anyone waits for it.
+			Action poll = null;
+			poll = () => { if (!op.doneWhen()) StandInHost.NextFrame(poll); };
+			StandInHost.NextFrame(poll);
 			return op;
 		}
 
