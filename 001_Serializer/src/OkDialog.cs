@@ -1,5 +1,6 @@
 /*
- * Puts the message into the first child Text and queues a plain notice dialog.
+ * Puts the message into the first child Text and queues a plain notice dialog. The dialog comes
+ * inactive from DialogManager.GetDialog, so the Text is looked up among inactive children too.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,7 +9,7 @@ public class OkDialog : Dialog<OkDialog>
 {
 	public void Show(string message)
 	{
-		GetComponentInChildren<Text>().text = message;
+		GetComponentInChildren<Text>(true).text = message;
 		SingletonBase<DialogManager>.Instance.QueueDialog(this);
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Application (Unity engine), not the real thing: the data folder (GAME_DATA_DIR, else
 // one under the system temp folder), the platform and reachability that StandInHost chooses, and URLs opened
-// only recorded.
+// only recorded, as is a request to quit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,7 +38,10 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { OpenedURLs.Add(url); }
-		public static void Quit() { }
+		/// <summary>How many times the game asked to quit; nothing quits.</summary>
+		public static int QuitRequests { get; private set; }
+
+		public static void Quit() { QuitRequests++; }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, IPhonePlayer, Android, LinuxPlayer, tvOS = 31 }

@@ -95,6 +95,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			nextFrame.Clear();
 			Faults.Clear();
+			Input.StandInButtonsDown.Clear();
 			SceneManagement.SceneManager.ResetScenes();
 			PlayerPrefs.Reload();
 			Time.timeScale = 1f;

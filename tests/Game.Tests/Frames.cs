@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -43,6 +44,14 @@ namespace Game.Tests
 			var child = new GameObject(name);
 			child.transform.SetParent(parent.transform);
 			return child.AddComponent<T>();
+		}
+
+		/// <summary>The scene's network identity under the game manager, whose link to this device gives the player's address.</summary>
+		protected static void PlayerNetworkIdentity()
+		{
+			NetworkIdentity identity = Child<NetworkIdentity>(GameManager.Instance.gameObject, "NetworkIdentity");
+			typeof(NetworkIdentity).GetProperty("connectionToClient").SetValue(identity,
+				Activator.CreateInstance(typeof(NetworkConnection), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { 0, "localClient" }, null));
 		}
 
 		/// <summary>Starts the game as its boot scene does and runs frames until the initial scene is loaded.</summary>

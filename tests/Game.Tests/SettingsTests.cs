@@ -177,10 +177,7 @@ namespace Game.Tests
 		{
 			Boot();
 			WireDataRequestDialogs();
-			// The scene's network identity under the game manager, whose link gives the player's address.
-			NetworkIdentity identity = Child<NetworkIdentity>(GameManager.Instance.gameObject, "NetworkIdentity");
-			typeof(NetworkIdentity).GetProperty("connectionToClient").SetValue(identity,
-				Activator.CreateInstance(typeof(NetworkConnection), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { 0, "localClient" }, null));
+			PlayerNetworkIdentity();
 			SettingsMenu menu = SettingsScreen();
 
 			using (var listener = new HttpListener())
