@@ -87,6 +87,7 @@ public partial class Arena : MonoBehaviour
         }
 
         _baseScene = FindObjectOfType<BaseScene>();
+        _suddenDeaths = Array.ConvertAll(suddenDeathTypes, AddSuddenDeath);
 
         foreach (Transform element in transform)
         {

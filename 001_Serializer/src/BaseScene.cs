@@ -176,10 +176,11 @@ public partial class BaseScene : MonoBehaviour
 
     /// <summary>
     /// Lists are created in Awake so they exist before Start loads cars and before any HelmetHit
-    /// call.
+    /// call; the game manager is cached here too, since subclasses' OnEnable reads it before Start.
     /// </summary>
     protected virtual void Awake()
     {
+        _gman = SingletonBase<GameManager>.Instance;
         cars = new List<CarBehavior>(2);
         _aiHelmetsHit = new List<GameObject>();
     }

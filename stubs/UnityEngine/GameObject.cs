@@ -120,7 +120,9 @@ namespace UnityEngine
 
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
-			return new GameObject(type.ToString());
+			var primitive = new GameObject(type.ToString());
+			primitive.AddComponent<MeshRenderer>();
+			return primitive;
 		}
 
 		internal override void DestroyNow()

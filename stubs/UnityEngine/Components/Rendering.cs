@@ -1,4 +1,4 @@
-// Stand-in for Unity's renderers, materials and shaders (Renderer, SpriteRenderer, LineRenderer, TrailRenderer, Material, Shader, SortingLayer, GL, Graphics) (Unity engine), not the real thing: they keep the values set on them; nothing is drawn.
+// Stand-in for Unity's renderers, materials and shaders (Renderer, MeshRenderer, SpriteRenderer, LineRenderer, TrailRenderer, Material, Shader, SortingLayer, GL, Graphics) (Unity engine), not the real thing: they keep the values set on them; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -88,6 +88,11 @@ namespace UnityEngine
 				ownMaterial = true;
 			}
 		}
+	}
+
+	/// <summary>The renderer of a mesh object, such as the one GameObject.CreatePrimitive makes.</summary>
+	public class MeshRenderer : Renderer
+	{
 	}
 
 	public class SpriteRenderer : Renderer
