@@ -49,7 +49,8 @@ public static class BootScene
 		// beside it; the lobby's player prefabs are assets, kept under an inactive holder of their own.
 		var gameManager = new GameObject("GameManager");
 		gameManager.SetActive(false);
-		gameManager.AddComponent<GameManager>();
+		// The slow-motion easing of a goal, as a plain ease from 0 to 1.
+		Wire(gameManager.AddComponent<GameManager>(), "SlowmoEasing1", new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(1, 1, 0, 0)));
 		gameManager.AddComponent<SportsLeaderboardManager>();
 		gameManager.AddComponent<NetworkConnector>();
 		var prefabs = new GameObject("LobbyPrefabs");

@@ -1,7 +1,8 @@
 /*
  * Makes and shows the game's dialogs one at a time. GetDialog clones the dialog prefab of the asked
- * type under this manager, which survives scene loads, and leaves it inactive for the caller to
- * fill. The dialog's Show then queues it: the first queued dialog opens at once and the rest wait.
+ * type under this manager, which survives scene loads, active as the prefab is, so the caller can
+ * fill it and find its parts. The dialog's Show then queues it: the first queued dialog opens at
+ * once and the rest wait hidden.
  * CloseDialog plays the open dialog's close routine (which destroys it) and then opens the next
  * one in the queue. The back button goes to the open dialog first.
  */
@@ -30,7 +31,8 @@ public class DialogManager : SingletonBase<DialogManager>
 	}
 
 	/// <summary>
-	/// A new inactive copy of the prefab for T, or null (logged) when there is none.
+	/// A new active copy of the prefab for T, or null (logged) when there is none. Active, because a
+	/// dialog's Show looks up its parts with GetComponentInChildren, which skips inactive objects.
 	/// </summary>
 	public T GetDialog<T>() where T : Dialog
 	{
@@ -41,7 +43,7 @@ public class DialogManager : SingletonBase<DialogManager>
 				if (_dialogs[i] != null && _dialogs[i].GetType() == typeof(T))
 				{
 					T dialog = Instantiate((T)_dialogs[i], transform);
-					dialog.gameObject.SetActive(false);
+					dialog.gameObject.SetActive(true);
 					return dialog;
 				}
 			}
@@ -66,6 +68,11 @@ public class DialogManager : SingletonBase<DialogManager>
 		if (_openDialog == null && !_closing)
 		{
 			OpenNextDialog();
+		}
+		// A dialog that waits stays hidden until its show routine activates it.
+		if (dialog != _openDialog)
+		{
+			dialog.gameObject.SetActive(false);
 		}
 	}
 

@@ -1,6 +1,5 @@
 /*
- * Puts the message into the first child Text and queues a plain notice dialog. The dialog comes
- * inactive from DialogManager.GetDialog, so the Text is looked up among inactive children too.
+ * Puts the message into the first child Text and queues a plain notice dialog.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,7 +8,7 @@ public class OkDialog : Dialog<OkDialog>
 {
 	public void Show(string message)
 	{
-		GetComponentInChildren<Text>(true).text = message;
+		GetComponentInChildren<Text>().text = message;
 		SingletonBase<DialogManager>.Instance.QueueDialog(this);
 	}
 }

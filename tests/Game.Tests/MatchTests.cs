@@ -225,8 +225,6 @@ namespace Game.Tests
 		internal static GameUI BuildFootballScene()
 		{
 			AddDefaultSkin((CarID)CarId);
-			// The boot scene's game manager eases slow motion along its curve (asset data).
-			Set(GameManager.Instance, "SlowmoEasing1", new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(1, 1, 0, 0)));
 			var camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();

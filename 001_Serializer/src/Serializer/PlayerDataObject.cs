@@ -176,7 +176,7 @@ namespace Serializer
 		/// </summary>
 		[OptionalField] public List<string> shownPopupMessages;
 
-		[OptionalField] public RedRival[] redRivals;
+		[OptionalField] public RedRival[] redRivals = new RedRival[0];
 
 		[OptionalField] public bool LadderOnboardingShown;
 
