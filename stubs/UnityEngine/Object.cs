@@ -168,10 +168,11 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+		/// <summary>Active objects and enabled components of the type, the newest first, as the player finds them.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = new List<Object>();
-			foreach (GameObject go in GameObject.all.ToArray())
+			foreach (GameObject go in GameObject.all.AsEnumerable().Reverse().ToArray())
 			{
 				if (go.destroyed || !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);

@@ -345,6 +345,10 @@ namespace Game.Tests
 			Assert.DoesNotContain(firstCar, scene.cars);
 			Assert.True(ui.tutorialSplash.activeSelf);
 			Assert.Equal(2, game.PlayerData.statistics.carPlayTimes[MatchScene.CarId]);
+			// The retried match plays on, the AI steering by the new round's ball.
+			ui.OnTutorialButtonClick();
+			Frames(90);
+			Assert.Empty(StandInHost.Faults);
 
 			// Back leaves for the menu.
 			ui.panelGameOverMenu.GetComponent<GameOverPanel>().OnClickBack();

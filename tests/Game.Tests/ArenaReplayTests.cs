@@ -1,0 +1,128 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Utils;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class ArenaReplayTests : OfflineGameTest, IDisposable
+	{
+		void IDisposable.Dispose()
+		{
+			MatchScene.Forget();
+			Dispose();
+		}
+
+		static readonly Vector3 QuadPosition = new Vector3(0, 5000, 0);
+
+		/// <summary>
+		/// The background screen's prefab as it holds it: its camera draws into the two buffer textures, the quad that
+		/// shows them stands above the arena, and the replay's progress bar is a canvas of its own.
+		/// </summary>
+		static BgScreen ScreenPrefab()
+		{
+			var prefab = (GameObject)Resources.Load("Scene/BgScreen");
+			BgScreen screen = prefab.transform.Find("BgScreenCamera").GetComponent<BgScreen>();
+			screen.screenCamera = screen.GetComponent<Camera>();
+			screen.bufferRtx1 = new RenderTexture(118, 50, 0, RenderTextureFormat.ARGB32);
+			screen.bufferRtx2 = new RenderTexture(118, 50, 0, RenderTextureFormat.ARGB32);
+			screen.bgScreenQuad = MatchScene.Child(prefab, "BgScreenQuad").transform;
+			screen.bgScreenQuad.position = QuadPosition;
+			screen.closeUpCameraSize = 150f;
+			screen.farAwayCameraSize = 400f;
+			screen.replayCameraSize = 25f;
+			GameObject canvas = MatchScene.Prefab("Scene/BgScreenCanvas");
+			canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1180, 500);
+			MatchScene.Child(canvas, "ProgressBar").AddComponent<RectTransform>();
+			screen.canvasPrefab = canvas;
+			return screen;
+		}
+
+		static BgScreen LiveScreen()
+		{
+			BgScreen[] screens = Object.FindObjectsOfType<BgScreen>();
+			Assert.Single(screens);
+			return screens[0];
+		}
+
+		/// <summary>Frames the engine renders: before its camera draws, the screen gets OnPreRender.</summary>
+		static void Render(int frames)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				Frames(1);
+				foreach (BgScreen screen in Object.FindObjectsOfType<BgScreen>())
+					typeof(BgScreen).GetMethod("OnPreRender", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen, null);
+			}
+		}
+
+		/// <summary>Where the record camera stands to put the screen into the recording's cell (15 a row, 118 by 50).</summary>
+		static Vector3 RecordCameraAt(int cell, float z)
+		{
+			return new Vector3(QuadPosition.x + 128 - cell % 15 * 118 + 59, QuadPosition.y + 128 - cell / 15 * 50 + 25, z);
+		}
+
+		[Fact]
+		public void TheScreenRecordsEveryOtherFrameAndTheRoundAfterAGoalStartsAFreshScreensReplay()
+		{
+			MatchScene.AddFootballPrefabs();
+			BgScreen prefab = ScreenPrefab();
+			Boot();
+			GameManager game = GameManager.Instance;
+			game.matchSettings.gameMode = GameMode.Football;
+			game.matchSettings.level = MatchScene.LevelId;
+			game.matchSettings.p1Car = MatchScene.CarId;
+			game.matchSettings.p2Car = MatchScene.CarId;
+			game.matchSettings.p1AIOn = false;
+			game.matchSettings.p2AIOn = true;
+			PlayerPrefs.SetInt("ContinousMatchesEnabled", -1); // the settings' continuous matches off: a goal reloads the round
+			GameUI ui = MatchScene.BuildFootballScene();
+			Render(3);
+			ui.OnTutorialButtonClick();
+			Render(2);
+
+			// Playing, every other rendered frame goes into the next cell of the recording, drawn from the first buffer;
+			// the frames between draw into the second. 140 frames make 70 cells: at 60 fps a replay of 70 / 30 = 2 s.
+			BgScreen screen = LiveScreen();
+			Camera recordCamera = screen.recordCamera;
+			Assert.Same(prefab.recordTexture, recordCamera.targetTexture);
+			Assert.True(screen.CanShowRecording());
+			float before = screen.GetRecordingDuration();
+			Render(140);
+			Assert.Equal(before + 2f, screen.GetRecordingDuration());
+			Vector3 last = recordCamera.transform.position;
+			Render(1);
+			bool recorded = !recordCamera.transform.position.Equals(last);
+			if (!recorded) Render(1);
+			Assert.Same(screen.bufferRtx1, screen.screenCamera.targetTexture);
+			Vector3 next = recordCamera.transform.position;
+			Assert.Equal(last.x - 118f, next.x, 3);
+			Render(1);
+			Assert.Same(screen.bufferRtx2, screen.screenCamera.targetTexture);
+			Assert.Equal(next, recordCamera.transform.position);
+			Assert.True(screen.CanShowRecording());
+
+			// A goal: the round reloads 2 s later with a screen made afresh from its prefab (its progress bar's canvas
+			// over the arena's screen).
+			ScoreCounter counter = Object.FindObjectOfType<ScoreCounter>();
+			MatchScene.Enter(MatchScene.Goal(1), counter.ball.GetComponent<Collider2D>());
+			Assert.Equal(1, game.footballScore1);
+			Assert.True(StandInHost.StepUntil(() => screen == null, 60 * 10));
+			Frames(1);
+			BgScreen fresh = LiveScreen();
+			ArenaBackground background = Object.FindObjectOfType<ArenaBackground>();
+			Transform progress = background.screenPlaceHolder.transform.parent.Find("BgScreenCanvas(Clone)");
+			Assert.NotNull(progress);
+			Assert.True(progress.gameObject.activeSelf);
+			Assert.Equal(new Vector3(118, 50, 1), progress.localScale);
+
+			// The fresh screen records from its first cell again.
+			Render(2);
+			Assert.Equal(RecordCameraAt(0, fresh.recordCamera.transform.position.z), fresh.recordCamera.transform.position);
+			Assert.Empty(StandInHost.Faults);
+		}
+	}
+}
