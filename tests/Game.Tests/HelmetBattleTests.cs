@@ -1,0 +1,126 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Utils;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class HelmetBattleTests : OfflineGameTest, IDisposable
+	{
+		void IDisposable.Dispose()
+		{
+			MatchScene.Forget();
+			Dispose();
+		}
+
+		static GameManager Settings(GameMode mode)
+		{
+			GameManager game = GameManager.Instance;
+			game.matchSettings.gameMode = mode;
+			game.matchSettings.level = MatchScene.LevelId;
+			game.matchSettings.p1Car = MatchScene.CarId;
+			game.matchSettings.p2Car = MatchScene.CarId;
+			game.matchSettings.p1AIOn = false;
+			game.matchSettings.p2AIOn = true;
+			return game;
+		}
+
+		/// <summary>The match scene built as for football, with the scene manager object holding the sport's own scene class.</summary>
+		static T BuildScene<T>(out GameUI ui) where T : BaseScene
+		{
+			ui = MatchScene.BuildFootballScene();
+			GameObject football = GameObject.Find(Loader.SCENE_MANAGER_NAME);
+			football.name = "Unused";
+			football.SetActive(false);
+			Object.Destroy(football);
+			return new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<T>();
+		}
+
+		/// <summary>What the engine calls when the collider touches the behaviour's collider.</summary>
+		static void Collide(MonoBehaviour target, Collider2D other)
+		{
+			var collision = new Collision2D();
+			typeof(Collision2D).GetField("other", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(collision, other);
+			target.GetType().GetMethod("OnCollisionEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { collision });
+		}
+
+		static Collider2D BodyCollider(CarBehavior car)
+		{
+			return car.Body.GetComponent<Collider2D>() ?? car.Body.gameObject.AddComponent<BoxCollider2D>();
+		}
+
+		[Fact]
+		public void AHelmetHitInTheClassicBattleScoresRestartsTheRoundAndEndsTheMatchAtTheWinLimit()
+		{
+			MatchScene.AddFootballPrefabs();
+			// The car prefab's helmet carries its HelmetBehavior.
+			((GameObject)Resources.Load("Cars/Car" + MatchScene.CarId)).transform.Find("Helmet").gameObject.AddComponent<HelmetBehavior>();
+			Boot();
+			GameManager game = Settings(GameMode.Classic);
+			int difficulty = game.PlayerData.gameDifficulty = 5;
+			ClassicScene scene = BuildScene<ClassicScene>(out GameUI ui);
+			scene.helmetHitEffect = MatchScene.Child(scene.gameObject, "HelmetHitEffect").AddComponent<ParticleSystem>();
+			scene.winLimit = 2;
+			Frames(3);
+			ui.OnTutorialButtonClick();
+			Frames(2);
+			Assert.False(scene._paused);
+			Assert.Equal(2, scene.cars.Count);
+			CarBehavior player = scene.cars[0], cpu = scene.cars[1];
+			Assert.True(cpu.AIControlled);
+
+			// The battle AI, for the computer's car on the ground right of the player: it drives left toward
+			// the player's helmet; with the player's helmet close and above, it backs off to the right.
+			var ai = new AIController(cpu.gameObject, scene.cars, LevelTheme.Football);
+			cpu.Helmet.position = new Vector2(150, 20);
+			player.Helmet.position = new Vector2(-150, 20);
+			Assert.Equal(1f, ai.GetControl());
+			player.Helmet.position = new Vector2(120, 40);
+			Assert.Equal(-1f, ai.GetControl());
+			ai.Destroy();
+
+			// The helmets start immune: the player's car touching the computer's helmet scores nothing.
+			HelmetBehavior cpuHelmet = cpu.Helmet.GetComponent<HelmetBehavior>();
+			Assert.True(cpuHelmet._immuneHelmet);
+			Collide(cpuHelmet, BodyCollider(player));
+			Frames(1);
+			Assert.False(scene.roundOver);
+
+			// Without the immunity the hit scores for player 1: the AI gets harder, the hit is counted and the
+			// next round brings new cars.
+			cpuHelmet._immuneHelmet = false;
+			Collide(cpuHelmet, BodyCollider(player));
+			Assert.False(cpu.alive);
+			Frames(1);
+			Assert.Equal(difficulty + 1, game.PlayerData.gameDifficulty);
+			Assert.Equal(1, game.PlayerData.statistics.HelmetSmashed);
+			Assert.True(StandInHost.StepUntil(() => !scene.cars.Contains(cpu), 300));
+			Assert.False(scene.roundOver);
+			Frames(2);
+
+			// Player 1's helmet hit scores for the computer and eases the AI off; a second hit of the computer's
+			// helmet reaches the win limit of 2 and ends the match, won by player 1.
+			player = scene.cars[0];
+			cpu = scene.cars[1];
+			HelmetBehavior playerHelmet = player.Helmet.GetComponent<HelmetBehavior>();
+			playerHelmet._immuneHelmet = false;
+			Collide(playerHelmet, BodyCollider(cpu));
+			Frames(1);
+			Assert.Equal(difficulty, game.PlayerData.gameDifficulty);
+			Assert.True(StandInHost.StepUntil(() => !scene.cars.Contains(cpu), 300));
+			Frames(2);
+			cpuHelmet = scene.cars[1].Helmet.GetComponent<HelmetBehavior>();
+			cpuHelmet._immuneHelmet = false;
+			Collide(cpuHelmet, BodyCollider(scene.cars[0]));
+			Frames(3);
+			Assert.True(scene.roundOver);
+			Assert.Equal(3, game.PlayerData.statistics.HelmetSmashed);
+			Assert.Equal(1, game.PlayerData.statistics.GamesPlayed1PScore);
+			Assert.Equal(1, game.PlayerData.statistics.GamesWon1PScore);
+			Assert.Equal(0, game.PlayerData.statistics.FlawlessVictories);
+			Assert.Empty(StandInHost.Faults);
+		}
+	}
+}
