@@ -66,7 +66,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheScreenRecordsEveryOtherFrameAndTheRoundAfterAGoalStartsAFreshScreensReplay()
+		public void TheScreenRecordsEveryOtherFrameAndTheRoundAfterAGoalRecordsOnAFreshScreen()
 		{
 			MatchScene.AddFootballPrefabs();
 			BgScreen prefab = ScreenPrefab();

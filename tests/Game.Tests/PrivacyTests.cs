@@ -1,0 +1,207 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Firebase.Analytics;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PrivacyTests : OfflineGameTest
+	{
+		static GameObject Blank(GameObject parent, string name)
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform);
+			return child;
+		}
+
+		static T Prefab<T>(string name) where T : Component
+		{
+			var prefab = new GameObject(name);
+			prefab.SetActive(false);
+			return prefab.AddComponent<T>();
+		}
+
+		/// <summary>A text button of a prefab: the Button and its Text on one object.</summary>
+		static GameObject TextButton(Component parent, string name)
+		{
+			GameObject item = Blank(parent.gameObject, name);
+			item.AddComponent<Button>();
+			item.AddComponent<Text>();
+			return item;
+		}
+
+		/// <summary>The dialogs the privacy items open: the general settings with its "erase my data" item,
+		/// the erasure confirmation with its yes and no buttons, and the OK notice.</summary>
+		static void WireErasureDialogs()
+		{
+			GeneralSettingsDialog settings = Prefab<GeneralSettingsDialog>("GeneralSettingsDialog");
+			TextButton(settings, "EraseData").AddComponent<DataErasureLabel>();
+			ConfirmDataErasureDialog confirm = Prefab<ConfirmDataErasureDialog>("ConfirmDataErasureDialog");
+			TextButton(confirm, "Yes").AddComponent<DataErasureButton>();
+			TextButton(confirm, "No").AddComponent<CloseDialogButton>();
+			OkDialog ok = Prefab<OkDialog>("OkDialog");
+			Child<Text>(ok.gameObject, "Message");
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { settings, confirm, ok });
+		}
+
+		static T Open<T>() where T : Dialog
+		{
+			T dialog = DialogManager.Instance.GetComponentInChildren<T>();
+			Assert.True(dialog != null && dialog.gameObject.activeSelf, typeof(T).Name + " is not open");
+			return dialog;
+		}
+
+		static void Click(Component dialog, string item)
+		{
+			dialog.transform.Find(item).GetComponent<Button>().onClick.Invoke();
+			Frames(2);
+		}
+
+		static GameObject OpenSettingsAndClickEraseData(string label)
+		{
+			DialogManager.Instance.GetDialog<GeneralSettingsDialog>().Show();
+			Frames(1);
+			Transform item = Open<GeneralSettingsDialog>().transform.Find("EraseData");
+			Assert.Equal(LocalizationManager.Instance.GetString(label), item.GetComponent<Text>().text);
+			Click(item.parent, "EraseData");
+			return item.gameObject;
+		}
+
+		[Fact]
+		public void ErasingDataAsksFirstIsSavedAndCanBeTurnedBack()
+		{
+			Boot();
+			WireErasureDialogs();
+			string firebaseId = FirebaseAnalytics.GetAnalyticsInstanceIdAsync().Result;
+
+			// "No" closes the confirmation and changes nothing.
+			OpenSettingsAndClickEraseData("erase_data");
+			Click(Open<ConfirmDataErasureDialog>(), "No");
+			Assert.True(DialogManager.Instance.GetComponentInChildren<Dialog>(true) == null);
+			Assert.False(DataCollectionSettings.IsDataRemovalRequested);
+
+			// "Yes" sets the flag, resets the analytics data, logs the event and says so.
+			OpenSettingsAndClickEraseData("erase_data");
+			Click(Open<ConfirmDataErasureDialog>(), "Yes");
+			Assert.True(DataCollectionSettings.IsDataRemovalRequested);
+			Assert.NotEqual(firebaseId, FirebaseAnalytics.GetAnalyticsInstanceIdAsync().Result);
+			Assert.Equal("erasure", Analytics.CustomEvents.Single(e => e.Key.Contains("GDPR")).Value["Event"]);
+			Assert.Equal(LocalizationManager.Instance.GetString("data_erasure_done"), Open<OkDialog>().GetComponentInChildren<Text>().text);
+			Assert.True(DialogManager.Instance.GetComponentInChildren<ConfirmDataErasureDialog>(true) == null);
+
+			// The choice holds in the next run, where the same item turns analytics back on.
+			Restart();
+			WireErasureDialogs();
+			Assert.True(DataCollectionSettings.IsDataRemovalRequested);
+			OpenSettingsAndClickEraseData("turn_on_analytics");
+			Assert.False(DataCollectionSettings.IsDataRemovalRequested);
+			Assert.Equal(LocalizationManager.Instance.GetString("analytics_enabled"), Open<OkDialog>().GetComponentInChildren<Text>().text);
+			Assert.Empty(StandInHost.Faults);
+		}
+
+		static readonly FieldInfo Board = typeof(UniClipboard).GetField("_board", BindingFlags.Static | BindingFlags.NonPublic);
+
+		[Fact]
+		public void TheCopyButtonCopiesTheDeviceInfoOnceTheLabelIsFilled()
+		{
+			Boot();
+			// The board that keeps the text in Unity's copy buffer: the device's Java clipboard is not here.
+			Board.SetValue(null, Activator.CreateInstance(typeof(UniClipboard).Assembly.GetType("EditorBoard")));
+			try
+			{
+				var panel = new GameObject("SupportInfo");
+				panel.SetActive(false);
+				Text text = Child<Text>(panel, "DeviceInfo");
+				DeviceInfoLabel label = text.gameObject.AddComponent<DeviceInfoLabel>();
+				GameObject copy = TextButton(panel.transform, "Copy");
+				CopyToClipBoardButton copyButton = copy.AddComponent<CopyToClipBoardButton>();
+				Wire(copyButton, "_infoLabel", label);
+				Wire(copyButton, "_textToCopy", text);
+				panel.SetActive(true);
+				UniClipboard.SetText("before");
+
+				// Before the label has its values, a click copies nothing.
+				copy.GetComponent<Button>().onClick.Invoke();
+				Assert.Equal("before", UniClipboard.GetText());
+
+				Frames(2);
+				Assert.True(label.HasDeviceAllInfo);
+				Assert.Contains("firebase_id: " + FirebaseAnalytics.GetAnalyticsInstanceIdAsync().Result, text.text);
+				Assert.Contains("playfab_id: " + GameManager.Instance.PlayerData.playfabID, text.text);
+				copy.GetComponent<Button>().onClick.Invoke();
+				Assert.Equal(text.text, UniClipboard.GetText());
+			}
+			finally
+			{
+				Board.SetValue(null, null);
+			}
+			Assert.Empty(StandInHost.Faults);
+		}
+
+		/// <summary>The settings screen as the menu scene holds it, with its sign-out button.</summary>
+		static SettingsMenu SettingsScreen()
+		{
+			var screen = new GameObject("SettingsMenu");
+			screen.SetActive(false);
+			SettingsMenu menu = screen.AddComponent<SettingsMenu>();
+			var row = new GameObject("SettingItem");
+			row.SetActive(false);
+			Child<Image>(Child<Button>(row, "Button").gameObject, "Image");
+			Child<Text>(row, "Text");
+			menu.settingItemPrefab = row;
+			menu.scrollView = Blank(screen, "ScrollView");
+			menu.scrollView.AddComponent<ScrollRect>();
+			menu.scrollViewContent = Blank(menu.scrollView, "Content").GetComponent<RectTransform>();
+			menu.languageMenu = Blank(screen, "LanguageMenu");
+			menu.dataRequests = Blank(screen, "DataRequests");
+			menu.backButton = Blank(screen, "Back");
+			menu.flagButton = Blank(screen, "Flag");
+			menu.LogoutSocial = Blank(screen, "LogoutSocial");
+			menu.versionText = Child<Text>(screen, "Version").gameObject;
+			menu.playfabIDText = Child<Text>(screen, "PlayfabID").gameObject;
+			menu.titleText = Child<Text>(screen, "Title");
+			GameObject language = Blank(screen, "Language");
+			language.AddComponent<Text>();
+			menu.languageText = language.AddComponent<LocalizedLabel>();
+			menu.downArrow = Blank(screen, "DownArrow");
+			screen.SetActive(true);
+			return menu;
+		}
+
+		[Fact]
+		public void TheSettingsButtonOpensAndClosesItsDialogAndSignOutIsSaved()
+		{
+			Boot();
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { Prefab<GeneralSettingsDialog>("GeneralSettingsDialog") });
+			var buttonObject = new GameObject("SettingsButton");
+			buttonObject.SetActive(false);
+			Button button = buttonObject.AddComponent<Button>();
+			Wire(buttonObject.AddComponent<DialogButton>(), "_dialogType", DialogType.GeneralSettings);
+			buttonObject.SetActive(true);
+
+			button.onClick.Invoke();
+			Frames(1);
+			Open<GeneralSettingsDialog>().OnClickClose();
+			Frames(2);
+			Assert.True(DialogManager.Instance.GetComponentInChildren<Dialog>(true) == null);
+
+			// Never signed in: the screen hides the sign-out button; signing out anyway is saved.
+			SettingsMenu menu = SettingsScreen();
+			menu.LogoutSocial.SetActive(true);
+			Frames(1);
+			Assert.False(menu.LogoutSocial.activeSelf);
+			GameManager.Instance.PlayerData.askLogin = true;
+			menu.OnClickLogoutSocial();
+			Assert.False(GameManager.Instance.PlayerData.askLogin);
+			Frames(200); // the save runs within half a second of real time
+
+			Restart();
+			Assert.False(GameManager.Instance.PlayerData.askLogin);
+			Assert.Empty(StandInHost.Faults);
+		}
+	}
+}
