@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class TournamentEndTests : OfflineGameTest, IDisposable
+	{
+		void IDisposable.Dispose()
+		{
+			MatchScene.Forget();
+			Dispose();
+		}
+
+		/// <summary>A dialog prefab (an asset: scene loads leave it) with the texts and buttons named.</summary>
+		static T DialogPrefab<T>(string[] texts, params string[] buttons) where T : Dialog
+		{
+			var prefab = new GameObject(typeof(T).Name);
+			prefab.SetActive(false);
+			Object.DontDestroyOnLoad(prefab);
+			T dialog = prefab.AddComponent<T>();
+			foreach (string text in texts) Wire(dialog, text, Child<Text>(prefab, text));
+			foreach (string button in buttons) Child<Button>(prefab, button);
+			return dialog;
+		}
+
+		/// <summary>The dialogs the tournament screens open: points gained and won (each closed with OK), forfeit (yes and no).</summary>
+		static void WireDialogs()
+		{
+			TournamentPointsGainedDialog points = DialogPrefab<TournamentPointsGainedDialog>(new[] { "_title" }, "OK");
+			var container = new GameObject("ItemContainer");
+			container.transform.SetParent(points.transform);
+			Wire(points, "ItemContainer", container);
+			var row = new GameObject("PrizePointItem");
+			row.transform.SetParent(points.transform);
+			row.AddComponent<RectTransform>();
+			row.AddComponent<HorizontalLayoutGroup>();
+			PrizePointItem item = row.AddComponent<PrizePointItem>();
+			Wire(item, "_label", Child<Text>(row, "Label"));
+			Wire(item, "_points", Child<Text>(row, "Points"));
+			Wire(points, "_itemTemplate", item);
+			TournamentWonDialog won = DialogPrefab<TournamentWonDialog>(new[] { "_title", "_desc" }, "OK");
+			foreach (Dialog dialog in new Dialog[] { points, won })
+				dialog.transform.Find("OK").gameObject.AddComponent<CloseDialogButton>();
+			TournamentForfeitDialog forfeit = DialogPrefab<TournamentForfeitDialog>(new string[0], "Yes", "No");
+			Wire(forfeit.transform.Find("Yes").gameObject.AddComponent<BooleanDialogButton>(), "_buttonValue", true);
+			Wire(forfeit.transform.Find("No").gameObject.AddComponent<BooleanDialogButton>(), "_buttonValue", false);
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { points, won, forfeit });
+		}
+
+		static T Open<T>() where T : Dialog
+		{
+			return DialogManager.Instance.GetComponentsInChildren<T>().FirstOrDefault();
+		}
+
+		static void Press(Dialog dialog, string button)
+		{
+			dialog.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		}
+
+		static string[] Rows(TournamentPointsGainedDialog dialog)
+		{
+			return dialog.GetComponentsInChildren<PrizePointItem>().Where(r => r.name != "PrizePointItem")
+				.Select(r => r.transform.Find("Label").GetComponent<Text>().text + " " + r.transform.Find("Points").GetComponent<Text>().text).ToArray();
+		}
+
+		/// <summary>The tournament menu as its scene holds it: the league manager with its streak bar and two skin previews.</summary>
+		static (LeagueManager, GameObject) BuildTournamentMenu()
+		{
+			var menu = new GameObject("TournamentMenu");
+			menu.SetActive(false);
+			menu.AddComponent<RectTransform>();
+			WinStreakUIManager streak = Child<WinStreakUIManager>(menu, "WinStreak");
+			streak.gameObject.AddComponent<RectTransform>();
+			var slots = new GameObject("StreakContainer");
+			slots.transform.SetParent(streak.transform);
+			Wire(streak, "StreakContainer", slots);
+			foreach (string slot in new[] { "StreakTemplate", "StreakEmptyTemplate", "StreakFinalTemplate", "StreakFinalEmptyTemplate" })
+				Wire(streak, slot, new GameObject(slot));
+			LeagueManager league = menu.AddComponent<LeagueManager>();
+			Wire(league, "streakUiManager", streak);
+			foreach (string window in new[] { "p1PreviewWindow", "p2PreviewWindow" })
+			{
+				SkinPreview preview = Child<SkinPreview>(menu, window);
+				var camera = new GameObject("SkinPartSlotCamera");
+				camera.AddComponent<Camera>();
+				camera.AddComponent<SkinpartSlotCamera>();
+				Wire(preview, "_skinPartSlotCameraPrefab", camera);
+				Wire(preview, "_previewImage", Child<RawImage>(preview.gameObject, "Image"));
+				Wire(league, window, preview);
+			}
+			var data = ScriptableObject.CreateInstance<TournamentData>();
+			Wire(DDDatabase.Instance, "_tournamentData", data);
+			Wire(DDDatabase.Instance, "_tournamentDataDebug", data);
+			var ai = ScriptableObject.CreateInstance<TournamentLeaderboardAIOpponents>();
+			ai.Opponents = new List<TournamentLeaderboardAIOpponents.LeaderboardAIOpponent>
+			{
+				new TournamentLeaderboardAIOpponents.LeaderboardAIOpponent("Rival", new AnimationCurve(new Keyframe(0, 0.5f, 0, 0))),
+			};
+			Wire(DDDatabase.Instance, "_aiLeaderboardData", ai);
+			Wire(DDDatabase.Instance, "_aiLeaderboardDataDebug", ai);
+			MatchScene.AddDefaultSkin(CarID.formula);
+			// The formula car's thumbnail prefab (art): a blank object.
+			var thumbnail = new GameObject("Car5");
+			thumbnail.SetActive(false);
+			thumbnail.AddComponent<CarSkinAnchors>();
+			Resources.Add("CarThumbnailsGenerated/Car5", thumbnail);
+			return (league, slots);
+		}
+
+		static string[] Slots(GameObject container)
+		{
+			return Enumerable.Range(0, container.transform.childCount).Select(i => container.transform.GetChild(i))
+				.Select(t => t.name.Replace("(Clone)", "") + " " + t.localPosition.x).ToArray();
+		}
+
+		[Fact]
+		public void WinningTheLeaguesFinalRoundAwardsTheTrophyShowsBothDialogsAndRefillsTheStreakFromRoundOne()
+		{
+			Boot();
+			WireDialogs();
+			GameManager game = GameManager.Instance;
+			// The player won round 5 of 5: the match end recorded the win.
+			game.PlayerData.tournamentRound = 5;
+			game.PlayerData.pendingTournamentMatchResult = (int)TournamentMatchResult.P1Won;
+			int prizePoints = TournamentPrizeManager.Instance.GetPrizePoints();
+			int trophies = TournamentRankManager.Instance.GetLifetimeTrophies();
+
+			(LeagueManager league, GameObject streak) = BuildTournamentMenu();
+			league.gameObject.SetActive(true);
+			Frames(2);
+			Assert.Empty(StandInHost.Faults);
+
+			// The final win: a trophy, 200 rank points, 1000 prize points, and the league starts again.
+			Assert.Equal(trophies + 1, TournamentRankManager.Instance.GetLifetimeTrophies());
+			Assert.Equal(200, TournamentRankManager.Instance.GetSeasonRankPoints());
+			Assert.Equal(prizePoints + 1000, TournamentPrizeManager.Instance.GetPrizePoints());
+			Assert.Equal(1, game.PlayerData.tournamentRound);
+			Assert.Equal((int)TournamentMatchResult.None, game.PlayerData.pendingTournamentMatchResult);
+			// The streak still shows the five rounds played.
+			Assert.Equal(new[] { "StreakTemplate 0", "StreakTemplate 20", "StreakTemplate 40", "StreakTemplate 60", "StreakFinalTemplate 80" }, Slots(streak));
+
+			// The won dialog opens first; the points dialog waits behind it.
+			TournamentWonDialog won = Open<TournamentWonDialog>();
+			Assert.True(won.gameObject.activeSelf);
+			Assert.Equal(LocalizationManager.Instance.GetString("tournament_won_1"), won.transform.Find("_title").GetComponent<Text>().text);
+			TournamentPointsGainedDialog points = DialogManager.Instance.GetComponentsInChildren<TournamentPointsGainedDialog>(true).Single();
+			Assert.False(points.gameObject.activeSelf);
+			Press(won, "OK");
+			Frames(2);
+			Assert.Null(Open<TournamentWonDialog>());
+			Assert.True(points.gameObject.activeSelf);
+			// Base 10, round 50, victory 450 and the cleared bonus 490: 1000 in all, with the 200 rank points.
+			Assert.Equal(new[] { "10", "50", "450", "490", "1000", "200" }, Rows(points).Select(r => r.Split(' ').Last().TrimStart('+')));
+
+			// Closing it animates the streak back to round one: the first place won, the other four empty
+			// (the refill leaves the old empty slots under the new ones at the same places).
+			Press(points, "OK");
+			Frames(120);
+			Assert.Null(Open<TournamentPointsGainedDialog>());
+			Assert.Equal(new[] { "StreakTemplate 0", "StreakEmptyTemplate 20", "StreakEmptyTemplate 40", "StreakEmptyTemplate 60", "StreakFinalEmptyTemplate 80" }, Slots(streak).Distinct().OrderBy(s => int.Parse(s.Split(' ')[1])));
+			Assert.Empty(StandInHost.Faults);
+
+			// Saved: the next run finds the trophy and the league back at round one.
+			Frames(60);
+			Restart();
+			Assert.Equal(trophies + 1, TournamentRankManager.Instance.GetLifetimeTrophies());
+			Assert.Equal(1, GameManager.Instance.PlayerData.tournamentRound);
+			Assert.Equal((int)TournamentMatchResult.None, GameManager.Instance.PlayerData.pendingTournamentMatchResult);
+		}
+
+		/// <summary>The bracket screen as its scene holds it: the controller with its art and camera, and the play button.</summary>
+		static (TournamentController, Button) BuildBracketScreen()
+		{
+			var screen = new GameObject("Tournament");
+			screen.SetActive(false);
+			TournamentController controller = screen.AddComponent<TournamentController>();
+			Wire(controller, "_playerIcons", new[] { Resources.Load<Sprite>("Tournament/PlayerIcon") });
+			object entry = new PlayerIconEntry();
+			typeof(PlayerIconEntry).GetField("_skinID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(entry, "Blue");
+			Wire(controller, "_playerIconEntries", new[] { (PlayerIconEntry)entry });
+			Wire(controller, "_tournamentPlayerColorsSets", new[] { new TournamentPlayerColors(new Material((Shader)null), new Material((Shader)null)), new TournamentPlayerColors(new Material((Shader)null), new Material((Shader)null)) });
+			var cameraObject = new GameObject("TournamentCamera");
+			cameraObject.transform.SetParent(screen.transform);
+			Camera camera = cameraObject.AddComponent<Camera>();
+			TournamentCamera tournamentCamera = cameraObject.AddComponent<TournamentCamera>();
+			Wire(tournamentCamera, "_camera", camera);
+			Wire(controller, "_tournamentCamera", tournamentCamera);
+			Wire(controller, "_bracketCamera", camera);
+			Button play = Child<Button>(screen, "Play");
+			Wire(play.gameObject.AddComponent<LaunchTournamentMatchButton>(), "_tournamentController", controller);
+			screen.SetActive(true);
+			Frames(1);
+			return (controller, play);
+		}
+
+		/// <summary>
+		/// What a tournament match loads: the Secret Soccer car (its prefab with body, helmet and two tyres, and
+		/// its art prefab) and the super soccer ball, beside the football prefabs' balls.
+		/// </summary>
+		static void AddTournamentPrefabs()
+		{
+			GameObject car = MatchScene.Prefab("SecretSoccerCars/Car5");
+			foreach (string part in new[] { "Body", "Helmet" })
+			{
+				GameObject child = MatchScene.Child(car, part);
+				child.tag = part;
+				child.AddComponent<Rigidbody2D>();
+			}
+			foreach (string tyre in new[] { "TyreBack", "TyreFront" })
+			{
+				GameObject child = MatchScene.Child(car, tyre);
+				child.tag = "Tyre";
+				child.AddComponent<Rigidbody2D>();
+				child.AddComponent<CircleCollider2D>().radius = 10f;
+				child.AddComponent<SecretSoccerTyreBehaviour>().addWheelJointAutomatically = false;
+			}
+			SecretSoccerCarBehaviour behaviour = car.AddComponent<SecretSoccerCarBehaviour>();
+			behaviour.id = 5;
+			behaviour.nameKey = "car5";
+			behaviour.localizationKey = "car5";
+			behaviour.autoAddJoints = false;
+			GameObject carArt = MatchScene.Prefab("SecretSoccerCarsActual/Car5");
+			MatchScene.Blank(carArt.AddComponent<CarEffectObjects>());
+			carArt.AddComponent<CarSkinAnchors>();
+
+			GameObject ball = MatchScene.Prefab("Balls/SuperSoccer");
+			ball.tag = "Football";
+			ball.AddComponent<Rigidbody2D>();
+			ball.AddComponent<CircleCollider2D>();
+			ball.AddComponent<SpriteRenderer>();
+			ball.AddComponent<BallExplosion>();
+			Football football = ball.AddComponent<Football>();
+			football._BallType = Football.BallType.SuperSoccer;
+			MatchSettingsManager.Instance.Balls = MatchSettingsManager.Instance.Balls.Append(football).ToArray();
+		}
+
+		[Fact]
+		public void ForfeitingALaunchedBracketMatchGoesBackToTheTournamentAndTheNextVisitFindsTheBracketAsItWas()
+		{
+			MatchScene.AddFootballPrefabs();
+			AddTournamentPrefabs();
+			Boot();
+			WireDialogs();
+			GameManager game = GameManager.Instance;
+			game.PlayerData.gamePhase = 8; // past the first-time flow
+			(TournamentController controller, Button play) = BuildBracketScreen();
+			controller.ShowTournament();
+			// The bracket's drawn line-up: each player's name.
+			string[] players = game.PlayerData.tournamentPlayerData.Select(p => p.TournamentPlayerName).ToArray();
+			int prizePoints = TournamentPrizeManager.Instance.GetPrizePoints();
+
+			play.onClick.Invoke();
+			Assert.True(StandInHost.StepUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game", 600));
+			// The drawn field is art this test does not hold: the match plays on the test's arena. LoadCar takes the
+			// Secret Soccer Car5 whatever the car id, which only names the skins (MatchScene's default one).
+			game.matchSettings.level = MatchScene.LevelId;
+			game.matchSettings.p1Car = MatchScene.CarId;
+			game.matchSettings.p2Car = MatchScene.CarId;
+			GameUI ui = MatchScene.BuildFootballScene();
+			Frames(3);
+			ui.OnTutorialButtonClick();
+			Frames(2);
+
+			// Back from the pause menu asks first; no plays on.
+			ui.OnClickPause();
+			ui.OnClickBack();
+			Frames(2);
+			Press(Open<TournamentForfeitDialog>(), "No");
+			Frames(5);
+			Assert.Null(Open<TournamentForfeitDialog>());
+			Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+			// Yes forfeits: back to the tournament menu. The launch recorded no result ahead (only the round's
+			// start through the controller does) and the forfeit records none: the match counts for nothing.
+			ui.OnClickBack();
+			Frames(2);
+			Press(Open<TournamentForfeitDialog>(), "Yes");
+			Assert.True(StandInHost.StepUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Menu", 600));
+			Assert.Equal(Utils.Menus.SuperSoccer1PTournament, game.initialMenuOrder.Last());
+			Assert.Null(Open<TournamentForfeitDialog>());
+			Assert.Equal((int)TournamentMatchResult.None, game.PlayerData.pendingTournamentMatchResult);
+			Assert.Empty(StandInHost.Faults);
+
+			// The next run's visit to the bracket finds the saved bracket as it was, still in round one, and awards nothing.
+			Frames(60);
+			Restart();
+			WireDialogs();
+			game = GameManager.Instance;
+			Assert.Equal(1, game.PlayerData.superSoccerStreak);
+			(TournamentController next, _) = BuildBracketScreen();
+			next.ShowTournament();
+			Assert.Equal(players, game.PlayerData.tournamentPlayerData.Select(p => p.TournamentPlayerName));
+			Assert.All(game.PlayerData.tournamentMatchData, m => Assert.Equal(-1, m.Winner));
+			Assert.Equal(1, game.PlayerData.tournamentRound);
+			Assert.Equal(prizePoints, TournamentPrizeManager.Instance.GetPrizePoints());
+			Assert.Equal(0, TournamentRankManager.Instance.GetSeasonRankPoints());
+			Assert.Null(Open<TournamentPointsGainedDialog>());
+			Assert.Empty(StandInHost.Faults);
+		}
+	}
+}
