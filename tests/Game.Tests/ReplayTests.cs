@@ -17,6 +17,7 @@ namespace Game.Tests
 		public new void Dispose()
 		{
 			NewPlayerRun();
+			MatchScene.Forget();
 			base.Dispose();
 		}
 
@@ -29,13 +30,33 @@ namespace Game.Tests
 			typeof(RecordingPlayer).GetField("ReplayUIShareClicked", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
-		/// <summary>The match scene's camera, with the listener the plug-in records the sound from.</summary>
-		static void MatchCamera()
+		/// <summary>A football match against the AI on the given phone, started from the help splash.</summary>
+		static GameUI StartMatch(RuntimePlatform platform)
 		{
-			var camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
-			camera.AddComponent<AudioListener>();
+			StandInHost.Platform = platform;
+			MatchScene.AddFootballPrefabs();
+			Boot();
+			GameManager game = GameManager.Instance;
+			game.matchSettings.gameMode = Utils.GameMode.Football;
+			game.matchSettings.level = MatchScene.LevelId;
+			game.matchSettings.p1Car = MatchScene.CarId;
+			game.matchSettings.p2Car = MatchScene.CarId;
+			game.matchSettings.p2AIOn = true;
+			GameUI ui = MatchScene.BuildFootballScene();
+			Camera.main.gameObject.AddComponent<AudioListener>(); // the plug-in records the sound the camera hears
+			Frames(3);
+			ui.OnTutorialButtonClick();
+			Frames(90);
+			return ui;
+		}
+
+		/// <summary>A goal for player 1; the goal menu opens a moment later.</summary>
+		static GameObject ScoreAndWatchReplayButton(GameUI ui)
+		{
+			ScoreCounter counter = UnityEngine.Object.FindObjectOfType<ScoreCounter>();
+			MatchScene.Enter(MatchScene.Goal(1), counter.ball.GetComponent<Collider2D>());
+			Assert.True(StandInHost.StepUntil(() => ui.GoalMenu.activeSelf, 600));
+			return ui.GoalMenu.transform.Find("Buttons/WatchReplay").gameObject;
 		}
 
 		/// <summary>What ReplayScene holds: the replay canvas with its video player and buttons.</summary>
@@ -56,23 +77,16 @@ namespace Game.Tests
 		[Fact]
 		public void ARecordedMatchIsExportedPlayedInTheReplaySceneAndShared()
 		{
-			StandInHost.Platform = RuntimePlatform.IPhonePlayer;
-			Boot();
-			MatchCamera();
-			RecordingManager recording = RecordingManager.Instance;
-			Assert.True(recording.IsSupported());
-
-			// The match starts and ends as BaseScene and FootballScene call the manager.
-			recording.StartRecordingVideo();
+			// The match's start records; its goal stops the recording and offers the replay.
+			GameUI ui = StartMatch(RuntimePlatform.IPhonePlayer);
 			Assert.True(NextGenRecorder.IsRecording);
-			Frames(90);
-			recording.LateStopRecording(0.3f);
-			Frames(30);
+			GameObject watchReplay = ScoreAndWatchReplayButton(ui);
 			Assert.False(NextGenRecorder.IsRecording);
+			Assert.True(watchReplay.activeSelf);
 
 			RecordingPlayer player = null;
 			SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "ReplayScene") player = ReplayCanvas(); };
-			recording.ShowRecordedVideo();
+			ui.SceneScript.PlayReplay(); // the watch-replay button
 			Frames(3);
 
 			Assert.NotNull(player);
@@ -93,17 +107,10 @@ namespace Game.Tests
 		[Fact]
 		public void OnAPlatformThePlugInDoesNotSupportNothingIsRecordedOrReplayed()
 		{
-			StandInHost.Platform = RuntimePlatform.Android;
-			Boot();
-			MatchCamera();
-			RecordingManager recording = RecordingManager.Instance;
-			Assert.False(recording.IsSupported());
-			recording.StartRecordingVideo();
-			Frames(10);
-			recording.StopRecordingVideo();
-			recording.ShowRecordedVideo();
-			Frames(3);
+			GameUI ui = StartMatch(RuntimePlatform.Android);
+			Assert.False(RecordingManager.Instance.IsSupported());
 			Assert.False(NextGenRecorder.IsRecording);
+			Assert.False(ScoreAndWatchReplayButton(ui).activeSelf);
 			Assert.DoesNotContain("ReplayScene", SceneManager.LoadHistory);
 			Assert.Empty(StandInHost.Faults);
 		}
