@@ -11,7 +11,8 @@ namespace UnityEngine.Networking
 	{
 		/// <summary>Whether the lobby draws its own debug GUI (no GUI is drawn here).</summary>
 		public bool showLobbyGUI = true;
-		public int maxPlayers = 4;
+		/// <summary>How many clients the lobby takes (Unity's default; the game keeps it).</summary>
+		internal int maxPlayers = 4;
 		/// <summary>How many ready lobby players it takes to start the match.</summary>
 		public int minPlayers = 1;
 		public NetworkLobbyPlayer lobbyPlayerPrefab;
