@@ -70,14 +70,7 @@ namespace Game.Tests
 		{
 			MatchScene.AddFootballPrefabs();
 			BgScreen prefab = ScreenPrefab();
-			Boot();
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
+			GameManager game = MatchScene.BootFootball();
 			PlayerPrefs.SetInt("ContinousMatchesEnabled", -1); // the settings' continuous matches off: a goal reloads the round
 			GameUI ui = MatchScene.BuildFootballScene();
 			Render(3);

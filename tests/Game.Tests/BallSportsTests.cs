@@ -29,35 +29,15 @@ namespace Game.Tests
 			MatchScene.AddFootballPrefabs();
 			Resources.Load<GameObject>("Levels/Level" + MatchScene.LevelId).GetComponent<Arena>().theme = theme;
 			Resources.Load<GameObject>("LevelsActual/Level" + MatchScene.LevelId).GetComponentInChildren<ScoreCounter>(true).sportsType = sport;
-			GameObject ball = MatchScene.Prefab("Balls/" + ballType);
-			ball.tag = "Football";
-			ball.AddComponent<Rigidbody2D>();
-			ball.AddComponent<CircleCollider2D>();
-			ball.AddComponent<SpriteRenderer>();
-			ball.AddComponent<BallExplosion>();
+			GameObject ball = MatchScene.BallPrefab(ballType);
 			if (background != null) MatchScene.Blank(MatchScene.Prefab("Scene/" + background).AddComponent<ArenaBackground>());
 			return ball;
-		}
-
-		static void AddBall(Football football, Football.BallType ballType)
-		{
-			football._BallType = ballType;
-			var balls = new List<Football>(MatchSettingsManager.Instance.Balls);
-			balls.Add(football);
-			MatchSettingsManager.Instance.Balls = balls.ToArray();
 		}
 
 		/// <summary>Boots and sets the match: the sport's level, player 2 driven by the AI; the match waits behind its help splash.</summary>
 		static GameUI StartMatch()
 		{
-			Boot();
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
+			MatchScene.BootFootball();
 			PlayerPrefs.SetInt("ContinousMatchesEnabled", 1); // play on after a goal, as MatchTests does
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);
@@ -106,6 +86,17 @@ namespace Game.Tests
 			MatchScene.Enter(goal, counter.ball.GetComponent<Collider2D>());
 		}
 
+		/// <summary>A few frames after the last goal: the winner has the match length of 3, the game is over and theirs.</summary>
+		static void AssertWonAtTheMatchLength(BaseScene scene, int winner)
+		{
+			Frames(5);
+			GameManager game = GameManager.Instance;
+			Assert.Equal(3, winner == 1 ? game.footballScore1 : game.footballScore2);
+			Assert.True(game.gameEnded);
+			Assert.Equal(winner == 1, ((FootballScene)scene).player1Won);
+			Assert.Empty(StandInHost.Faults);
+		}
+
 		[Fact]
 		public void StreetBasketballCountsHoopedBallsForTheLastToucherAndItsAIChasesTheBall()
 		{
@@ -114,7 +105,7 @@ namespace Game.Tests
 			street.ballBg = MatchScene.Child(ballPrefab, "Bg").AddComponent<SpriteRenderer>();
 			street.glow = MatchScene.Child(ballPrefab, "Glow").AddComponent<SpriteRenderer>();
 			ballPrefab.AddComponent<BasketballBehaviour>().maxSpeed = 400f;
-			AddBall(ballPrefab.AddComponent<Football>(), Football.BallType.StreetBasketball);
+			MatchScene.AddBall(ballPrefab.AddComponent<Football>(), Football.BallType.StreetBasketball);
 			// The hoop: the red goal's trigger counts only balls its hoop collider holds, on a body of its own.
 			GameObject red = Resources.Load<GameObject>("LevelsActual/Level" + MatchScene.LevelId).GetComponentInChildren<ScoreCounter>(true).redGoal;
 			FootballGoal hoop = red.GetComponentInChildren<FootballGoal>(true);
@@ -174,11 +165,7 @@ namespace Game.Tests
 				Stay(hoopGoal.ColliderN, ball);
 				MatchScene.Enter(hoopGoal, ball);
 			}
-			Frames(5);
-			Assert.Equal(3, game.footballScore2);
-			Assert.True(game.gameEnded);
-			Assert.False(((FootballScene)scene).player1Won);
-			Assert.Empty(StandInHost.Faults);
+			AssertWonAtTheMatchLength(scene, 2);
 		}
 
 		[Fact]
@@ -186,7 +173,7 @@ namespace Game.Tests
 		{
 			GameObject ballPrefab = AddSportPrefabs(LevelTheme.Golf, SportsType.Golf, Football.BallType.GolfBall, "ArenaBackgroundGolf");
 			ballPrefab.AddComponent<GolfBall>();
-			AddBall(ballPrefab.AddComponent<Football>(), Football.BallType.GolfBall);
+			MatchScene.AddBall(ballPrefab.AddComponent<Football>(), Football.BallType.GolfBall);
 			// The hole: player 1's goal has the flag pole and the glow, shrunk to nothing, with its flip-book.
 			GameObject red = Resources.Load<GameObject>("LevelsActual/Level" + MatchScene.LevelId).GetComponentInChildren<ScoreCounter>(true).redGoal;
 			FootballGoal hole = red.GetComponentInChildren<FootballGoal>(true);
@@ -237,18 +224,14 @@ namespace Game.Tests
 			Assert.Equal(new Color(0.2f, 1.25f, 1f, 0.6392157f), holeGoal.golfHoleGlow.GetComponent<SpriteRenderer>().color);
 
 			ScoreNext(counter, holeGoal);
-			Frames(5);
-			Assert.Equal(3, game.footballScore1);
-			Assert.True(game.gameEnded);
-			Assert.True(((FootballScene)scene).player1Won);
-			Assert.Empty(StandInHost.Faults);
+			AssertWonAtTheMatchLength(scene, 1);
 		}
 
 		[Fact]
 		public void AmericanFootballPlaysToTheMatchLengthWithItsBallAndItsAIHeadsForTheBallOrTheRedGoal()
 		{
 			GameObject ballPrefab = AddSportPrefabs(LevelTheme.AmericanFootball, SportsType.AmericanFootball, Football.BallType.AmericanFootball, "ArenaBackgroundAmericanFootball");
-			AddBall(ballPrefab.AddComponent<Football>(), Football.BallType.AmericanFootball);
+			MatchScene.AddBall(ballPrefab.AddComponent<Football>(), Football.BallType.AmericanFootball);
 
 			GameUI ui = StartMatch();
 			GameManager game = GameManager.Instance;
@@ -279,11 +262,7 @@ namespace Game.Tests
 			MatchScene.Enter(MatchScene.Goal(2), counter.ball.GetComponent<Collider2D>());
 			Assert.Equal(1, game.footballScore2);
 			for (int i = 0; i < 3; i++) ScoreNext(counter, MatchScene.Goal(1));
-			Frames(5);
-			Assert.Equal(3, game.footballScore1);
-			Assert.True(game.gameEnded);
-			Assert.True(((FootballScene)scene).player1Won);
-			Assert.Empty(StandInHost.Faults);
+			AssertWonAtTheMatchLength(scene, 1);
 		}
 
 		[Fact]
@@ -293,7 +272,7 @@ namespace Game.Tests
 			Volleyball volleyball = ballPrefab.AddComponent<Volleyball>();
 			GameObject effect = MatchScene.Prefab("Effects/VolleyballScore");
 			MatchScene.Set(volleyball, "ScoreEffect", effect);
-			AddBall(volleyball, Football.BallType.Volleyball);
+			MatchScene.AddBall(volleyball, Football.BallType.Volleyball);
 
 			GameUI ui = StartMatch();
 			GameManager game = GameManager.Instance;

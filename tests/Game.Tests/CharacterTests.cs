@@ -25,15 +25,9 @@ namespace Game.Tests
 		{
 			foreach (int id in new[] { 5, 7 })
 			{
-				var prefab = new GameObject("car" + id);
-				prefab.SetActive(false);
-				CarBehavior car = prefab.AddComponent<CarBehavior>();
-				car.id = id;
-				car.nameKey = "car" + id;
-				car.localizationKey = "car" + id;
+				CarBehavior car = SelectionTests.CarPrefab(id);
 				car.unlockedBy = UnlockedBy.SlotMachine;
-				Object.DontDestroyOnLoad(prefab); // an asset, not an object of the scene the boot leaves
-				Resources.Add("Cars/car" + id, prefab);
+				Object.DontDestroyOnLoad(car.gameObject); // an asset, not an object of the scene the boot leaves
 			}
 		}
 
@@ -52,17 +46,6 @@ namespace Game.Tests
 			var go = new GameObject(name);
 			go.transform.SetParent(parent);
 			return go;
-		}
-
-		static T Screen<T>(string name, Transform canvas) where T : MenuScreenBase
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(canvas);
-			go.AddComponent<RectTransform>();
-			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
-			return go.AddComponent<T>();
 		}
 
 		static GameObject PopupPrefab(string name)

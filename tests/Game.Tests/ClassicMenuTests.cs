@@ -39,17 +39,6 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		static T Screen<T>(string name, Transform canvas) where T : MenuScreenBase
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(canvas);
-			go.AddComponent<RectTransform>();
-			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
-			return go.AddComponent<T>();
-		}
-
 		/// <summary>A popup prefab: title, description, the three extra texts and its two buttons.</summary>
 		static GameObject PopupPrefab(string name)
 		{
@@ -80,8 +69,11 @@ namespace Game.Tests
 			return null;
 		}
 
-		/// <summary>The menu canvas with the classic main menu as its start screen.</summary>
-		static (MenuHandler, MainMenu) BuildMenu()
+		/// <summary>
+		/// The menu canvas, inactive, with its handler and testing menu and the event system beside it; the menu
+		/// opens on the main menu, over the game modes menu.
+		/// </summary>
+		internal static MenuHandler MainMenuCanvas()
 		{
 			GameManager game = GameManager.Instance;
 			game.initialMenuOrder.Clear();
@@ -93,6 +85,14 @@ namespace Game.Tests
 			canvas.AddComponent<CanvasScaler>();
 			MenuHandler handler = canvas.AddComponent<MenuHandler>();
 			handler.testingMenu = new GameObject("TestingMenu");
+			return handler;
+		}
+
+		/// <summary>The menu canvas with the classic main menu as its start screen.</summary>
+		static (MenuHandler, MainMenu) BuildMenu()
+		{
+			MenuHandler handler = MainMenuCanvas();
+			GameObject canvas = handler.gameObject;
 			handler.NavigationBar = Part("NavigationBar", canvas.transform);
 			handler.NavigationBar.AddComponent<NavigationBarScript>();
 			MainMenu menu = Screen<MainMenu>("MainMenu", canvas.transform);

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -15,28 +13,11 @@ namespace Game.Tests
 {
 	public class DialogTests : OfflineGameTest
 	{
-		static GameObject Blank(GameObject parent, string name)
-		{
-			var child = new GameObject(name);
-			child.transform.SetParent(parent.transform);
-			return child;
-		}
-
 		static Sprite Art(string name)
 		{
 			Sprite sprite = Resources.Load<Sprite>(name);
 			sprite.name = name;
 			return sprite;
-		}
-
-		static OkWithDescDialog DescDialogPrefab()
-		{
-			var prefab = new GameObject("OkWithDescDialog");
-			prefab.SetActive(false);
-			OkWithDescDialog desc = prefab.AddComponent<OkWithDescDialog>();
-			Wire(desc, "_title", Child<Text>(prefab, "Title"));
-			Wire(desc, "_desc", Child<Text>(prefab, "Desc"));
-			return desc;
 		}
 
 		[Fact]
@@ -79,20 +60,7 @@ namespace Game.Tests
 		public void AFailedDataRequestKeepsTheDialogOpenShowsTheErrorAndLeavesTheFlag()
 		{
 			Boot();
-			var prefab = new GameObject("DataRequestDialog");
-			prefab.SetActive(false);
-			DataRequestDialog request = prefab.AddComponent<DataRequestDialog>();
-			Wire(request, "checkmarkDataRetrieve", Blank(prefab, "RetrieveCheck"));
-			Wire(request, "checkmarkDataErasure", Blank(prefab, "ErasureCheck"));
-			Wire(request, "emailText", Child<InputField>(prefab, "Email"));
-			Wire(request, "errorMessage", Child<Text>(prefab, "Error"));
-			Wire(request, "erasureText", Child<Text>(prefab, "ErasureText"));
-			Wire(request, "erasureTextInfo", Child<Text>(prefab, "ErasureInfo"));
-			var okPrefab = new GameObject("OkDialog");
-			okPrefab.SetActive(false);
-			OkDialog ok = okPrefab.AddComponent<OkDialog>();
-			Child<Text>(okPrefab, "Message");
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { request, ok, DescDialogPrefab() });
+			SettingsTests.WireDataRequestDialogs();
 			PlayerNetworkIdentity();
 			// The privacy button of the settings screen, kept for a player in the EU.
 			var buttonObject = new GameObject("PrivacyButton");
@@ -146,26 +114,6 @@ namespace Game.Tests
 				}
 			}
 			Assert.Empty(StandInHost.Faults);
-		}
-
-		static void StepUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed < TimeSpan.FromSeconds(5))
-			{
-				StandInHost.Step();
-				Thread.Sleep(5);
-			}
-			Assert.True(done());
-		}
-
-		static int FreePort()
-		{
-			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
 		}
 
 		[Fact]
@@ -228,9 +176,9 @@ namespace Game.Tests
 			canvas.AddComponent<CanvasScaler>();
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			MenuHandler handler = canvas.AddComponent<MenuHandler>();
-			handler.gameModesMenu = Screen<MenuScreenBase>(canvas, "GameModesMenu").gameObject;
-			handler.mainMenuObj = Screen<MenuScreenBase>(canvas, "MainMenu").gameObject;
-			VoteForNewSportMenu vote = Screen<VoteForNewSportMenu>(canvas, "VoteForNewSport");
+			handler.gameModesMenu = Screen<MenuScreenBase>("GameModesMenu", canvas.transform).gameObject;
+			handler.mainMenuObj = Screen<MenuScreenBase>("MainMenu", canvas.transform).gameObject;
+			VoteForNewSportMenu vote = Screen<VoteForNewSportMenu>("VoteForNewSport", canvas.transform);
 			handler.voteForNewSport = vote.gameObject;
 			handler.NavigationBar = Child<NavigationBarScript>(canvas, "NavigationBar").gameObject;
 			handler.testingMenu = new GameObject("TestingMenu");
@@ -249,17 +197,6 @@ namespace Game.Tests
 			vote.OutTransitionFinished();
 			Assert.False(vote.gameObject.activeSelf);
 			Assert.Empty(StandInHost.Faults);
-		}
-
-		static T Screen<T>(GameObject canvas, string name) where T : MenuScreenBase
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(canvas.transform);
-			go.AddComponent<RectTransform>();
-			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
-			return go.AddComponent<T>();
 		}
 	}
 }

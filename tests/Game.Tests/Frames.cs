@@ -1,9 +1,13 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -46,6 +50,69 @@ namespace Game.Tests
 			return child.AddComponent<T>();
 		}
 
+		/// <summary>Steps frames, a few milliseconds of real time apart, until done (for at most 5 s): a local server answers meanwhile.</summary>
+		protected static void StepUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed < TimeSpan.FromSeconds(5))
+			{
+				StandInHost.Step();
+				Thread.Sleep(5);
+			}
+			Assert.True(done());
+		}
+
+		/// <summary>A free port on this machine, for a local server a test runs.</summary>
+		protected static int FreePort()
+		{
+			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>A menu screen under the canvas, inactive, with its rect, animator and canvas group.</summary>
+		protected static T Screen<T>(string name, Transform canvas) where T : MenuScreenBase
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.transform.SetParent(canvas);
+			go.AddComponent<RectTransform>();
+			go.AddComponent<Animator>();
+			go.AddComponent<CanvasGroup>();
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>A blank child object, as art a prefab or scene holds.</summary>
+		protected static GameObject Blank(GameObject parent, string name)
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform);
+			return child;
+		}
+
+		/// <summary>The OK dialog prefab: the dialog with its message text.</summary>
+		protected static OkDialog OkDialogPrefab()
+		{
+			var prefab = new GameObject("OkDialog");
+			prefab.SetActive(false);
+			OkDialog ok = prefab.AddComponent<OkDialog>();
+			Child<Text>(prefab, "Message");
+			return ok;
+		}
+
+		/// <summary>The OK dialog prefab with a title and a description.</summary>
+		protected static OkWithDescDialog DescDialogPrefab()
+		{
+			var prefab = new GameObject("OkWithDescDialog");
+			prefab.SetActive(false);
+			OkWithDescDialog desc = prefab.AddComponent<OkWithDescDialog>();
+			Wire(desc, "_title", Child<Text>(prefab, "Title"));
+			Wire(desc, "_desc", Child<Text>(prefab, "Desc"));
+			return desc;
+		}
+
 		/// <summary>The scene's network identity under the game manager, whose link to this device gives the player's address.</summary>
 		protected static void PlayerNetworkIdentity()
 		{
@@ -55,7 +122,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Starts the game as its boot scene does and runs frames until the initial scene is loaded.</summary>
-		protected static void Boot(string initialMenu = "Menu")
+		protected internal static void Boot(string initialMenu = "Menu")
 		{
 			BootScene.Build(initialMenu);
 			StandInHost.StepUntil(() => SceneManager.GetActiveScene().name != "Boot" || StandInHost.Faults.Count > 0, 600);

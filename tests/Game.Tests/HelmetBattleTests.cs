@@ -15,18 +15,6 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		static GameManager Settings(GameMode mode)
-		{
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = mode;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
-			return game;
-		}
-
 		/// <summary>The match scene built as for football, with the scene manager object holding the sport's own scene class.</summary>
 		static T BuildScene<T>(out GameUI ui) where T : BaseScene
 		{
@@ -57,8 +45,7 @@ namespace Game.Tests
 			MatchScene.AddFootballPrefabs();
 			// The car prefab's helmet carries its HelmetBehavior.
 			((GameObject)Resources.Load("Cars/Car" + MatchScene.CarId)).transform.Find("Helmet").gameObject.AddComponent<HelmetBehavior>();
-			Boot();
-			GameManager game = Settings(GameMode.Classic);
+			GameManager game = MatchScene.BootFootball(GameMode.Classic);
 			int difficulty = game.PlayerData.gameDifficulty = 5;
 			ClassicScene scene = BuildScene<ClassicScene>(out GameUI ui);
 			scene.helmetHitEffect = MatchScene.Child(scene.gameObject, "HelmetHitEffect").AddComponent<ParticleSystem>();

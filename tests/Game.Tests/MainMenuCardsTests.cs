@@ -8,17 +8,6 @@ namespace Game.Tests
 {
 	public class MainMenuCardsTests : OfflineGameTest
 	{
-		static T Screen<T>(string name, Transform canvas) where T : MenuScreenBase
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(canvas);
-			go.AddComponent<RectTransform>();
-			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
-			return go.AddComponent<T>();
-		}
-
 		static CardCarouselItem Card(CardCarousel carousel, SportsType sport, SpecialEventType eventType)
 		{
 			CardCarouselItem card = Child<CardCarouselItem>(carousel.gameObject, sport.ToString());
@@ -49,17 +38,10 @@ namespace Game.Tests
 			game.PlayerData.UnclaimedTickets = 0;
 			game.PlayerData.tickets = 0;
 			game.PlayerData.FirstTimeFlowTimes = new SerializableDictionary<string, int> { { "Football", 2 }, { "Golf", 1 } };
-			game.initialMenuOrder.Clear();
-			game.initialMenuOrder.Add(Menus.GameModesMenu);
-			game.initialMenuOrder.Add(Menus.Main);
 
 			// The menu canvas: its handler, the card screen and the progression screen.
-			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-			var canvas = new GameObject("Canvas");
-			canvas.SetActive(false);
-			canvas.AddComponent<CanvasScaler>();
-			MenuHandler handler = canvas.AddComponent<MenuHandler>();
-			handler.testingMenu = new GameObject("TestingMenu");
+			MenuHandler handler = ClassicMenuTests.MainMenuCanvas();
+			GameObject canvas = handler.gameObject;
 			MainMenu2 menu = Screen<MainMenu2>("MainMenu2", canvas.transform);
 			MenuScreenBase progression = Screen<MenuScreenBase>("NewProgressionMenu", canvas.transform);
 			handler.mainMenuObj = menu.gameObject;

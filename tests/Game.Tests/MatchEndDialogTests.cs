@@ -32,59 +32,21 @@ namespace Game.Tests
 			return dialog;
 		}
 
-		/// <summary>The super soccer ball a tournament match plays with, beside the football prefabs' balls.</summary>
-		static void SuperSoccerBall()
-		{
-			GameObject ball = MatchScene.Prefab("Balls/SuperSoccer");
-			ball.tag = "Football";
-			ball.AddComponent<Rigidbody2D>();
-			ball.AddComponent<CircleCollider2D>();
-			ball.AddComponent<SpriteRenderer>();
-			ball.AddComponent<BallExplosion>();
-			Football football = ball.AddComponent<Football>();
-			football._BallType = Football.BallType.SuperSoccer;
-			MatchSettingsManager.Instance.Balls = MatchSettingsManager.Instance.Balls.Append(football).ToArray();
-		}
-
 		/// <summary>
 		/// A football-scene match of the mode against the AI, as the match scene holds it, with the drone menu's
 		/// slots and casino drone, the shop's prize machine and the end-of-match dialogs in the dialog manager.
 		/// </summary>
 		static GameUI StartMatchAgainstTheAI(GameMode mode)
 		{
-			MatchScene.AddFootballPrefabs();
-			Boot();
-			if (mode == GameMode.Tournament) SuperSoccerBall();
+			GameManager game = MatchScene.StartFootball(mode);
+			if (mode == GameMode.Tournament) MatchScene.AddSuperSoccerBall<Football>();
 			Wire(DialogManager.Instance, "_dialogs", new Dialog[]
 			{
 				SpecialRulesTests.YesNoDialog<BasicMatchEndDialog>(), SpecialRulesTests.YesNoDialog<MegaMatchEndDialog>(), LastChancePrefab(),
 			});
 			PlayerPrefs.SetInt("ContinousMatchesEnabled", 1); // play on after a goal, as MatchTests does
-			GameManager game = GameManager.Instance;
 			game.PlayerData.gamePhase = 8; // past the first-time flow
-			game.matchSettings.gameMode = mode;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
-			GameUI ui = MatchScene.BuildFootballScene();
-
-			DroneMenuHandler drones = Object.FindObjectOfType<DroneMenuHandler>();
-			for (int i = 0; i < 3; i++) MatchScene.Child(drones.layouts[0], "Slot" + i).AddComponent<RectTransform>();
-			GameObject casino = MatchScene.Prefab("Drones/Casino");
-			casino.AddComponent<RectTransform>();
-			casino.AddComponent<DroneMenuItem>().moveCurve = new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(1, 1, 0, 0));
-			drones.prefabCasinoDrone = casino;
-			GameOverPanel gameOver = ui.panelGameOverMenu.GetComponent<GameOverPanel>();
-			foreach (GameObject layout in new[] { gameOver.ButtonLayout1, gameOver.ButtonLayout2, gameOver.ButtonLayout3 })
-				for (int i = 0; i < 5; i++) MatchScene.Child(layout, "Position" + i);
-			var shop = new GameObject("ShopMenu");
-			Wire(shop.AddComponent<ShopMenuHandler>(), "_prizeMachine", MatchScene.Child(shop, "PrizeMachine"));
-			Frames(3);
-			ui.OnTutorialButtonClick();
-			Frames(2);
-			return ui;
+			return MatchRewardTests.BuildSceneWithDronesAndShop();
 		}
 
 		/// <summary>The player scores the match length of goals, the ball coming back after each.</summary>

@@ -15,43 +15,29 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		/// <summary>A drone prefab: the flying menu item with its rect and flight curve.</summary>
-		static GameObject Drone(string name)
-		{
-			GameObject drone = MatchScene.Prefab("Drones/" + name);
-			drone.AddComponent<RectTransform>();
-			drone.AddComponent<DroneMenuItem>().moveCurve = new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(1, 1, 0, 0));
-			return drone;
-		}
-
 		/// <summary>
 		/// A football match against the AI, as the match scene holds it, with the drone menu's slots and drones,
 		/// the shop's prize machine beside it, and the end-of-match dialogs in the dialog manager.
 		/// </summary>
 		static GameUI StartFootballAgainstTheAI()
 		{
-			MatchScene.AddFootballPrefabs();
-			Boot();
+			MatchScene.StartFootball();
 			Wire(DialogManager.Instance, "_dialogs", new Dialog[]
 			{
 				SpecialRulesTests.YesNoDialog<BasicMatchEndDialog>(), SpecialRulesTests.YesNoDialog<MegaMatchEndDialog>(),
 			});
 			PlayerPrefs.SetInt("ContinousMatchesEnabled", 1); // play on after a goal, as MatchTests does
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
-			GameUI ui = MatchScene.BuildFootballScene();
+			return BuildSceneWithDronesAndShop();
+		}
 
-			DroneMenuHandler drones = Object.FindObjectOfType<DroneMenuHandler>();
-			for (int i = 0; i < 3; i++) MatchScene.Child(drones.layouts[0], "Slot" + i).AddComponent<RectTransform>();
-			drones.prefabCasinoDrone = Drone("Casino");
-			GameOverPanel gameOver = ui.panelGameOverMenu.GetComponent<GameOverPanel>();
-			foreach (GameObject layout in new[] { gameOver.ButtonLayout1, gameOver.ButtonLayout2, gameOver.ButtonLayout3 })
-				for (int i = 0; i < 5; i++) MatchScene.Child(layout, "Position" + i);
+		/// <summary>
+		/// The match scene (after Boot and the match settings) with the end menu's button places, the drone menu's
+		/// slots and casino drone and the shop's prize machine beside it; the match started from the help splash.
+		/// </summary>
+		internal static GameUI BuildSceneWithDronesAndShop()
+		{
+			GameUI ui = MatchScene.BuildFootballScene();
+			MatchScene.AddEndMenuAndDrones(ui);
 			var shop = new GameObject("ShopMenu");
 			Wire(shop.AddComponent<ShopMenuHandler>(), "_prizeMachine", MatchScene.Child(shop, "PrizeMachine"));
 			Frames(3);

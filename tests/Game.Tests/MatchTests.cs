@@ -191,12 +191,7 @@ namespace Game.Tests
 			var balls = new List<Football>();
 			foreach (Football.BallType type in new[] { Football.BallType.Classic, Football.BallType.Beach, Football.BallType.SuddenDeath })
 			{
-				GameObject ball = Prefab("Balls/" + type);
-				ball.tag = "Football";
-				ball.AddComponent<Rigidbody2D>();
-				ball.AddComponent<CircleCollider2D>();
-				ball.AddComponent<SpriteRenderer>();
-				ball.AddComponent<BallExplosion>();
+				GameObject ball = BallPrefab(type);
 				Football football = ball.AddComponent<Football>();
 				football._BallType = type;
 				if (type == Football.BallType.SuddenDeath) ball.AddComponent<SuddenDeathBall>();
@@ -215,6 +210,105 @@ namespace Game.Tests
 
 			GameObject background = Prefab("Scene/ArenaBackgroundFootball");
 			Blank(background.AddComponent<ArenaBackground>());
+		}
+
+		/// <summary>A ball prefab (Balls/ and its type) as the balls hold it: tagged Football, with its body, collider, sprite and explosion.</summary>
+		internal static GameObject BallPrefab(Football.BallType type)
+		{
+			GameObject ball = Prefab("Balls/" + type);
+			ball.tag = "Football";
+			ball.AddComponent<Rigidbody2D>();
+			ball.AddComponent<CircleCollider2D>();
+			ball.AddComponent<SpriteRenderer>();
+			ball.AddComponent<BallExplosion>();
+			return ball;
+		}
+
+		/// <summary>The ball's football component made of the type and added to the match settings' balls.</summary>
+		internal static void AddBall(Football football, Football.BallType type)
+		{
+			football._BallType = type;
+			var balls = new List<Football>(MatchSettingsManager.Instance.Balls);
+			balls.Add(football);
+			MatchSettingsManager.Instance.Balls = balls.ToArray();
+		}
+
+		/// <summary>The super soccer ball a Super Soccer or tournament match plays with, its football component of the type, beside the other balls.</summary>
+		internal static T AddSuperSoccerBall<T>() where T : Football
+		{
+			T football = BallPrefab(Football.BallType.SuperSoccer).AddComponent<T>();
+			AddBall(football, Football.BallType.SuperSoccer);
+			return football;
+		}
+
+		/// <summary>
+		/// The Secret Soccer car as its prefab holds it (a Body and a Helmet, two tyres with the Secret Soccer tyre
+		/// behaviour) and its art prefab (effects, skin anchors).
+		/// </summary>
+		internal static void AddSecretSoccerCarPrefabs()
+		{
+			GameObject car = Prefab("SecretSoccerCars/Car5");
+			foreach (string part in new[] { "Body", "Helmet" })
+			{
+				GameObject child = Child(car, part);
+				child.tag = part;
+				child.AddComponent<Rigidbody2D>();
+			}
+			foreach (string tyre in new[] { "TyreBack", "TyreFront" })
+			{
+				GameObject child = Child(car, tyre);
+				child.tag = "Tyre";
+				child.AddComponent<Rigidbody2D>();
+				child.AddComponent<CircleCollider2D>().radius = 10f;
+				child.AddComponent<SecretSoccerTyreBehaviour>().addWheelJointAutomatically = false;
+			}
+			SecretSoccerCarBehaviour behaviour = car.AddComponent<SecretSoccerCarBehaviour>();
+			behaviour.id = 5;
+			behaviour.nameKey = "car5";
+			behaviour.localizationKey = "car5";
+			behaviour.autoAddJoints = false;
+			GameObject carArt = Prefab("SecretSoccerCarsActual/Car5");
+			Blank(carArt.AddComponent<CarEffectObjects>());
+			carArt.AddComponent<CarSkinAnchors>();
+		}
+
+		/// <summary>
+		/// Boots, the prefabs registered, and sets the match: the mode on level <see cref="LevelId"/>, car
+		/// <see cref="CarId"/> on both sides, player 1 on the device and player 2 the AI or not.
+		/// </summary>
+		internal static GameManager BootFootball(GameMode mode = GameMode.Football, bool p2AI = true)
+		{
+			GameTest.Boot();
+			GameManager game = GameManager.Instance;
+			game.matchSettings.gameMode = mode;
+			game.matchSettings.level = LevelId;
+			game.matchSettings.p1Car = CarId;
+			game.matchSettings.p2Car = CarId;
+			game.matchSettings.p1AIOn = false;
+			game.matchSettings.p2AIOn = p2AI;
+			return game;
+		}
+
+		/// <summary>The start of a football-scene match: the football prefabs registered, then <see cref="BootFootball"/>.</summary>
+		internal static GameManager StartFootball(GameMode mode = GameMode.Football, bool p2AI = true)
+		{
+			AddFootballPrefabs();
+			return BootFootball(mode, p2AI);
+		}
+
+		/// <summary>The end menu's button places and the drone menu's slots, with the casino drone (Drones/Casino) it brings in.</summary>
+		internal static DroneMenuHandler AddEndMenuAndDrones(GameUI ui)
+		{
+			DroneMenuHandler drones = Object.FindObjectOfType<DroneMenuHandler>();
+			for (int i = 0; i < 3; i++) Child(drones.layouts[0], "Slot" + i).AddComponent<RectTransform>();
+			GameObject casino = Prefab("Drones/Casino");
+			casino.AddComponent<RectTransform>();
+			casino.AddComponent<DroneMenuItem>().moveCurve = new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(1, 1, 0, 0));
+			drones.prefabCasinoDrone = casino;
+			GameOverPanel gameOver = ui.panelGameOverMenu.GetComponent<GameOverPanel>();
+			foreach (GameObject layout in new[] { gameOver.ButtonLayout1, gameOver.ButtonLayout2, gameOver.ButtonLayout3 })
+				for (int i = 0; i < 5; i++) Child(layout, "Position" + i);
+			return drones;
 		}
 
 		/// <summary>
@@ -290,24 +384,10 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		static GameManager StartFootball(bool p2AI)
-		{
-			MatchScene.AddFootballPrefabs();
-			Boot();
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = p2AI;
-			return game;
-		}
-
 		[Fact]
 		public void AMatchStartsPausedFromTheSettingsAndThePlayerPausesRetriesAndGoesBackToTheMenu()
 		{
-			GameManager game = StartFootball(true);
+			GameManager game = MatchScene.StartFootball();
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);
 
@@ -361,7 +441,7 @@ namespace Game.Tests
 		[Fact]
 		public void GoalsInTheFootballTriggersScoreForTheRightSideUntilTheMatchLength()
 		{
-			GameManager game = StartFootball(true);
+			GameManager game = MatchScene.StartFootball();
 			PlayerPrefs.SetInt("ContinousMatchesEnabled", 1); // the settings' continuous matches: play on after a goal
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);

@@ -11,17 +11,6 @@ namespace Game.Tests
 {
 	public class MenuScreenTests : OfflineGameTest
 	{
-		static MenuScreenBase Screen(MenuHandler handler, string name)
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(handler.transform);
-			go.AddComponent<RectTransform>();
-			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
-			return go.AddComponent<MenuScreenBase>();
-		}
-
 		static Popup PopupPrefab(MenuHandler handler, string name)
 		{
 			var prefab = new GameObject(name);
@@ -34,8 +23,8 @@ namespace Game.Tests
 			return popup;
 		}
 
-		/// <summary>The menu canvas as the menu scene holds it: the handler, its screens, bar, popups and the bobblehead panel.</summary>
-		static MenuHandler MenuCanvas()
+		/// <summary>The menu canvas, inactive, with its handler and the game modes screen, and the event system beside it.</summary>
+		internal static MenuHandler GameModesCanvas()
 		{
 			var canvas = new GameObject("Canvas");
 			canvas.SetActive(false);
@@ -43,9 +32,17 @@ namespace Game.Tests
 			canvas.AddComponent<CanvasScaler>();
 			MenuHandler handler = canvas.AddComponent<MenuHandler>();
 			new GameObject("EventSystem").AddComponent<EventSystem>();
-			handler.gameModesMenu = Screen(handler, "GameModesMenu").gameObject;
-			handler.mainMenuObj = Screen(handler, "MainMenu").gameObject;
-			handler.settingsMenuObj = Screen(handler, "SettingsMenu").gameObject;
+			handler.gameModesMenu = Screen<MenuScreenBase>("GameModesMenu", handler.transform).gameObject;
+			return handler;
+		}
+
+		/// <summary>The menu canvas as the menu scene holds it: the handler, its screens, bar, popups and the bobblehead panel.</summary>
+		static MenuHandler MenuCanvas()
+		{
+			MenuHandler handler = GameModesCanvas();
+			GameObject canvas = handler.gameObject;
+			handler.mainMenuObj = Screen<MenuScreenBase>("MainMenu", handler.transform).gameObject;
+			handler.settingsMenuObj = Screen<MenuScreenBase>("SettingsMenu", handler.transform).gameObject;
 			handler.NavigationBar = Child<NavigationBarScript>(canvas, "NavigationBar").gameObject;
 			handler.coinMeter = new GameObject("CoinMeter");
 			handler.testingMenu = new GameObject("TestingMenu");
@@ -157,12 +154,7 @@ namespace Game.Tests
 			Boot();
 			GameManager.Instance.PlayerData.gamePhase = 0; // the game modes menu alone
 			GameManager.Instance.initialMenuOrder.Clear();
-			var descPrefab = new GameObject("OkWithDescDialog");
-			descPrefab.SetActive(false);
-			OkWithDescDialog desc = descPrefab.AddComponent<OkWithDescDialog>();
-			Wire(desc, "_title", Child<Text>(descPrefab, "Title"));
-			Wire(desc, "_desc", Child<Text>(descPrefab, "Desc"));
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { desc });
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { DescDialogPrefab() });
 			MenuHandler handler = MenuCanvas();
 			Init(handler);
 			Shown(handler.gameModesMenu);

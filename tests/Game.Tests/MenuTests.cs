@@ -12,12 +12,7 @@ namespace Game.Tests
 		public void PendingNoticesAreShownOnceInOrderThenClearedAndSaved()
 		{
 			Boot();
-			var descPrefab = new GameObject("OkWithDescDialog");
-			descPrefab.SetActive(false);
-			OkWithDescDialog desc = descPrefab.AddComponent<OkWithDescDialog>();
-			Wire(desc, "_title", Child<Text>(descPrefab, "Title"));
-			Wire(desc, "_desc", Child<Text>(descPrefab, "Desc"));
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { desc });
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { DescDialogPrefab() });
 			GameManager game = GameManager.Instance;
 			game.PlayerData.pendingNotices = new List<string> { "new_season_started", "supersoccer_tournament_info_2x" };
 			LocalizationManager text = LocalizationManager.Instance;

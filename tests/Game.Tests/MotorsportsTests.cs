@@ -45,14 +45,7 @@ namespace Game.Tests
 		public void TheCourseGrowsAheadOfTheLeaderAndACarLeftBehindGivesTheOtherPlayerTheWinningPoint()
 		{
 			AddMotorsportsPrefabs();
-			Boot();
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
+			GameManager game = MatchScene.BootFootball();
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);
 			ui.OnTutorialButtonClick();

@@ -11,13 +11,6 @@ namespace Game.Tests
 {
 	public class PrivacyTests : OfflineGameTest
 	{
-		static GameObject Blank(GameObject parent, string name)
-		{
-			var child = new GameObject(name);
-			child.transform.SetParent(parent.transform);
-			return child;
-		}
-
 		static T Prefab<T>(string name) where T : Component
 		{
 			var prefab = new GameObject(name);
@@ -43,9 +36,7 @@ namespace Game.Tests
 			ConfirmDataErasureDialog confirm = Prefab<ConfirmDataErasureDialog>("ConfirmDataErasureDialog");
 			TextButton(confirm, "Yes").AddComponent<DataErasureButton>();
 			TextButton(confirm, "No").AddComponent<CloseDialogButton>();
-			OkDialog ok = Prefab<OkDialog>("OkDialog");
-			Child<Text>(ok.gameObject, "Message");
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { settings, confirm, ok });
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { settings, confirm, OkDialogPrefab() });
 		}
 
 		static T Open<T>() where T : Dialog
@@ -142,36 +133,6 @@ namespace Game.Tests
 			Assert.Empty(StandInHost.Faults);
 		}
 
-		/// <summary>The settings screen as the menu scene holds it, with its sign-out button.</summary>
-		static SettingsMenu SettingsScreen()
-		{
-			var screen = new GameObject("SettingsMenu");
-			screen.SetActive(false);
-			SettingsMenu menu = screen.AddComponent<SettingsMenu>();
-			var row = new GameObject("SettingItem");
-			row.SetActive(false);
-			Child<Image>(Child<Button>(row, "Button").gameObject, "Image");
-			Child<Text>(row, "Text");
-			menu.settingItemPrefab = row;
-			menu.scrollView = Blank(screen, "ScrollView");
-			menu.scrollView.AddComponent<ScrollRect>();
-			menu.scrollViewContent = Blank(menu.scrollView, "Content").GetComponent<RectTransform>();
-			menu.languageMenu = Blank(screen, "LanguageMenu");
-			menu.dataRequests = Blank(screen, "DataRequests");
-			menu.backButton = Blank(screen, "Back");
-			menu.flagButton = Blank(screen, "Flag");
-			menu.LogoutSocial = Blank(screen, "LogoutSocial");
-			menu.versionText = Child<Text>(screen, "Version").gameObject;
-			menu.playfabIDText = Child<Text>(screen, "PlayfabID").gameObject;
-			menu.titleText = Child<Text>(screen, "Title");
-			GameObject language = Blank(screen, "Language");
-			language.AddComponent<Text>();
-			menu.languageText = language.AddComponent<LocalizedLabel>();
-			menu.downArrow = Blank(screen, "DownArrow");
-			screen.SetActive(true);
-			return menu;
-		}
-
 		[Fact]
 		public void TheSettingsButtonOpensAndClosesItsDialogAndSignOutIsSaved()
 		{
@@ -190,7 +151,7 @@ namespace Game.Tests
 			Assert.True(DialogManager.Instance.GetComponentInChildren<Dialog>(true) == null);
 
 			// Never signed in: the screen hides the sign-out button; signing out anyway is saved.
-			SettingsMenu menu = SettingsScreen();
+			SettingsMenu menu = SettingsTests.SettingsScreen(firstFrame: false);
 			menu.LogoutSocial.SetActive(true);
 			Frames(1);
 			Assert.False(menu.LogoutSocial.activeSelf);

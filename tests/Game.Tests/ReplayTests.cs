@@ -34,14 +34,7 @@ namespace Game.Tests
 		static GameUI StartMatch(RuntimePlatform platform)
 		{
 			StandInHost.Platform = platform;
-			MatchScene.AddFootballPrefabs();
-			Boot();
-			GameManager game = GameManager.Instance;
-			game.matchSettings.gameMode = Utils.GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p2AIOn = true;
+			MatchScene.StartFootball();
 			GameUI ui = MatchScene.BuildFootballScene();
 			Camera.main.gameObject.AddComponent<AudioListener>(); // the plug-in records the sound the camera hears
 			Frames(3);

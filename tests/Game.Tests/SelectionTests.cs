@@ -12,22 +12,26 @@ namespace Game.Tests
 		/// <summary>The build's Resources "Cars/" and "Levels/": a few car and arena prefabs the data load reads at boot.</summary>
 		static void AddCarsAndArenas()
 		{
-			foreach (int id in new[] { 5, 7 })
-			{
-				var prefab = new GameObject("car" + id);
-				prefab.SetActive(false);
-				CarBehavior car = prefab.AddComponent<CarBehavior>();
-				car.id = id;
-				car.nameKey = "car" + id;
-				car.localizationKey = "car" + id;
-				Resources.Add("Cars/car" + id, prefab);
-			}
+			foreach (int id in new[] { 5, 7 }) CarPrefab(id);
 			var arenaPrefab = new GameObject("level51");
 			arenaPrefab.SetActive(false);
 			Arena arena = arenaPrefab.AddComponent<Arena>();
 			arena.id = 51;
 			arena.nameKey = "level51";
 			Resources.Add("Levels/level51", arenaPrefab);
+		}
+
+		/// <summary>A car prefab of the build's Resources "Cars/": the car's behaviour with its id and name keys.</summary>
+		internal static CarBehavior CarPrefab(int id)
+		{
+			var prefab = new GameObject("car" + id);
+			prefab.SetActive(false);
+			CarBehavior car = prefab.AddComponent<CarBehavior>();
+			car.id = id;
+			car.nameKey = "car" + id;
+			car.localizationKey = "car" + id;
+			Resources.Add("Cars/car" + id, prefab);
+			return car;
 		}
 
 		void IDisposable.Dispose()

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.Net;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -14,15 +12,12 @@ namespace Game.Tests
 {
 	public class SettingsTests : OfflineGameTest
 	{
-		static GameObject Blank(GameObject parent, string name)
-		{
-			var child = new GameObject(name);
-			child.transform.SetParent(parent.transform);
-			return child;
-		}
-
-		/// <summary>The settings screen as the menu scene holds it: its row prefab, lists, labels and buttons.</summary>
-		static SettingsMenu SettingsScreen()
+		/// <summary>
+		/// The settings screen as the menu scene holds it: its row prefab, lists, labels and buttons. With
+		/// <paramref name="firstFrame"/> it runs its first frame with the row prefab active (its rows shown), the prefab
+		/// put away after; without, the prefab stays inactive and no frame runs.
+		/// </summary>
+		internal static SettingsMenu SettingsScreen(bool firstFrame = true)
 		{
 			var screen = new GameObject("SettingsMenu");
 			screen.SetActive(false);
@@ -32,7 +27,7 @@ namespace Game.Tests
 			Button rowButton = Child<Button>(row, "Button");
 			Child<Image>(rowButton.gameObject, "Image");
 			Child<Text>(row, "Text");
-			row.SetActive(true);
+			if (firstFrame) row.SetActive(true);
 			menu.settingItemPrefab = row;
 			menu.scrollView = Blank(screen, "ScrollView");
 			menu.scrollView.AddComponent<ScrollRect>();
@@ -50,8 +45,11 @@ namespace Game.Tests
 			menu.languageText = language.AddComponent<LocalizedLabel>();
 			menu.downArrow = Blank(screen, "DownArrow");
 			screen.SetActive(true);
-			Frames(1);
-			row.SetActive(false); // the prefab is not part of the screen
+			if (firstFrame)
+			{
+				Frames(1);
+				row.SetActive(false); // the prefab is not part of the screen
+			}
 			return menu;
 		}
 
@@ -126,7 +124,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The data request dialog as its prefab holds it, wired on the dialog manager with the OK dialogs it opens.</summary>
-		static void WireDataRequestDialogs()
+		internal static void WireDataRequestDialogs()
 		{
 			var prefab = new GameObject("DataRequestDialog");
 			prefab.SetActive(false);
@@ -138,18 +136,7 @@ namespace Game.Tests
 			Wire(dialog, "erasureText", Child<Text>(prefab, "ErasureText"));
 			Wire(dialog, "erasureTextInfo", Child<Text>(prefab, "ErasureInfo"));
 
-			var okPrefab = new GameObject("OkDialog");
-			okPrefab.SetActive(false);
-			OkDialog ok = okPrefab.AddComponent<OkDialog>();
-			Child<Text>(okPrefab, "Message");
-
-			var descPrefab = new GameObject("OkWithDescDialog");
-			descPrefab.SetActive(false);
-			OkWithDescDialog desc = descPrefab.AddComponent<OkWithDescDialog>();
-			Wire(desc, "_title", Child<Text>(descPrefab, "Title"));
-			Wire(desc, "_desc", Child<Text>(descPrefab, "Desc"));
-
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { dialog, ok, desc });
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { dialog, OkDialogPrefab(), DescDialogPrefab() });
 		}
 
 		static DataRequestDialog OpenDataRequests(SettingsMenu menu)
@@ -159,17 +146,6 @@ namespace Game.Tests
 			DataRequestDialog dialog = DialogManager.Instance.GetComponentInChildren<DataRequestDialog>();
 			Assert.True(dialog != null && dialog.gameObject.activeSelf);
 			return dialog;
-		}
-
-		static void StepUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed < TimeSpan.FromSeconds(5))
-			{
-				StandInHost.Step();
-				Thread.Sleep(5);
-			}
-			Assert.True(done());
 		}
 
 		[Fact]
@@ -230,15 +206,6 @@ namespace Game.Tests
 				}
 			}
 			Assert.Empty(StandInHost.Faults);
-		}
-
-		static int FreePort()
-		{
-			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
 		}
 	}
 }

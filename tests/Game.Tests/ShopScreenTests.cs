@@ -11,18 +11,6 @@ namespace Game.Tests
 {
 	public class ShopScreenTests : OfflineGameTest
 	{
-		static GameObject Screen<T>(GameObject canvas, string name) where T : MenuScreenBase
-		{
-			var screen = new GameObject(name);
-			screen.SetActive(false);
-			screen.transform.SetParent(canvas.transform);
-			screen.AddComponent<RectTransform>();
-			screen.AddComponent<Animator>();
-			screen.AddComponent<CanvasGroup>();
-			screen.AddComponent<T>();
-			return screen;
-		}
-
 		/// <summary>The event the screen's Show animation calls at its end.</summary>
 		static void Shown(GameObject screen)
 		{
@@ -40,7 +28,7 @@ namespace Game.Tests
 		/// </summary>
 		static GameObject ShopScreen(GameObject canvas, out IAPSlot slot)
 		{
-			GameObject shop = Screen<MainIAPMenu>(canvas, "IAPShopMenu");
+			GameObject shop = Screen<MainIAPMenu>("IAPShopMenu", canvas.transform).gameObject;
 			Child<RectTransform>(shop, "AnimateFromTop");
 			var casino = new GameObject("CasinoDrone");
 			casino.SetActive(false);
@@ -122,13 +110,8 @@ namespace Game.Tests
 			Wire(backgrounds, "Backgrounds", new List<SportsBackground>());
 			Wire(backgrounds, "SpecialBackgrounds", new List<SportsBackground>());
 			background.SetActive(true);
-			var canvas = new GameObject("Canvas");
-			canvas.SetActive(false);
-			canvas.AddComponent<Canvas>();
-			canvas.AddComponent<CanvasScaler>();
-			MenuHandler handler = canvas.AddComponent<MenuHandler>();
-			new GameObject("EventSystem").AddComponent<EventSystem>();
-			handler.gameModesMenu = Screen<MenuScreenBase>(canvas, "GameModesMenu");
+			MenuHandler handler = MenuScreenTests.GameModesCanvas();
+			GameObject canvas = handler.gameObject;
 			handler.iapShopMenuObj = ShopScreen(canvas, out IAPSlot slot);
 			handler.Sidebar = Child<RectTransform>(canvas, "Sidebar").gameObject;
 			handler.Sidebar.SetActive(false);

@@ -51,20 +51,12 @@ namespace Game.Tests
 
 		static GameUI StartFootball(bool p2AI)
 		{
-			MatchScene.AddFootballPrefabs();
-			Boot();
+			GameManager game = MatchScene.StartFootball(p2AI: p2AI);
 			Wire(DialogManager.Instance, "_dialogs", new Dialog[]
 			{
 				YesNoDialog<SpecialRules2vs2Dialog>(), YesNoDialog<SpecialRulesCrazyDialog>(), YesNoDialog<SpecialRulesHyperDialog>(),
 			});
-			GameManager game = GameManager.Instance;
 			game.PlayerData.FirstMatch = false; // a player who has played before
-			game.matchSettings.gameMode = GameMode.Football;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = p2AI;
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);
 			return ui;

@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -21,49 +20,13 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		/// <summary>
-		/// The Secret Soccer car as its prefab holds it (a Body and a Helmet, two tyres with the Secret Soccer tyre
-		/// behaviour), its art prefab (effects, skin anchors) and the super soccer ball.
-		/// </summary>
+		/// <summary>The Secret Soccer car's prefabs and the super soccer ball, its sprite turning on a child.</summary>
 		static void AddSecretSoccerPrefabs()
 		{
-			GameObject car = MatchScene.Prefab("SecretSoccerCars/Car5");
-			foreach (string part in new[] { "Body", "Helmet" })
-			{
-				GameObject child = MatchScene.Child(car, part);
-				child.tag = part;
-				child.AddComponent<Rigidbody2D>();
-			}
-			foreach (string tyre in new[] { "TyreBack", "TyreFront" })
-			{
-				GameObject child = MatchScene.Child(car, tyre);
-				child.tag = "Tyre";
-				child.AddComponent<Rigidbody2D>();
-				child.AddComponent<CircleCollider2D>().radius = 10f;
-				child.AddComponent<SecretSoccerTyreBehaviour>().addWheelJointAutomatically = false;
-			}
-			SecretSoccerCarBehaviour behaviour = car.AddComponent<SecretSoccerCarBehaviour>();
-			behaviour.id = 5;
-			behaviour.nameKey = "car5";
-			behaviour.localizationKey = "car5";
-			behaviour.autoAddJoints = false;
-			GameObject carArt = MatchScene.Prefab("SecretSoccerCarsActual/Car5");
-			MatchScene.Blank(carArt.AddComponent<CarEffectObjects>());
-			carArt.AddComponent<CarSkinAnchors>();
-
-			GameObject ball = MatchScene.Prefab("Balls/" + Football.BallType.SuperSoccer);
-			ball.tag = "Football";
-			ball.AddComponent<Rigidbody2D>();
-			ball.AddComponent<CircleCollider2D>();
-			ball.AddComponent<SpriteRenderer>();
-			ball.AddComponent<BallExplosion>();
-			SuperSoccerFootball football = ball.AddComponent<SuperSoccerFootball>();
-			MatchScene.Set(football, "_footballSpriteTransform", MatchScene.Child(ball, "Sprite").transform);
+			MatchScene.AddSecretSoccerCarPrefabs();
+			SuperSoccerFootball football = MatchScene.AddSuperSoccerBall<SuperSoccerFootball>();
+			MatchScene.Set(football, "_footballSpriteTransform", MatchScene.Child(football.gameObject, "Sprite").transform);
 			MatchScene.Blank(football);
-			football._BallType = Football.BallType.SuperSoccer;
-			var balls = new List<Football>(MatchSettingsManager.Instance.Balls);
-			balls.Add(football);
-			MatchSettingsManager.Instance.Balls = balls.ToArray();
 		}
 
 		/// <summary>The forces pushed on the body so far (the stand-in keeps them; no physics step uses them).</summary>
@@ -82,18 +45,11 @@ namespace Game.Tests
 		{
 			MatchScene.AddFootballPrefabs();
 			AddSecretSoccerPrefabs();
-			Boot();
 			// The match LaunchSecretSoccer sets (its test is in ShopTests), on the football level. LoadCar takes the
 			// Secret Soccer Car5 whatever the car id, which only names the skins (MatchScene's default one).
-			GameManager game = GameManager.Instance;
+			GameManager game = MatchScene.BootFootball(GameMode.SecretSoccer);
 			game.selectedGameMode = GameMode.SecretSoccer;
-			game.matchSettings.gameMode = GameMode.SecretSoccer;
-			game.matchSettings.level = MatchScene.LevelId;
-			game.matchSettings.p1Car = MatchScene.CarId;
-			game.matchSettings.p2Car = MatchScene.CarId;
 			game.matchSettings.ballScale = 1f;
-			game.matchSettings.p1AIOn = false;
-			game.matchSettings.p2AIOn = true;
 			PlayerPrefs.SetInt("ContinousMatchesEnabled", 1); // play on after a goal, as LaunchSecretSoccer leaves it
 			GameUI ui = MatchScene.BuildFootballScene();
 			// Player 1's meters on the match screen.
@@ -105,15 +61,7 @@ namespace Game.Tests
 			Wire(bar, "_jumpFill", jumpFill);
 			Wire(bar, "_shootFill", shootFill);
 			// The end menu's button places and the drone menu's slots, with the casino drone it brings in.
-			GameOverPanel gameOver = ui.panelGameOverMenu.GetComponent<GameOverPanel>();
-			foreach (GameObject layout in new[] { gameOver.ButtonLayout1, gameOver.ButtonLayout2, gameOver.ButtonLayout3 })
-				for (int i = 0; i < 5; i++) MatchScene.Child(layout, "Position" + i);
-			DroneMenuHandler drones = Object.FindObjectOfType<DroneMenuHandler>();
-			for (int i = 0; i < 3; i++) MatchScene.Child(drones.layouts[0], "Slot" + i).AddComponent<RectTransform>();
-			GameObject casino = MatchScene.Prefab("Drones/Casino");
-			casino.AddComponent<RectTransform>();
-			casino.AddComponent<DroneMenuItem>().moveCurve = new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(1, 1, 0, 0));
-			drones.prefabCasinoDrone = casino;
+			DroneMenuHandler drones = MatchScene.AddEndMenuAndDrones(ui);
 			Frames(3);
 			ui.OnTutorialButtonClick();
 			Frames(2);

@@ -69,50 +69,6 @@ namespace Game.Tests
 				.Select(r => r.transform.Find("Label").GetComponent<Text>().text + " " + r.transform.Find("Points").GetComponent<Text>().text).ToArray();
 		}
 
-		/// <summary>The tournament menu as its scene holds it: the league manager with its streak bar and two skin previews.</summary>
-		static (LeagueManager, GameObject) BuildTournamentMenu()
-		{
-			var menu = new GameObject("TournamentMenu");
-			menu.SetActive(false);
-			menu.AddComponent<RectTransform>();
-			WinStreakUIManager streak = Child<WinStreakUIManager>(menu, "WinStreak");
-			streak.gameObject.AddComponent<RectTransform>();
-			var slots = new GameObject("StreakContainer");
-			slots.transform.SetParent(streak.transform);
-			Wire(streak, "StreakContainer", slots);
-			foreach (string slot in new[] { "StreakTemplate", "StreakEmptyTemplate", "StreakFinalTemplate", "StreakFinalEmptyTemplate" })
-				Wire(streak, slot, new GameObject(slot));
-			LeagueManager league = menu.AddComponent<LeagueManager>();
-			Wire(league, "streakUiManager", streak);
-			foreach (string window in new[] { "p1PreviewWindow", "p2PreviewWindow" })
-			{
-				SkinPreview preview = Child<SkinPreview>(menu, window);
-				var camera = new GameObject("SkinPartSlotCamera");
-				camera.AddComponent<Camera>();
-				camera.AddComponent<SkinpartSlotCamera>();
-				Wire(preview, "_skinPartSlotCameraPrefab", camera);
-				Wire(preview, "_previewImage", Child<RawImage>(preview.gameObject, "Image"));
-				Wire(league, window, preview);
-			}
-			var data = ScriptableObject.CreateInstance<TournamentData>();
-			Wire(DDDatabase.Instance, "_tournamentData", data);
-			Wire(DDDatabase.Instance, "_tournamentDataDebug", data);
-			var ai = ScriptableObject.CreateInstance<TournamentLeaderboardAIOpponents>();
-			ai.Opponents = new List<TournamentLeaderboardAIOpponents.LeaderboardAIOpponent>
-			{
-				new TournamentLeaderboardAIOpponents.LeaderboardAIOpponent("Rival", new AnimationCurve(new Keyframe(0, 0.5f, 0, 0))),
-			};
-			Wire(DDDatabase.Instance, "_aiLeaderboardData", ai);
-			Wire(DDDatabase.Instance, "_aiLeaderboardDataDebug", ai);
-			MatchScene.AddDefaultSkin(CarID.formula);
-			// The formula car's thumbnail prefab (art): a blank object.
-			var thumbnail = new GameObject("Car5");
-			thumbnail.SetActive(false);
-			thumbnail.AddComponent<CarSkinAnchors>();
-			Resources.Add("CarThumbnailsGenerated/Car5", thumbnail);
-			return (league, slots);
-		}
-
 		static string[] Slots(GameObject container)
 		{
 			return Enumerable.Range(0, container.transform.childCount).Select(i => container.transform.GetChild(i))
@@ -131,7 +87,7 @@ namespace Game.Tests
 			int prizePoints = TournamentPrizeManager.Instance.GetPrizePoints();
 			int trophies = TournamentRankManager.Instance.GetLifetimeTrophies();
 
-			(LeagueManager league, GameObject streak) = BuildTournamentMenu();
+			(LeagueManager league, GameObject streak) = TournamentTests.BuildTournamentMenu();
 			league.gameObject.SetActive(true);
 			Frames(2);
 			Assert.Empty(StandInHost.Faults);
@@ -174,70 +130,14 @@ namespace Game.Tests
 			Assert.Equal((int)TournamentMatchResult.None, GameManager.Instance.PlayerData.pendingTournamentMatchResult);
 		}
 
-		/// <summary>The bracket screen as its scene holds it: the controller with its art and camera, and the play button.</summary>
-		static (TournamentController, Button) BuildBracketScreen()
-		{
-			var screen = new GameObject("Tournament");
-			screen.SetActive(false);
-			TournamentController controller = screen.AddComponent<TournamentController>();
-			Wire(controller, "_playerIcons", new[] { Resources.Load<Sprite>("Tournament/PlayerIcon") });
-			object entry = new PlayerIconEntry();
-			typeof(PlayerIconEntry).GetField("_skinID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(entry, "Blue");
-			Wire(controller, "_playerIconEntries", new[] { (PlayerIconEntry)entry });
-			Wire(controller, "_tournamentPlayerColorsSets", new[] { new TournamentPlayerColors(new Material((Shader)null), new Material((Shader)null)), new TournamentPlayerColors(new Material((Shader)null), new Material((Shader)null)) });
-			var cameraObject = new GameObject("TournamentCamera");
-			cameraObject.transform.SetParent(screen.transform);
-			Camera camera = cameraObject.AddComponent<Camera>();
-			TournamentCamera tournamentCamera = cameraObject.AddComponent<TournamentCamera>();
-			Wire(tournamentCamera, "_camera", camera);
-			Wire(controller, "_tournamentCamera", tournamentCamera);
-			Wire(controller, "_bracketCamera", camera);
-			Button play = Child<Button>(screen, "Play");
-			Wire(play.gameObject.AddComponent<LaunchTournamentMatchButton>(), "_tournamentController", controller);
-			screen.SetActive(true);
-			Frames(1);
-			return (controller, play);
-		}
-
 		/// <summary>
 		/// What a tournament match loads: the Secret Soccer car (its prefab with body, helmet and two tyres, and
 		/// its art prefab) and the super soccer ball, beside the football prefabs' balls.
 		/// </summary>
 		static void AddTournamentPrefabs()
 		{
-			GameObject car = MatchScene.Prefab("SecretSoccerCars/Car5");
-			foreach (string part in new[] { "Body", "Helmet" })
-			{
-				GameObject child = MatchScene.Child(car, part);
-				child.tag = part;
-				child.AddComponent<Rigidbody2D>();
-			}
-			foreach (string tyre in new[] { "TyreBack", "TyreFront" })
-			{
-				GameObject child = MatchScene.Child(car, tyre);
-				child.tag = "Tyre";
-				child.AddComponent<Rigidbody2D>();
-				child.AddComponent<CircleCollider2D>().radius = 10f;
-				child.AddComponent<SecretSoccerTyreBehaviour>().addWheelJointAutomatically = false;
-			}
-			SecretSoccerCarBehaviour behaviour = car.AddComponent<SecretSoccerCarBehaviour>();
-			behaviour.id = 5;
-			behaviour.nameKey = "car5";
-			behaviour.localizationKey = "car5";
-			behaviour.autoAddJoints = false;
-			GameObject carArt = MatchScene.Prefab("SecretSoccerCarsActual/Car5");
-			MatchScene.Blank(carArt.AddComponent<CarEffectObjects>());
-			carArt.AddComponent<CarSkinAnchors>();
-
-			GameObject ball = MatchScene.Prefab("Balls/SuperSoccer");
-			ball.tag = "Football";
-			ball.AddComponent<Rigidbody2D>();
-			ball.AddComponent<CircleCollider2D>();
-			ball.AddComponent<SpriteRenderer>();
-			ball.AddComponent<BallExplosion>();
-			Football football = ball.AddComponent<Football>();
-			football._BallType = Football.BallType.SuperSoccer;
-			MatchSettingsManager.Instance.Balls = MatchSettingsManager.Instance.Balls.Append(football).ToArray();
+			MatchScene.AddSecretSoccerCarPrefabs();
+			MatchScene.AddSuperSoccerBall<Football>();
 		}
 
 		[Fact]
@@ -249,7 +149,7 @@ namespace Game.Tests
 			WireDialogs();
 			GameManager game = GameManager.Instance;
 			game.PlayerData.gamePhase = 8; // past the first-time flow
-			(TournamentController controller, Button play) = BuildBracketScreen();
+			(TournamentController controller, Button play) = TournamentTests.BuildBracketScreen();
 			controller.ShowTournament();
 			// The bracket's drawn line-up: each player's name.
 			string[] players = game.PlayerData.tournamentPlayerData.Select(p => p.TournamentPlayerName).ToArray();
@@ -293,7 +193,7 @@ namespace Game.Tests
 			WireDialogs();
 			game = GameManager.Instance;
 			Assert.Equal(1, game.PlayerData.superSoccerStreak);
-			(TournamentController next, _) = BuildBracketScreen();
+			(TournamentController next, _) = TournamentTests.BuildBracketScreen();
 			next.ShowTournament();
 			Assert.Equal(players, game.PlayerData.tournamentPlayerData.Select(p => p.TournamentPlayerName));
 			Assert.All(game.PlayerData.tournamentMatchData, m => Assert.Equal(-1, m.Winner));

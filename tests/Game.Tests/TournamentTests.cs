@@ -18,8 +18,8 @@ namespace Game.Tests
 			return go;
 		}
 
-		/// <summary>The tournament menu as its scene holds it: the league manager with its streak bar and two skin previews.</summary>
-		static LeagueManager BuildTournamentMenu()
+		/// <summary>The tournament menu as its scene holds it: the league manager with its streak bar (its slots returned) and two skin previews.</summary>
+		internal static (LeagueManager, GameObject) BuildTournamentMenu()
 		{
 			var menu = new GameObject("TournamentMenu");
 			menu.SetActive(false);
@@ -43,7 +43,6 @@ namespace Game.Tests
 				Wire(preview, "_previewImage", Child<RawImage>(preview.gameObject, "Image"));
 				Wire(league, window, preview);
 			}
-			WirePointsDialog();
 			var data = ScriptableObject.CreateInstance<TournamentData>();
 			Wire(DDDatabase.Instance, "_tournamentData", data);
 			Wire(DDDatabase.Instance, "_tournamentDataDebug", data);
@@ -54,28 +53,13 @@ namespace Game.Tests
 			};
 			Wire(DDDatabase.Instance, "_aiLeaderboardData", ai);
 			Wire(DDDatabase.Instance, "_aiLeaderboardDataDebug", ai);
-			// The skin manager's serialized skin sets (asset data): one skin for the league's formula car.
-			var skinsets = (System.Collections.IList)typeof(SkinManager).GetField("AllSkinsets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SkinManager.Instance);
-			foreach (object set in skinsets)
-				if ((CarID)set.GetType().GetField("Character").GetValue(set) == CarID.formula)
-					((List<SkinSet>)set.GetType().GetField("Skinsets").GetValue(set)).Add(new SkinSet("DefaultformulaSkin", default(SkinUnlockType), new List<SkinSet.SkinPartGroup>()));
-			Wire(SkinManager.Instance, "CharacterSkinGroups", new List<SkinGroup>
-			{
-				new SkinGroup(CarID.formula, new List<SkinGroup.SkinGroupType>
-				{
-					new SkinGroup.SkinGroupType(SkinGroups.Car, new List<string>()),
-					new SkinGroup.SkinGroupType(SkinGroups.Helmet, new List<string>()),
-					new SkinGroup.SkinGroupType(SkinGroups.Effects, new List<string>()),
-				}),
-			});
-			System.Collections.IEnumerator reload = SkinManager.Instance.Init();
-			while (reload.MoveNext()) { }
+			MatchScene.AddDefaultSkin(CarID.formula);
 			// The formula car's thumbnail prefab (art): a blank object.
 			var thumbnail = new GameObject("Car5");
 			thumbnail.SetActive(false);
 			thumbnail.AddComponent<CarSkinAnchors>();
 			Resources.Add("CarThumbnailsGenerated/Car5", thumbnail);
-			return league;
+			return (league, slots);
 		}
 
 		static TournamentPrizeUI PrizeMarker(string name)
@@ -117,16 +101,15 @@ namespace Game.Tests
 		}
 
 		/// <summary>The bracket screen as its scene holds it: the controller with its art and camera, and the play button.</summary>
-		static (TournamentController, Button) BuildBracketScreen()
+		internal static (TournamentController, Button) BuildBracketScreen()
 		{
 			var screen = new GameObject("Tournament");
 			screen.SetActive(false);
 			TournamentController controller = screen.AddComponent<TournamentController>();
 			Wire(controller, "_playerIcons", new[] { Resources.Load<Sprite>("Tournament/PlayerIcon") });
-			var entry = new PlayerIconEntry();
-			object boxed = entry;
-			typeof(PlayerIconEntry).GetField("_skinID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(boxed, "Blue");
-			Wire(controller, "_playerIconEntries", new[] { (PlayerIconEntry)boxed });
+			object entry = new PlayerIconEntry();
+			typeof(PlayerIconEntry).GetField("_skinID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(entry, "Blue");
+			Wire(controller, "_playerIconEntries", new[] { (PlayerIconEntry)entry });
 			Wire(controller, "_tournamentPlayerColorsSets", new[] { new TournamentPlayerColors(new Material((Shader)null), new Material((Shader)null)), new TournamentPlayerColors(new Material((Shader)null), new Material((Shader)null)) });
 			var cameraObject = new GameObject("TournamentCamera");
 			cameraObject.transform.SetParent(screen.transform);
@@ -246,7 +229,8 @@ namespace Game.Tests
 			game.PlayerData.energy = 20;
 			int prizePoints = TournamentPrizeManager.Instance.GetPrizePoints();
 
-			LeagueManager league = BuildTournamentMenu();
+			WirePointsDialog();
+			(LeagueManager league, _) = BuildTournamentMenu();
 			league.gameObject.SetActive(true);
 			Frames(2);
 			Assert.Empty(StandInHost.Faults);
