@@ -64,8 +64,9 @@ public class ManagerLoader : SingletonBase<ManagerLoader>
     {
         TransitionCanvas.gameObject.SetActive(true);
         // Set on GameManager before any manager starts, including GameManager's own Init further
-        // down; nothing here resets it.
+        // down; the sign-in started here clears it when it answers.
         SingletonBase<GameManager>.Instance.loadingSocial = true;
+        SingletonBase<GameManager>.Instance.SAM.Initialize();
         coroutineStarted = Time.time;
         yield return StartCoroutine(SingletonBase<DDEventManager<DDSportsEventManager>>.Instance.Init());
 		// Time.time stays the same within a frame, so a step whose Init finishes without yielding

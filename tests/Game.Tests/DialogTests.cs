@@ -122,8 +122,7 @@ namespace Game.Tests
 			Boot();
 			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { DescDialogPrefab() });
 			GameManager game = GameManager.Instance;
-			game.SAM.Initialize(); // the sign-in attempt ends, failed
-			Assert.False(game.loadingSocial);
+			Assert.False(game.loadingSocial); // the sign-in started at boot has answered
 			var buttonObject = new GameObject("GameCenterServices");
 			buttonObject.SetActive(false);
 			Button button = buttonObject.AddComponent<Button>();
