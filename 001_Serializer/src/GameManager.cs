@@ -2457,6 +2457,7 @@ public class GetStoreVersion : ThreadedJob
 		{
 			Debug.Log("Geolocation already exists, not checking again");
 			_countryCode = countryCode;
+			PlayerData.countryCode = _countryCode;
 			yield break;
 		}
 		
@@ -2488,6 +2489,7 @@ public class GetStoreVersion : ThreadedJob
                     _countryCode = getLocationJob.GetResult();
 					
 					PlayerPrefs.SetString( "countryCode", _countryCode );
+					PlayerData.countryCode = _countryCode;
 
 					Debug.Log("Geolocation job done, result: " + _countryCode);
 					yield break;
@@ -2525,6 +2527,7 @@ public class GetStoreVersion : ThreadedJob
                     _countryCode = getLocationJob.GetResult();
 					
 					PlayerPrefs.SetString( "countryCode", _countryCode );
+					PlayerData.countryCode = _countryCode;
 
 					Debug.Log("Geolocation job done, result: " + _countryCode);
                     yield break;

@@ -61,6 +61,18 @@ namespace Game.Tests
 			Assert.False(game.activeCampaigns.ContainsKey("promo")); // iOS only
 			Assert.Empty(StandInHost.Faults);
 		}
+
+		[Fact]
+		public void ACampaignShowsToAPlayerInACountryItIsListedFor()
+		{
+			SetCloudScriptFunction("activeCampaigns", parameter => new Dictionary<string, object> { { "campaigns", "summer-FI, autumn-US" } });
+
+			Boot(); // the player's country, FI, is stored from an earlier run
+			Frames(2);
+
+			Assert.True(GameManager.Instance.ShouldShowCampaign("summer"));
+			Assert.False(GameManager.Instance.ShouldShowCampaign("autumn"));
+		}
 	}
 
 	public class AnalyticsTests : OfflineGameTest
