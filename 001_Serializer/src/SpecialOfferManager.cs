@@ -26,7 +26,8 @@ public class SpecialOfferManager : SingletonBase<SpecialOfferManager>
 
     /// <summary>
     /// Initializes the manager, events listened to are:
-    /// Special_Offer, Saw_AI_Car, Saw_Car_For_First_Time, Car_Unlocked, Show_Special_Offer_Dialog
+    /// Special_Offer, Saw_AI_Car, Saw_Car_For_First_Time, Car_Unlocked, Show_Special_Offer_Dialog,
+    /// Game_Won_Against_AI, Game_Lost_Against_AI
     /// </summary>
     /// <returns></returns>
     public IEnumerator Init()
@@ -39,6 +40,8 @@ public class SpecialOfferManager : SingletonBase<SpecialOfferManager>
         DDSportsEventManager.AddObserver(SpecialOfferIdCallback, SawCarFirstTimeFired, DDSportsEvents.Saw_Car_For_First_Time);
         DDSportsEventManager.AddObserver(SpecialOfferIdCallback, CharacterUnlockedFired, DDSportsEvents.Car_Unlocked);
         DDSportsEventManager.AddObserver(SpecialOfferIdCallback, ShowSpecialOfferDialog, DDSportsEvents.Show_Special_Offer_Dialog);
+        DDSportsEventManager.AddObserver(SpecialOfferIdCallback, GameWonAgainstAIFired, DDSportsEvents.Game_Won_Against_AI);
+        DDSportsEventManager.AddObserver(SpecialOfferIdCallback, GameLostAgainstAIFired, DDSportsEvents.Game_Lost_Against_AI);
 
         yield return null;
     }

@@ -86,5 +86,33 @@ namespace Game.Tests
 			Restart();
 			Assert.Equal(32, GameManager.Instance.PlayerData.gamePhase);
 		}
+
+		[Fact]
+		public void ThreeWinsInARowAgainstTheAIBringTheCoinsRecruitOffer()
+		{
+			Boot();
+			// The offer manager's coins offer and the offer dialog prefab, as the scene wires them.
+			var art = new GameObject("CoinsRecruit");
+			art.AddComponent<RectTransform>();
+			Wire(SpecialOfferManager.Instance, "SpecialOfferList", new List<SpecialOffer> { new SpecialOffer { Offer = SpecialOffers.CoinsRecruit, Info = ShopTests.Product(SKUEnum.sku_starter_pack_2, false, coins: 500), OfferObject = art } });
+			var prefab = new GameObject("SpecialOfferDialog");
+			prefab.SetActive(false);
+			SpecialOfferDialog dialogPrefab = prefab.AddComponent<SpecialOfferDialog>();
+			Wire(dialogPrefab, "SpecialOfferArea", Blank(prefab, "Area"));
+			Wire(dialogPrefab, "PriceText", Child<Text>(prefab, "Price"));
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { dialogPrefab });
+
+			// Match ends against the AI, as the football screen reports them: a loss breaks the run.
+			foreach (DDSportsEvents result in new[] { DDSportsEvents.Game_Won_Against_AI, DDSportsEvents.Game_Won_Against_AI, DDSportsEvents.Game_Lost_Against_AI, DDSportsEvents.Game_Won_Against_AI, DDSportsEvents.Game_Won_Against_AI })
+				DDSportsEventManager.AddSportsEvent(result);
+			Frames(2);
+			Assert.Null(DialogManager.Instance.GetComponentInChildren<SpecialOfferDialog>(true));
+
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Game_Won_Against_AI);
+			Frames(2);
+			SpecialOfferDialog shown = DialogManager.Instance.GetComponentInChildren<SpecialOfferDialog>();
+			Assert.True(shown != null && shown.gameObject.activeSelf);
+			Assert.Empty(StandInHost.Faults);
+		}
 	}
 }
