@@ -28,8 +28,8 @@ public class MyNetworkManager : NetworkLobbyManager
 
     #region Variables
     /// <summary>
-    /// Static, so the record is shared through the class rather than an instance. It must be
-    /// non-null whenever a disconnect callback runs.
+    /// Static, so the record is shared through the class rather than an instance. Each lobby
+    /// session starts with a new one, so every disconnect callback finds it.
     /// </summary>
     public static DisconnectionInfo disconnectionInfo;
     /// <summary>
@@ -80,6 +80,8 @@ public class MyNetworkManager : NetworkLobbyManager
     public override void OnLobbyStartClient(NetworkClient client)
     {
         base.OnLobbyStartClient(client);
+        // A host starts its own lobby client too, so every side of a session gets a new record.
+        disconnectionInfo = new DisconnectionInfo();
         // Sets the game mode to Multiplayer as soon as this side starts as a lobby client.
         GameManager.Instance.matchSettings.gameMode = Utils.GameMode.Multiplayer;
     }

@@ -54,5 +54,23 @@ namespace Game.Tests
 			Assert.Equal(-0.75f, new MultiplayerController(own).GetControl());
 			Assert.Empty(StandInHost.Faults);
 		}
+
+		[Fact]
+		public void TheOpponentLeavingTheLobbyStopsTheHostAndSendsThePlayerBackToTheTwoPlayerModes()
+		{
+			Boot();
+			var host = (MyNetworkManager)NetworkManager.singleton;
+			host.StartHost();
+			MyNetworkManager other = new GameObject("OtherDevice").AddComponent<MyNetworkManager>();
+			other.StartClient();
+			Frames(2);
+
+			other.StopClient();
+			Assert.False(NetworkServer.active);
+			Assert.False(NetworkClient.active);
+			Assert.True(MyNetworkManager.disconnectionInfo.wasHost);
+			Assert.Equal(MultiplayerErrors.NetworkProblem, MyNetworkManager.disconnectionInfo.error);
+			Assert.Equal(new[] { Utils.Menus.Main, Utils.Menus.ModeSelection2P }, GameManager.Instance.initialMenuOrder);
+		}
 	}
 }
