@@ -876,8 +876,7 @@ public class CarBehavior : MonoBehaviour
         }
         else if (ai)
         {
-            // AI controllers are created only in these game modes; for other modes with ai set,
-            // _controller keeps whatever value it had.
+            // These game modes get the AI of the map's sport; every other mode gets the basic AI.
             if(GameManager.Instance.matchSettings.gameMode == global::Utils.GameMode.Football
                 || GameManager.Instance.matchSettings.gameMode == global::Utils.GameMode.FootballMission
                 || GameManager.Instance.matchSettings.gameMode == global::Utils.GameMode.FootballKoth
@@ -918,6 +917,10 @@ public class CarBehavior : MonoBehaviour
                         }
                         break;
                 }
+            }
+            else
+            {
+                _controller = new AIController(gameObject, _sceneScript.cars, _sceneScript.mapScript.GetLevelType());
             }
         }
         else

@@ -58,15 +58,16 @@ namespace Game.Tests
 			CarBehavior player = scene.cars[0], cpu = scene.cars[1];
 			Assert.True(cpu.AIControlled);
 
-			// The battle AI, for the computer's car on the ground right of the player: it drives left toward
-			// the player's helmet; with the player's helmet close and above, it backs off to the right.
-			var ai = new AIController(cpu.gameObject, scene.cars, LevelTheme.Football);
+			// The computer's car drives on the battle AI. On the ground right of the player it drives left toward
+			// the player's helmet; with the player's helmet close and above, it backs off to the right; once its
+			// start delay has run, the car steers by it.
+			var ai = Assert.IsType<AIController>(typeof(CarBehavior).GetField("_controller", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cpu));
 			cpu.Helmet.position = new Vector2(150, 20);
 			player.Helmet.position = new Vector2(-150, 20);
 			Assert.Equal(1f, ai.GetControl());
 			player.Helmet.position = new Vector2(120, 40);
 			Assert.Equal(-1f, ai.GetControl());
-			ai.Destroy();
+			Assert.True(StandInHost.StepUntil(() => cpu.Input != 0, 60));
 
 			// The helmets start immune: the player's car touching the computer's helmet scores nothing.
 			HelmetBehavior cpuHelmet = cpu.Helmet.GetComponent<HelmetBehavior>();
