@@ -231,6 +231,8 @@ namespace Game.Tests
 
 			WirePointsDialog();
 			(LeagueManager league, _) = BuildTournamentMenu();
+			Button play = Child<Button>(league.gameObject, "Play");
+			play.gameObject.AddComponent<StartRoundButton>();
 			league.gameObject.SetActive(true);
 			Frames(2);
 			Assert.Empty(StandInHost.Faults);
@@ -246,7 +248,7 @@ namespace Game.Tests
 			Assert.Equal("Rival", game.GetString(DatabaseVariables.VariableString.OpponentName));
 
 			// Play: the round costs 15 energy, a loss is recorded ahead and the round's level loads.
-			DDSportsEventManager.AddSportsEvent(DDSportsTournamentEvents.TryToStartRound);
+			play.onClick.Invoke();
 			StandInHost.StepUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game", 600);
 			Assert.Equal(5, game.PlayerData.energy);
 			Assert.Equal((int)TournamentMatchResult.P2Won, game.PlayerData.pendingTournamentMatchResult);
