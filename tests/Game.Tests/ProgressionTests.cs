@@ -46,8 +46,11 @@ namespace Game.Tests
 			return mission;
 		}
 
-		/// <summary>The progression screen: the scrolled tree (node 1 with mission 101, then node 2 with mission 102), its edge renderers, mission popup and buttons.</summary>
-		static (SportsTree tree, SportsNode next, Button play, Button unlock, ProgressionBackground background) BuildProgressionScreen()
+		/// <summary>
+		/// The menu canvas, opening on the progression screen of Golf's card: its scrolled tree (node 1 with mission 101, then node 2 with
+		/// mission 102), its edge renderers, mission popup and buttons.
+		/// </summary>
+		static (MenuHandler handler, SportsNode next, Button play, Button unlock) BuildProgressionScreen()
 		{
 			var missions = new GameObject("NewSportsMissionManager");
 			missions.SetActive(false);
@@ -55,12 +58,20 @@ namespace Game.Tests
 			missions.SetActive(true);
 
 			// The progression screen: the scrolled tree with its nodes, edge renderers, mission popup and buttons.
-			var screen = new GameObject("Progression");
-			screen.SetActive(false);
-			screen.AddComponent<RectTransform>();
+			MenuHandler handler = ClassicMenuTests.MainMenuCanvas();
+			NewProgressionMenu menu = Screen<NewProgressionMenu>("NewProgressionMenu", handler.transform);
+			handler.NewProgressionMenu = menu.gameObject;
+			GameManager.Instance.initialMenuOrder.Add(Utils.Menus.NewProgressionMenu);
+			GameObject screen = menu.gameObject;
 			screen.AddComponent<Canvas>();
 			ScrollRect scroll = screen.AddComponent<ScrollRect>();
 			SportsTree tree = Child<SportsTree>(screen, "Tree");
+			menu.Trees = new[] { tree };
+			Wire(tree, "sType", Utils.SportsType.Golf);
+			Wire(tree, "eType", Utils.SpecialEventType.Missions);
+			// The player came from Golf's card.
+			GameManager.Instance.lastActiveSports = Utils.SportsType.Golf;
+			GameManager.Instance.lastActiveEvent = Utils.SpecialEventType.Missions;
 			SportsNode root = Node(tree.gameObject, 1, 101);
 			SportsNode next = Node(tree.gameObject, 2, 102);
 			root.NextNodes.Add(next);
@@ -89,15 +100,12 @@ namespace Game.Tests
 			Wire(tree, "nextMissionButton", Child<Button>(screen, "NextMission").gameObject);
 			Wire(tree, "unlockCost", Child<Text>(screen, "UnlockCost"));
 			Wire(tree, "backgroundButton", Child<Button>(screen, "BackgroundButton"));
-			ProgressionBackground background = Child<ProgressionBackground>(screen, "Background");
-			screen.SetActive(true);
-			Frames(1);
-
-			return (tree, next, play, unlock, background);
+			Wire(menu, "background", Child<ProgressionBackground>(screen, "Background"));
+			return (handler, next, play, unlock);
 		}
 
 		[Fact]
-		public void TheSportsTreeFinishesThePlayedMissionAndUnlocksTheNextNodeWithTickets()
+		public void EnteringTheProgressionScreenFinishesThePlayedMissionAndTheNextNodeUnlocksWithTickets()
 		{
 			Boot();
 			GameManager game = GameManager.Instance;
@@ -107,9 +115,11 @@ namespace Game.Tests
 			game.PlayerData.MissionStates[101] = new MissionDataObject(MissionDataObject.MissionStateEnum.Played);
 			game.PlayerData.tickets = 3;
 
-			(SportsTree tree, SportsNode next, Button play, Button unlock, ProgressionBackground background) = BuildProgressionScreen();
+			(MenuHandler handler, SportsNode next, Button play, Button unlock) = BuildProgressionScreen();
 
-			tree.Show(background);
+			// The menu opens on the progression screen: entering it finishes the played mission.
+			handler.gameObject.SetActive(true);
+			handler.StartCoroutine(handler.Init());
 			Frames(90);
 			Assert.Equal(TreeNodeDataObject.NodeStateEnum.Done, game.PlayerData.NodeStates[1].NState);
 			Assert.Equal(TreeNodeDataObject.NodeStateEnum.Unlockable, game.PlayerData.NodeStates[2].NState);
@@ -142,18 +152,15 @@ namespace Game.Tests
 			game.PlayerData.NodeStates[1] = new TreeNodeDataObject(1, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Done, 101);
 			game.PlayerData.NodeStates[2] = new TreeNodeDataObject(2, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Unlockable, 102);
 			game.PlayerData.tickets = 1;
+			(MenuHandler handler, SportsNode next, Button play, Button unlock) = BuildProgressionScreen();
 			// The menu's popup prefabs: the IAP offer.
-			var menus = new GameObject("MenuHandler");
-			menus.SetActive(false);
-			MenuHandler handler = menus.AddComponent<MenuHandler>();
 			var iap = new GameObject("IapPopup");
 			iap.SetActive(false);
 			Popup iapPopup = iap.AddComponent<Popup>();
 			iapPopup.titleObj = Child<Text>(iap, "Title").gameObject;
 			handler.iapPopupPrefab = iap;
-			menus.SetActive(true);
-			(SportsTree tree, SportsNode next, Button play, Button unlock, ProgressionBackground background) = BuildProgressionScreen();
-			tree.Show(background);
+			handler.gameObject.SetActive(true);
+			handler.StartCoroutine(handler.Init());
 			Frames(90);
 
 			next.GetComponent<Button>().onClick.Invoke();
