@@ -713,7 +713,7 @@ public class SportsTree : MonoBehaviour
         }
 
         SportsMissionTemplate mission = SingletonBase<NewSportsMissionManager>.Instance.GetMission(missionId);
-        unlockCost.text = "2";
+        unlockCost.text = NodeThatWasClicked.NodeCost.ToString();
         string missionName = SingletonBase<LocalizationManager>.Instance.GetString(mission.MissionName);
         // Debug builds prefix the title with the node id, as in "12 : name".
         string popupTitle = Debug.isDebugBuild ? NodeThatWasClicked.NodeID.ToString() + " : " + missionName : missionName;
