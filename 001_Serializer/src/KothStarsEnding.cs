@@ -80,7 +80,7 @@ public class KothStarsEnding : MonoBehaviour
         else
         {
             // Any other newStars value, including 0 or 1, marks exactly one star: the highest
-            // earned one, or star 1 when none is earned.
+            // earned one, or none when none is earned.
             if (star3active)
             {
                 star3new = true;
@@ -89,7 +89,7 @@ public class KothStarsEnding : MonoBehaviour
             {
                 star2new = true;
             }
-            else
+            else if (star1active)
             {
                 star1new = true;
             }

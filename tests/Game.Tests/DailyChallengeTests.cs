@@ -165,6 +165,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARunThatEarnsNoStarShowsNoneAndFlashesNone()
+		{
+			Boot();
+			GameManager game = GameManager.Instance;
+			// Challenge 4: collect the trophies within 30, 20 or 10 s; this run takes 40 s.
+			game.PlayerData.currentKoth = 4;
+			game.PlayerData.currentKothTime = DateTime.Now;
+			game.kothChallengeManager.SetupKothParameters();
+			FootballScene scene = BuildChallengeScene();
+			Wire(scene, "_gameTimer", 40f);
+			Wire(scene, "_p1Goal", true);
+			typeof(FootballScene).GetMethod("HandleHits", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scene, null);
+			Assert.Equal(4000, game.PlayerData.currentKothScore);
+
+			(KothStarsEnding ending, GameObject[] stars, Button ok) = BuildEndScreen();
+			DailyKothChallenge challenge = game.kothChallengeManager.GetKothChallenge();
+			int earned = challenge.getStars(game.PlayerData.currentKothScore);
+			ending.ShowStars(earned, earned - challenge.getStars(game.oldKothScore));
+			ending.ShowStar1();
+			ending.ShowStar2();
+			ending.ShowStar3();
+			Assert.Equal(new[] { false, false, false }, Array.ConvertAll(stars, s => s.activeSelf));
+			Assert.Empty(StandInHost.Faults);
+		}
+
+		[Fact]
 		public void TheDailyBoardKeepsTheBestScoreAsTheDaysChallengeJudgesIt()
 		{
 			Boot();
