@@ -210,7 +210,8 @@ public partial class BaseScene : MonoBehaviour
 
     /// <summary>
     /// Caches the game manager, the main camera (found by the MainCamera tag) and the start camera
-    /// height, then creates the first background-screen prefab and finds its BgScreenCamera child.
+    /// height, then creates the background-screen prefab, kept for every round, and finds its
+    /// BgScreenCamera child.
     /// It also marks the game as not started until StartGame runs.
     /// </summary>
     protected virtual void Initialize()
@@ -1470,9 +1471,9 @@ public partial class BaseScene : MonoBehaviour
     /// <summary>
     /// Rebuilds the round from scratch. Special rules are reset and the old cars, arena and
     /// background are destroyed, then the round flags, timer, time scale and difficulty are reset
-    /// and recording starts. After that a fresh background screen, the level, its background and
-    /// any motorsports track are loaded, the sudden-death timer is chosen, and the camera is
-    /// placed.
+    /// and recording starts. After that the level, its background and any motorsports track are
+    /// loaded, the background screen that recorded the last round is placed for the new one, the
+    /// sudden-death timer is chosen, and the camera is placed.
     /// </summary>
     protected virtual void RestartRound()
     {
@@ -1490,12 +1491,6 @@ public partial class BaseScene : MonoBehaviour
 
         _roundSettings = _gman.GetCurrentRoundSettings();
         GameObject[] gameObjectArray = null;
-        // The background screen is recreated every round, so anything holding the old BgScreen
-        // must look it up again.
-        Destroy(_bgScreenObj);
-        Destroy(_bgScreenScript);
-        _bgScreenObj = (GameObject)Instantiate(Resources.Load("Scene/BgScreen"), Vector3.zero, Quaternion.identity);
-        _bgScreenScript = _bgScreenObj.transform.Find("BgScreenCamera").GetComponent<BgScreen>();
         LoadLevel(_gman.matchSettings.level);
         _arenaBackgroundScript = LoadLevelBackground(mapScript);
         // Motorsports levels, including ids 320 and 321, get the track generator wired to the

@@ -227,9 +227,8 @@ public partial class BgScreen : MonoBehaviour
 	public float GetRecordingDuration()
 	{
 		var ts = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-		// Both operands are integers, so at 60 fps the divisor is 30 and 299 recorded cells give
-		// 9, not 9.97.
-		return _recordedFrameCount / (ts / 2);
+		// One cell is recorded every second frame, so at 60 fps 299 recorded cells give 9.97 s.
+		return _recordedFrameCount / (ts / 2f);
 	}
 
 	private void StopPlayback()

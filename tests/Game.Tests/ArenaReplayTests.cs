@@ -66,7 +66,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheScreenRecordsEveryOtherFrameAndTheRoundAfterAGoalRecordsOnAFreshScreen()
+		public void TheScreenRecordsEveryOtherFrameAndReplaysTheRecordingInTheRoundAfterAGoal()
 		{
 			MatchScene.AddFootballPrefabs();
 			BgScreen prefab = ScreenPrefab();
@@ -78,14 +78,14 @@ namespace Game.Tests
 			Render(2);
 
 			// Playing, every other rendered frame goes into the next cell of the recording, drawn from the first buffer;
-			// the frames between draw into the second. 140 frames make 70 cells: at 60 fps a replay of 70 / 30 = 2 s.
+			// the frames between draw into the second. 120 frames make 60 cells: at 60 fps a replay of 60 / 30 = 2 s.
 			BgScreen screen = LiveScreen();
 			Camera recordCamera = screen.recordCamera;
 			Assert.Same(prefab.recordTexture, recordCamera.targetTexture);
 			Assert.True(screen.CanShowRecording());
 			float before = screen.GetRecordingDuration();
-			Render(140);
-			Assert.Equal(before + 2f, screen.GetRecordingDuration());
+			Render(120);
+			Assert.Equal(before + 2f, screen.GetRecordingDuration(), 3);
 			Vector3 last = recordCamera.transform.position;
 			Render(1);
 			bool recorded = !recordCamera.transform.position.Equals(last);
@@ -98,23 +98,36 @@ namespace Game.Tests
 			Assert.Equal(next, recordCamera.transform.position);
 			Assert.True(screen.CanShowRecording());
 
-			// A goal: the round reloads 2 s later with a screen made afresh from its prefab (its progress bar's canvas
-			// over the arena's screen).
+			// 127 rendered frames made 63 cells: a replay of 63 / 30 = 2.1 s.
+			Assert.Equal(2.1f, screen.GetRecordingDuration(), 3);
+
+			// A goal: the round reloads 2 s later on the same screen, with its progress bar's canvas over the new arena's screen.
+			ArenaBackground arena = Object.FindObjectOfType<ArenaBackground>();
 			ScoreCounter counter = Object.FindObjectOfType<ScoreCounter>();
 			MatchScene.Enter(MatchScene.Goal(1), counter.ball.GetComponent<Collider2D>());
 			Assert.Equal(1, game.footballScore1);
-			Assert.True(StandInHost.StepUntil(() => screen == null, 60 * 10));
+			Assert.True(StandInHost.StepUntil(() => arena == null, 60 * 10));
 			Frames(1);
-			BgScreen fresh = LiveScreen();
+			Assert.Same(screen, LiveScreen());
 			ArenaBackground background = Object.FindObjectOfType<ArenaBackground>();
 			Transform progress = background.screenPlaceHolder.transform.parent.Find("BgScreenCanvas(Clone)");
 			Assert.NotNull(progress);
 			Assert.True(progress.gameObject.activeSelf);
 			Assert.Equal(new Vector3(118, 50, 1), progress.localScale);
 
-			// The fresh screen records from its first cell again.
+			// The screen replays the recorded cells, one every other frame, for the recording's 2.1 s (126 frames, less
+			// the frame that starts it).
+			int frames = 0;
+			while (!screen.CanShowRecording() && frames < 60 * 20)
+			{
+				Render(1);
+				frames++;
+			}
+			Assert.InRange(frames, 125, 126);
+
+			// Then the screen records from its first cell again.
 			Render(2);
-			Assert.Equal(RecordCameraAt(0, fresh.recordCamera.transform.position.z), fresh.recordCamera.transform.position);
+			Assert.Equal(RecordCameraAt(0, recordCamera.transform.position.z), recordCamera.transform.position);
 			Assert.Empty(StandInHost.Faults);
 		}
 	}
