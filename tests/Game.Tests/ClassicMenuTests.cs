@@ -228,5 +228,30 @@ namespace Game.Tests
 			Assert.Equal(5, game.matchSettings.p1Car);
 			Assert.Equal(1, game.matchLength);
 		}
+
+		[Fact]
+		public void EachDailyChallengeEntryDescribesItsGoalInText()
+		{
+			Boot();
+			GameManager game = GameManager.Instance;
+			game.PlayerData.gamePhase = 10;
+			(MenuHandler handler, MainMenu menu) = BuildMenu();
+			ShowAnimationEnds(menu);
+			Frames(2);
+
+			// The testing menu's skip steps through the fourteen challenges; each entry's popup describes its goal.
+			for (int i = 0; i < 14; i++)
+			{
+				game.kothChallengeManager.UpdateDaily(true);
+				menu.OnClickKingOfTheHill();
+				Popup koth = Shown(handler);
+				string description = koth.transform.Find("Description").GetComponent<Text>().text;
+				Assert.NotEmpty(description);
+				Assert.DoesNotContain("koth_description", description);
+				koth.Hide();
+				Frames(1);
+			}
+			Assert.Empty(StandInHost.Faults);
+		}
 	}
 }
