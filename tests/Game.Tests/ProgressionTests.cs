@@ -152,14 +152,15 @@ namespace Game.Tests
 			game.PlayerData.NodeStates[1] = new TreeNodeDataObject(1, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Done, 101);
 			game.PlayerData.NodeStates[2] = new TreeNodeDataObject(2, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Unlockable, 102);
 			game.PlayerData.tickets = 5;
-			(SportsTree tree, SportsNode next, Button play, Button unlock, ProgressionBackground background) = BuildProgressionScreen();
+			(MenuHandler handler, SportsNode next, Button play, Button unlock) = BuildProgressionScreen();
 			Wire(next, "nodeCost", 3);
-			tree.Show(background);
+			handler.gameObject.SetActive(true);
+			handler.StartCoroutine(handler.Init());
 			Frames(90);
 
 			next.GetComponent<Button>().onClick.Invoke();
 			Frames(90);
-			Assert.Equal("3", tree.UnlockCost.text);
+			Assert.Equal("3", handler.NewProgressionMenu.GetComponent<NewProgressionMenu>().Trees[0].UnlockCost.text);
 			unlock.onClick.Invoke();
 			Assert.Equal(2, game.PlayerData.tickets);
 			Assert.Empty(StandInHost.Faults);
