@@ -1,7 +1,7 @@
 // The stand-in engine's host (not part of Unity's API): the frame loop that the real engine runs and a caller
-// does not see. Step() runs one frame at a fixed 1/60 s: pending Start, FixedUpdate, Update, Invoke, coroutines,
+// does not see. Step() runs one frame of the device's frame time: pending Start, FixedUpdate, Update, Invoke, coroutines,
 // LateUpdate, end-of-frame coroutines and deferred Destroy. It also holds what the device reports (platform,
-// network reachability) so that a start or a test can choose it.
+// network reachability, frame time) so that a start or a test can choose it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,8 @@ namespace UnityEngine
 {
 	public static class StandInHost
 	{
-		public const float FrameTime = 1f / 60f;
+		/// <summary>How long a frame takes on the device, the step of Time: 1/60 s, more on a slow device.</summary>
+		public static float FrameTime = 1f / 60f;
 
 		/// <summary>The platform Application.platform reports.</summary>
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
@@ -99,6 +100,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.ResetScenes();
 			PlayerPrefs.Reload();
 			Time.timeScale = 1f;
+			FrameTime = 1f / 60f;
 		}
 
 		static void CallAll(string message)

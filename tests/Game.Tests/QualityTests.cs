@@ -22,5 +22,21 @@ namespace Game.Tests
 			// Not Assert.Empty: the boot scene leaves DDDatabase's offer data unset, so OfferManager faults each second.
 			Assert.DoesNotContain(StandInHost.Faults, f => f.StackTrace.Contains(nameof(QualitySettingsManager)));
 		}
+
+		[Fact]
+		public void ADeviceRunningAtTwentyFramesASecondIsJudgedLowPowered()
+		{
+			Boot();
+			StandInHost.FrameTime = 1f / 20f;
+			QualitySettingsManager quality = QualitySettingsManager.Instance;
+
+			quality.DetermineDevicePower();
+			Frames(110);
+			quality.DetermineDevicePower();
+
+			Assert.Equal(0, quality.GetQualityLevel());
+			Assert.Equal(0, PlayerPrefs.GetInt("EveryplayEnabled", -1));
+			Assert.DoesNotContain(StandInHost.Faults, f => f.StackTrace.Contains(nameof(QualitySettingsManager)));
+		}
 	}
 }
