@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using Firebase.Analytics;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -94,42 +92,31 @@ namespace Game.Tests
 			Assert.Empty(StandInHost.Faults);
 		}
 
-		static readonly FieldInfo Board = typeof(UniClipboard).GetField("_board", BindingFlags.Static | BindingFlags.NonPublic);
-
 		[Fact]
 		public void TheCopyButtonCopiesTheDeviceInfoOnceTheLabelIsFilled()
 		{
 			Boot();
-			// The board that keeps the text in Unity's copy buffer: the device's Java clipboard is not here.
-			Board.SetValue(null, Activator.CreateInstance(typeof(UniClipboard).Assembly.GetType("EditorBoard")));
-			try
-			{
-				var panel = new GameObject("SupportInfo");
-				panel.SetActive(false);
-				Text text = Child<Text>(panel, "DeviceInfo");
-				DeviceInfoLabel label = text.gameObject.AddComponent<DeviceInfoLabel>();
-				GameObject copy = TextButton(panel.transform, "Copy");
-				CopyToClipBoardButton copyButton = copy.AddComponent<CopyToClipBoardButton>();
-				Wire(copyButton, "_infoLabel", label);
-				Wire(copyButton, "_textToCopy", text);
-				panel.SetActive(true);
-				UniClipboard.SetText("before");
+			var panel = new GameObject("SupportInfo");
+			panel.SetActive(false);
+			Text text = Child<Text>(panel, "DeviceInfo");
+			DeviceInfoLabel label = text.gameObject.AddComponent<DeviceInfoLabel>();
+			GameObject copy = TextButton(panel.transform, "Copy");
+			CopyToClipBoardButton copyButton = copy.AddComponent<CopyToClipBoardButton>();
+			Wire(copyButton, "_infoLabel", label);
+			Wire(copyButton, "_textToCopy", text);
+			panel.SetActive(true);
+			UniClipboard.SetText("before");
 
-				// Before the label has its values, a click copies nothing.
-				copy.GetComponent<Button>().onClick.Invoke();
-				Assert.Equal("before", UniClipboard.GetText());
+			// Before the label has its values, a click copies nothing.
+			copy.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("before", UniClipboard.GetText());
 
-				Frames(2);
-				Assert.True(label.HasDeviceAllInfo);
-				Assert.Contains("firebase_id: " + FirebaseAnalytics.GetAnalyticsInstanceIdAsync().Result, text.text);
-				Assert.Contains("playfab_id: " + GameManager.Instance.PlayerData.playfabID, text.text);
-				copy.GetComponent<Button>().onClick.Invoke();
-				Assert.Equal(text.text, UniClipboard.GetText());
-			}
-			finally
-			{
-				Board.SetValue(null, null);
-			}
+			Frames(2);
+			Assert.True(label.HasDeviceAllInfo);
+			Assert.Contains("firebase_id: " + FirebaseAnalytics.GetAnalyticsInstanceIdAsync().Result, text.text);
+			Assert.Contains("playfab_id: " + GameManager.Instance.PlayerData.playfabID, text.text);
+			copy.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal(text.text, UniClipboard.GetText());
 			Assert.Empty(StandInHost.Faults);
 		}
 
