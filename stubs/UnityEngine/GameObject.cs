@@ -131,11 +131,10 @@ namespace UnityEngine
 			bool wasActive = activeInHierarchy;
 			foreach (Transform child in transform.children.ToArray())
 				child.gameObject.DestroyNow();
-			foreach (Component c in components.ToArray())
-			{
+			Component[] own = components.ToArray();
+			foreach (Component c in own)
 				if (c is MonoBehaviour mb) mb.Teardown(wasActive);
-				c.destroyed = true;
-			}
+			foreach (Component c in own) c.destroyed = true;
 			if (transform.parent != null) transform.parent.children.Remove(transform);
 			destroyed = true;
 			all.Remove(this);

@@ -124,7 +124,9 @@ namespace Game.Tests
 		public void TheSettingsButtonOpensAndClosesItsDialogAndSignOutIsSaved()
 		{
 			Boot();
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { Prefab<GeneralSettingsDialog>("GeneralSettingsDialog") });
+			GeneralSettingsDialog settings = Prefab<GeneralSettingsDialog>("GeneralSettingsDialog");
+			Wire(TextButton(settings, "Language").AddComponent<DialogButton>(), "_dialogType", DialogType.LanguageSettings);
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { settings });
 			var buttonObject = new GameObject("SettingsButton");
 			buttonObject.SetActive(false);
 			Button button = buttonObject.AddComponent<Button>();
@@ -136,6 +138,7 @@ namespace Game.Tests
 			Open<GeneralSettingsDialog>().OnClickClose();
 			Frames(2);
 			Assert.True(DialogManager.Instance.GetComponentInChildren<Dialog>(true) == null);
+			Assert.Empty(StandInHost.Faults); // its language button let go of its click
 
 			// Never signed in: the screen hides the sign-out button; signing out anyway is saved.
 			SettingsMenu menu = SettingsTests.SettingsScreen(firstFrame: false);
