@@ -31,7 +31,7 @@ namespace UnityEngine
 			ownTransform = new RectTransform();
 			ownTransform.Attach(this);
 			components.Add(ownTransform);
-			sceneName = SceneManagement.SceneManager.activeSceneName;
+			sceneName = SceneManagement.SceneManager.loadingSceneName ?? SceneManagement.SceneManager.activeSceneName;
 			all.Add(this);
 		}
 

@@ -94,6 +94,14 @@ namespace Game.Tests
 
 			player.Share();
 			Assert.Equal(video.url, NextGenRecorderSharingNativeBridge.SharedFiles[NextGenRecorderSharingNativeBridge.SharedFiles.Count - 1]);
+
+			// Closing unloads the replay scene with its canvas; the next replay plays in a canvas of its own.
+			RecordingPlayer first = player;
+			player.Close();
+			ui.SceneScript.PlayReplay();
+			Frames(3);
+			Assert.True(first == null);
+			Assert.True(player.transform.Find("Pause").gameObject.activeSelf);
 			Assert.Empty(StandInHost.Faults);
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine), not the real thing: scenes are not written, so a
 // loaded scene is empty. The player starts in its first scene, named "Boot" here. LoadScene records the scene, in Single mode destroys what is not DontDestroyOnLoad,
-// and raises sceneLoaded.
+// and raises sceneLoaded; what is created meanwhile (the scene's content) belongs to that scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,8 @@ namespace UnityEngine.SceneManagement
 	{
 		const string FirstScene = "Boot";
 		internal static string activeSceneName = FirstScene;
+		/// <summary>The scene being loaded, which the objects created meanwhile belong to.</summary>
+		internal static string loadingSceneName;
 		internal static readonly List<string> loaded = new List<string> { FirstScene };
 		/// <summary>Not Unity's: every scene load asked for, in order.</summary>
 		public static readonly List<string> LoadHistory = new List<string>();
@@ -50,7 +52,9 @@ namespace UnityEngine.SceneManagement
 				activeSceneName = sceneName;
 			}
 			loaded.Add(sceneName);
-			sceneLoaded?.Invoke(new Scene(sceneName), mode);
+			loadingSceneName = sceneName;
+			try { sceneLoaded?.Invoke(new Scene(sceneName), mode); }
+			finally { loadingSceneName = null; }
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
