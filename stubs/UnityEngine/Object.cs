@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity engine), not the real thing: identity, name, Unity's null after
-// Destroy, Instantiate (copies the object tree and its components' fields) and the object finders.
+// Destroy, Instantiate (copies the object tree and its components' fields, [Serializable] class values by value)
+// and the object finders.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -110,27 +111,50 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly && t.Assembly == typeof(Object).Assembly) continue;
-					f.SetValue(to, Remap(f.GetValue(from), map));
+					f.SetValue(to, Remap(f.GetValue(from), map, Serialized(f)));
 				}
 			}
 		}
 
-		static object Remap(object value, Dictionary<Object, Object> map)
+		/// <summary>
+		/// Object references point into the copy. A serialised field's [Serializable] class value, or a list or
+		/// array of them, is copied by value, as Unity's serialiser does.
+		/// </summary>
+		static object Remap(object value, Dictionary<Object, Object> map, bool serialized)
 		{
 			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
-			if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+			if (value is Array array && Copied(array.GetType().GetElementType(), serialized))
 			{
 				var copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map, serialized), i);
 				return copy;
 			}
-			if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
+			if (value is IList list && value.GetType().IsGenericType && Copied(value.GetType().GetGenericArguments()[0], serialized))
 			{
 				var copy = (IList)Activator.CreateInstance(value.GetType());
-				foreach (object item in list) copy.Add(Remap(item, map));
+				foreach (object item in list) copy.Add(Remap(item, map, serialized));
+				return copy;
+			}
+			if (serialized && value != null && ByValue(value.GetType()))
+			{
+				object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+				for (Type t = value.GetType(); t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						f.SetValue(copy, Remap(f.GetValue(value), map, Serialized(f)));
 				return copy;
 			}
 			return value;
+		}
+
+		static bool Serialized(FieldInfo f) { return !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)); }
+
+		static bool Copied(Type element, bool serialized) { return typeof(Object).IsAssignableFrom(element) || (serialized && ByValue(element)); }
+
+		/// <summary>A [Serializable] class of the game's (not a collection, delegate or generic type): Unity serialises it by value.</summary>
+		static bool ByValue(Type type)
+		{
+			return type.IsClass && type.IsSerializable && !type.IsGenericType && type.Assembly != typeof(object).Assembly
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type);
 		}
 
 		/// <summary>

@@ -205,10 +205,10 @@ namespace Game.Tests
 				}),
 			});
 			go.SetActive(true);
-			// The tiger's thumbnail prefab (art): a blank object with the skin anchors.
+			// The tiger's thumbnail prefab (art): a blank object with the skin anchors, the helmet's on its child.
 			var thumbnail = new GameObject("Car11");
 			thumbnail.SetActive(false);
-			thumbnail.AddComponent<CarSkinAnchors>();
+			thumbnail.AddComponent<CarSkinAnchors>().Anchors.Find(a => a.AnchorName == "Helmet").AnchorPoint = Part("Helmet", thumbnail.transform).transform;
 			Object.DontDestroyOnLoad(thumbnail);
 			Resources.Add("CarThumbnailsGenerated/Car11", thumbnail);
 		}
@@ -242,6 +242,11 @@ namespace Game.Tests
 			Button template = Child<Button>(menuPrefab.gameObject, "Slot");
 			template.gameObject.SetActive(false);
 			Wire(menuPrefab, "_thumbnailTemplate", template);
+			Wire(menuPrefab, "_skinPartToggles", new List<CustomSkinMenuController.SkinPartToggle>
+			{
+				new CustomSkinMenuController.SkinPartToggle { Group = SkinGroups.Car, Button = Child<Button>(menuPrefab.gameObject, "CarTab") },
+				new CustomSkinMenuController.SkinPartToggle { Group = SkinGroups.Helmet, Button = Child<Button>(menuPrefab.gameObject, "HelmetTab") },
+			});
 			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { dialogPrefab });
 
 			// Opened from car selection for player 1's tiger: the body skins, the one still to earn locked.
@@ -257,6 +262,12 @@ namespace Game.Tests
 			Assert.Equal("DefaulttigerSkin", SkinManager.Instance.GetCharacterSkinId(SkinGroups.Car, CarID.tiger));
 			slots.Find("RedtigerSkin").GetComponent<Button>().onClick.Invoke();
 			Assert.Equal("RedtigerSkin", SkinManager.Instance.GetCharacterSkinId(SkinGroups.Car, CarID.tiger));
+
+			// The helmet tab shows the helmets, each on its own thumbnail car.
+			dialog.transform.Find("Menu/HelmetTab").GetComponent<Button>().onClick.Invoke();
+			Frames(1);
+			Assert.NotNull(slots.Find("GoldtigerSkin/Car11(Clone)/Helmet/GoldHelmet(Clone)"));
+			Assert.Equal(0, ((GameObject)Resources.Load("CarThumbnailsGenerated/Car11")).transform.Find("Helmet").childCount);
 
 			// Closing (the back button): the callback, the event, and the changed outfit saved.
 			DateTime lastWrite = DateTime.MinValue;
