@@ -1,6 +1,7 @@
 // Stand-in for the app store behind UnityEngine.Purchasing (Unity IAP), not the real thing and not part of Unity's
 // API: the store account in memory that the stand-in's controller answers from, plus the switches that only test
-// code sets. Purchases are unpaid unless Paid is set; a paid purchase gets a receipt in the shape Unity gives for
+// code sets. It lists each product the game configures with its store id as the title and a placeholder price of
+// 0.99 USD. Purchases are unpaid unless Paid is set; a paid purchase gets a receipt in the shape Unity gives for
 // Google Play (Store, TransactionID, Payload holding the purchase json and a signature), where the signature is
 // only a hash of the json, not Google's.
 using System;
@@ -19,14 +20,6 @@ namespace UnityEngine.Purchasing
 		/// <summary>Only test code sets this: when true a purchase is paid and goes to ProcessPurchase.</summary>
 		public static bool Paid;
 
-		class Listing
-		{
-			public string title;
-			public decimal price;
-			public string currency;
-		}
-
-		static readonly Dictionary<string, Listing> listings = new Dictionary<string, Listing>();
 		// Receipts of non-consumables the account owns, by product id.
 		static readonly Dictionary<string, string> owned = new Dictionary<string, string>();
 		// Receipts of paid purchases the game has not finished yet (ProcessPurchase answered Pending), by product id.
@@ -40,13 +33,14 @@ namespace UnityEngine.Purchasing
 			pending.Clear();
 		}
 
-		static ProductMetadata MetadataFor(string id)
+		// The store lists every product the game configures under its store id, at one placeholder price.
+		const decimal ListedPrice = 0.99m;
+		const string ListedCurrency = "USD";
+
+		static ProductMetadata MetadataFor(ProductDefinition definition)
 		{
-			Listing listing;
-			if (!listings.TryGetValue(id, out listing))
-				return new ProductMetadata(string.Empty, 0m, string.Empty, string.Empty);
-			string priceString = listing.price.ToString("0.00", CultureInfo.InvariantCulture) + " " + listing.currency;
-			return new ProductMetadata(listing.title ?? string.Empty, listing.price, listing.currency ?? string.Empty, priceString);
+			string priceString = ListedPrice.ToString("0.00", CultureInfo.InvariantCulture) + " " + ListedCurrency;
+			return new ProductMetadata(definition.storeSpecificId, ListedPrice, ListedCurrency, priceString);
 		}
 
 		static string ReceiptFor(Product product, string transactionId)
@@ -87,7 +81,7 @@ namespace UnityEngine.Purchasing
 				var products = new List<Product>();
 				foreach (ProductDefinition definition in definitions)
 				{
-					var product = new Product(definition, MetadataFor(definition.id));
+					var product = new Product(definition, MetadataFor(definition));
 					string receipt;
 					if (pending.TryGetValue(definition.id, out receipt) || owned.TryGetValue(definition.id, out receipt))
 					{
