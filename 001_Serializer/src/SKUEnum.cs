@@ -9,5 +9,6 @@ public enum SKUEnum
 	sku_refresh_tickets,
 	sku_character_fox,
 	sku_starter_pack_2,
-	sku_starter_pack3
+	sku_starter_pack3,
+	sku_energy_pack
 }

@@ -61,7 +61,6 @@ namespace Game.Tests
 		{
 			Boot();
 			SettingsTests.WireDataRequestDialogs();
-			PlayerNetworkIdentity();
 			// The privacy button of the settings screen, kept for a player in the EU.
 			var buttonObject = new GameObject("PrivacyButton");
 			Button button = buttonObject.AddComponent<Button>();

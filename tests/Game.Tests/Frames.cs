@@ -5,7 +5,6 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -111,14 +110,6 @@ namespace Game.Tests
 			Wire(desc, "_title", Child<Text>(prefab, "Title"));
 			Wire(desc, "_desc", Child<Text>(prefab, "Desc"));
 			return desc;
-		}
-
-		/// <summary>The scene's network identity under the game manager, whose link to this device gives the player's address.</summary>
-		protected static void PlayerNetworkIdentity()
-		{
-			NetworkIdentity identity = Child<NetworkIdentity>(GameManager.Instance.gameObject, "NetworkIdentity");
-			typeof(NetworkIdentity).GetProperty("connectionToClient").SetValue(identity,
-				Activator.CreateInstance(typeof(NetworkConnection), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { 0, "localClient" }, null));
 		}
 
 		/// <summary>Starts the game as its boot scene does and runs frames until the initial scene is loaded.</summary>

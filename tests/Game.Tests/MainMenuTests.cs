@@ -25,6 +25,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheGameModesHubOpensEveryModeAtTheEndOfTheFirstTimeFlowAndOffersTheStarterPackOnce()
 		{
+			DialogManager dialogs = OfferTests.StarterPackDialogManager();
 			Boot();
 			GameManager game = GameManager.Instance;
 			game.PlayerData.gamePhase = 31;
@@ -64,6 +65,7 @@ namespace Game.Tests
 			Assert.True(game.PlayerData.starterPackSpecialOfferShown);
 			Assert.True(SaveRequested());
 			Assert.Equal(new object[] { SKUEnum.sku_starter_pack3 }, offers);
+			Assert.True(dialogs.GetComponentInChildren<StarterPackSpecialOfferDialog>().gameObject.activeSelf);
 			Assert.True(vs.interactable);
 			Assert.True(superSoccer.interactable);
 			Assert.True(missions.interactable);

@@ -14,42 +14,9 @@ namespace Game.Tests
 			return (Button)typeof(StarterPackSpecialOfferDialog).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
 		}
 
-		[Fact]
-		public void ATimedBundleCountsDownThenEndsAndCanNoLongerBeBought()
+		/// <summary>The dialog manager's object with the starter pack dialog prefab, as the menu scene holds them.</summary>
+		internal static DialogManager StarterPackDialogManager()
 		{
-			ShopTests.BootWithStore(ShopTests.Product(SKUEnum.sku_starter_pack3, true, coins: 1000, minutesTheOfferLasts: 10));
-			var ended = new List<string>();
-			DDSportsEventManager.AddObserver(() => "OfferTests", e => ended.Add((string)e.EventObject), DDSportsEvents.IAPTimeEnded);
-
-			IAPManager.Instance.SawBundle("sku_starter_pack3");
-			var timer = new GameObject("TimedIAP");
-			timer.SetActive(false);
-			TimedIAP timed = timer.AddComponent<TimedIAP>();
-			Text label = new GameObject("Label").AddComponent<Text>();
-			Wire(timed, "SKUtoCheck", SKUEnum.sku_starter_pack3);
-			Wire(timed, "TextsToShowTimer", new List<Text> { label });
-			timer.SetActive(true);
-			Frames(2);
-
-			Assert.Matches(@": 09:5\d$", label.text);
-			Assert.True(IAPManager.Instance.CanPurchaseProduct("sku_starter_pack3"));
-			Assert.Empty(ended);
-
-			// The bundle was first seen eleven minutes ago.
-			var seen = GameManager.Instance.PlayerData.TimedBundleSeen;
-			seen["sku_starter_pack3"] = seen["sku_starter_pack3"].AddMinutes(-11);
-			Frames(2);
-
-			Assert.EndsWith(": 00:00", label.text);
-			Assert.Equal(new[] { "sku_starter_pack3" }, ended);
-			Assert.False(IAPManager.Instance.CanPurchaseProduct("sku_starter_pack3"));
-			Assert.Empty(StandInHost.Faults);
-		}
-	
-		[Fact]
-		public void TheStarterPackOfferShowsAtMostOnceIn15MinutesAndItsCloseAdvancesTheFirstTimeFlow()
-		{
-			// The dialog manager's object with the starter pack dialog prefab, as the scene holds them.
 			var prefab = new GameObject("StarterPackSpecialOfferDialog");
 			prefab.SetActive(false);
 			UnityEngine.Object.DontDestroyOnLoad(prefab); // a prefab is an asset: scene loads leave it
@@ -64,7 +31,70 @@ namespace Game.Tests
 			DialogManager manager = dialogs.AddComponent<DialogManager>();
 			Wire(manager, "_dialogs", new Dialog[] { dialogPrefab });
 			dialogs.SetActive(true);
-			ShopTests.BootWithStore(ShopTests.Product(SKUEnum.sku_starter_pack3, true, coins: 1000, minutesTheOfferLasts: 60));
+			return manager;
+		}
+
+		[Fact]
+		public void TheFoxOfferOpensWithItsStorePriceWhenTheFoxIsFirstSeenAsAnAICar()
+		{
+			Boot();
+			// The special offer dialog prefab on the dialog manager: its offer area and price text.
+			var prefab = new GameObject("SpecialOfferDialog");
+			prefab.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(prefab);
+			SpecialOfferDialog dialog = prefab.AddComponent<SpecialOfferDialog>();
+			Wire(dialog, "SpecialOfferArea", Blank(prefab, "SpecialOfferArea"));
+			Wire(dialog, "PriceText", Child<Text>(prefab, "Price"));
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { dialog });
+
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Saw_AI_Car, (int)CarID.fox); // as the match's UI raises it
+			Frames(3);
+
+			SpecialOfferDialog shown = DialogManager.Instance.GetComponentInChildren<SpecialOfferDialog>();
+			Assert.True(shown != null && shown.gameObject.activeSelf);
+			Assert.Equal(1, shown.transform.Find("SpecialOfferArea").childCount);
+			Assert.Equal("0.99 USD", shown.transform.Find("Price").GetComponent<Text>().text);
+			Assert.Empty(StandInHost.Faults);
+		}
+
+		[Fact]
+		public void ATimedBundleCountsDownThenEndsAndCanNoLongerBeBought()
+		{
+			Boot();
+			int minutes = IAPManager.Instance.GetIapInfo(SKUEnum.sku_starter_pack3).MinutesTheOfferLasts;
+			var ended = new List<string>();
+			DDSportsEventManager.AddObserver(() => "OfferTests", e => ended.Add((string)e.EventObject), DDSportsEvents.IAPTimeEnded);
+
+			IAPManager.Instance.SawBundle("sku_starter_pack3");
+			var timer = new GameObject("TimedIAP");
+			timer.SetActive(false);
+			TimedIAP timed = timer.AddComponent<TimedIAP>();
+			Text label = new GameObject("Label").AddComponent<Text>();
+			Wire(timed, "SKUtoCheck", SKUEnum.sku_starter_pack3);
+			Wire(timed, "TextsToShowTimer", new List<Text> { label });
+			timer.SetActive(true);
+			Frames(2);
+
+			Assert.Matches(@": " + (minutes - 1).ToString("D2") + @":5\d$", label.text);
+			Assert.True(IAPManager.Instance.CanPurchaseProduct("sku_starter_pack3"));
+			Assert.Empty(ended);
+
+			// The bundle was first seen a minute longer ago than the offer lasts.
+			var seen = GameManager.Instance.PlayerData.TimedBundleSeen;
+			seen["sku_starter_pack3"] = seen["sku_starter_pack3"].AddMinutes(-minutes - 1);
+			Frames(2);
+
+			Assert.EndsWith(": 00:00", label.text);
+			Assert.Equal(new[] { "sku_starter_pack3" }, ended);
+			Assert.False(IAPManager.Instance.CanPurchaseProduct("sku_starter_pack3"));
+			Assert.Empty(StandInHost.Faults);
+		}
+	
+		[Fact]
+		public void TheStarterPackOfferShowsAtMostOnceIn15MinutesAndItsCloseAdvancesTheFirstTimeFlow()
+		{
+			DialogManager manager = StarterPackDialogManager();
+			Boot();
 			GameManager.Instance.PlayerData.gamePhase = 31;
 
 			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Show_Special_Offer_Dialog, SKUEnum.sku_starter_pack3);

@@ -50,6 +50,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBobbleheadPanelShowsTheBootScenesMessage()
+		{
+			Boot();
+			GameManager.Instance.PlayerData.gamePhase = 40;
+			GameManager.Instance.PlayerData.FirstTimeFlowDone = true;
+			NewBobbleheadUIScript ui = BobbleheadPanel(out GameObject template);
+
+			Assert.True(ui.ShowMessage());
+			Frames(80); // the panel slides out, then in
+			Assert.True(template.activeInHierarchy);
+			Assert.NotEqual(string.Empty, template.transform.Find("TextOffset/Description").GetComponent<Text>().text);
+			template.transform.Find("Buttons/OK").GetComponent<Button>().onClick.Invoke();
+			Assert.Empty(StandInHost.Faults);
+		}
+
+		[Fact]
 		public void TheBobbleheadShowsTwoMessagesQuicklyThenOneInFiveMinutesAClickOpensItsLinkAndAPromotionSeenIsRecorded()
 		{
 			Boot();

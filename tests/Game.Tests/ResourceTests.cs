@@ -20,12 +20,6 @@ namespace Game.Tests
 			game.GetServerTime();
 		}
 
-		/// <summary>The update manager the menu scene holds.</summary>
-		static void UpdateManagerInScene()
-		{
-			new GameObject("UpdateManager").AddComponent<UpdateManager>();
-		}
-
 		static void MoveClock(TimeSpan by)
 		{
 			ServerClock(GameManager.Instance.GetServerTime() + by);
@@ -43,7 +37,6 @@ namespace Game.Tests
 		public void EnergyRefillsFivePerFiveMinutesOfServerTimeAndATournamentWithTooLittleIsRefused()
 		{
 			Boot();
-			UpdateManagerInScene();
 			GameManager game = GameManager.Instance;
 			ServerClock(new DateTime(2026, 3, 1, 12, 0, 0));
 			game.PlayerData.energy = 10;
@@ -124,9 +117,7 @@ namespace Game.Tests
 		{
 			Boot();
 			GameManager game = GameManager.Instance;
-			AdData ads = ScriptableObject.CreateInstance<AdData>(); // cooldown 30, 10 minutes, a tournament for 7 energy
-			Wire(DDDatabase.Instance, "_adData", ads);
-			Wire(DDDatabase.Instance, "_adDataDebug", ads);
+			// The boot scene's ad data: cooldown 30, 10 minutes, a tournament for 7 energy.
 			DateTime start = new DateTime(2026, 3, 1, 12, 0, 0);
 			ServerClock(start);
 			game.PlayerData.energy = 10;

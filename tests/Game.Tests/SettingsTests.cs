@@ -153,7 +153,6 @@ namespace Game.Tests
 		{
 			Boot();
 			WireDataRequestDialogs();
-			PlayerNetworkIdentity();
 			SettingsMenu menu = SettingsScreen();
 
 			using (var listener = new HttpListener())

@@ -96,7 +96,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheShopStampsItsPacksOnEntryItsSlotsExpandAndAPackDialogsBuyWaitsForTheStore()
 		{
-			ShopTests.BootWithStore(ShopTests.Product(SKUEnum.sku_refresh_tickets, false));
+			Boot();
 			GameManager game = GameManager.Instance;
 			game.PlayerData.gamePhase = 11;
 			game.initialMenuOrder.Clear();

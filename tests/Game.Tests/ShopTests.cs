@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Reflection;
 using NewIAPSetup;
 using UnityEngine;
@@ -10,34 +9,9 @@ namespace Game.Tests
 {
 	public class ShopTests : OfflineGameTest
 	{
-		internal static IAPInfo Product(SKUEnum sku, bool nonConsumable, int coins = 0, CarID[] cars = null, int minutesTheOfferLasts = 0)
-		{
-			IAPContent content = ScriptableObject.CreateInstance<IAPContent>();
-			Wire(content, "_coins", coins);
-			Wire(content, "_cars", cars);
-			IAPInfo info = ScriptableObject.CreateInstance<IAPInfo>();
-			Wire(info, "_skuEnum", sku);
-			Wire(info, "_androidStoreId", sku.ToString());
-			Wire(info, "_iOSStoreId", sku.ToString());
-			Wire(info, "_nonConsumable", nonConsumable);
-			Wire(info, "_contentPackage", new List<IAPContent> { content });
-			Wire(info, "_minutesTheOfferLasts", minutesTheOfferLasts);
-			return info;
-		}
-
-		/// <summary>The IAPManager object as the boot scene holds it, with its product assets; then the game starts.</summary>
+		/// <summary>The game starts; the boot scene's store has its products once PlayFab sign-in answers.</summary>
 		static void BootWithStore()
 		{
-			BootWithStore(Product(SKUEnum.sku_starter_pack_2, false, coins: 500),
-				Product(SKUEnum.sku_character_fox, true, cars: new[] { CarID.formula }));
-		}
-
-		internal static void BootWithStore(params IAPInfo[] products)
-		{
-			var store = new GameObject("IAPManager");
-			store.SetActive(false);
-			Wire(store.AddComponent<IAPManager>(), "AllIAPInfos", new List<IAPInfo>(products));
-			store.SetActive(true);
 			Boot();
 			Frames(2); // PlayFab sign-in answers
 			Assert.True(IAPManager.Instance.IsInit());
@@ -78,6 +52,7 @@ namespace Game.Tests
 		{
 			BootWithStore();
 			int coins = GameManager.Instance.PlayerData.coins;
+			int packCoins = IAPManager.Instance.GetIapInfo(SKUEnum.sku_starter_pack_2).ContentPackage[0].Coins;
 			Button buy = BuyButton(SKUEnum.sku_starter_pack_2);
 			StandInStore.Paid = true;
 			try
@@ -91,19 +66,19 @@ namespace Game.Tests
 				UnityPurchasing.ClearTransactionLog();
 			}
 
-			Assert.Equal(coins + 500, GameManager.Instance.PlayerData.coins);
+			Assert.Equal(coins + packCoins, GameManager.Instance.PlayerData.coins);
 			Assert.True(IAPManager.Instance.HasBoughtIAPThisSession());
 			Assert.Empty(StandInHost.Faults);
 
 			Restart();
-			Assert.Equal(coins + 500, GameManager.Instance.PlayerData.coins);
+			Assert.Equal(coins + packCoins, GameManager.Instance.PlayerData.coins);
 		}
 
 		[Fact]
 		public void ANonConsumableWhoseCarIsOwnedIsRefundedAsCoinsOnce()
 		{
 			BootWithStore();
-			Assert.Contains((int)CarID.formula, GameManager.Instance.PlayerData.openCarIds); // a new player's car
+			GameManager.Instance.PlayerData.openCarIds.Add((int)CarID.fox); // the fox pack's car is already owned
 			int coins = GameManager.Instance.PlayerData.coins;
 			Button buy = BuyButton(SKUEnum.sku_character_fox);
 			StandInStore.Paid = true;
@@ -126,6 +101,44 @@ namespace Game.Tests
 			Assert.Empty(StandInHost.Faults);
 		}
 	
+		[Fact]
+		public void TheEnergyButtonOpensTheEnergyPackWhoseBuyReachesTheStore()
+		{
+			BootWithStore();
+			// The energy pack dialog prefab on the dialog manager: its title, text, buy slot and close button.
+			var prefab = new GameObject("EnergyIAPDialog");
+			prefab.SetActive(false);
+			Object.DontDestroyOnLoad(prefab);
+			EnergyIAPDialog dialog = prefab.AddComponent<EnergyIAPDialog>();
+			Wire(dialog, "EnergyProduct", SKUEnum.sku_energy_pack);
+			Wire(dialog, "IAPTitle", Child<Text>(prefab, "Title"));
+			Wire(dialog, "IAPText", Child<Text>(prefab, "Text"));
+			IAPSlotDirectBuy slot = Child<IAPSlotDirectBuy>(prefab, "Buy");
+			Wire(slot, "Interaction", slot.gameObject.AddComponent<Button>());
+			Wire(slot, "SKU", SKUEnum.sku_energy_pack);
+			Wire(dialog, "DirectBuy", slot);
+			Button close = Child<Button>(prefab, "Close");
+			Wire(dialog, "CloseBuy", close.gameObject.AddComponent<CloseSpecialOfferButton>());
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { dialog });
+			// The resource bar's energy button.
+			var energy = new GameObject("EnergyButton");
+			energy.SetActive(false);
+			Button button = energy.AddComponent<Button>();
+			Wire(energy.AddComponent<DialogButton>(), "_dialogType", DialogType.EnergyIAP);
+			energy.SetActive(true);
+
+			button.onClick.Invoke();
+			Frames(1);
+			EnergyIAPDialog shown = DialogManager.Instance.GetComponentInChildren<EnergyIAPDialog>();
+			int packEnergy = IAPManager.Instance.GetIapInfo(SKUEnum.sku_energy_pack).ContentPackage[0].Energy;
+			Assert.Equal(LocalizationManager.Instance.GetFormattedString("Get_x_energy_with_this_pack", packEnergy.ToString()), shown.transform.Find("Text").GetComponent<Text>().text);
+			shown.transform.Find("Buy").GetComponent<Button>().onClick.Invoke();
+			Frames(3);
+
+			Assert.Contains("sku_energy_pack", GameManager.Instance.PlayerData.purchaseReceipts); // answered unpaid
+			Assert.Empty(StandInHost.Faults);
+		}
+
 		[Fact]
 		public void SuperSoccerSpendsItsCostStartsTheMatchAndIsRefusedWithTooFewCoins()
 		{

@@ -43,16 +43,6 @@ namespace Game.Tests
 				Wire(preview, "_previewImage", Child<RawImage>(preview.gameObject, "Image"));
 				Wire(league, window, preview);
 			}
-			var data = ScriptableObject.CreateInstance<TournamentData>();
-			Wire(DDDatabase.Instance, "_tournamentData", data);
-			Wire(DDDatabase.Instance, "_tournamentDataDebug", data);
-			var ai = ScriptableObject.CreateInstance<TournamentLeaderboardAIOpponents>();
-			ai.Opponents = new List<TournamentLeaderboardAIOpponents.LeaderboardAIOpponent>
-			{
-				new TournamentLeaderboardAIOpponents.LeaderboardAIOpponent("Rival", new AnimationCurve(new Keyframe(0, 0.5f, 0, 0))),
-			};
-			Wire(DDDatabase.Instance, "_aiLeaderboardData", ai);
-			Wire(DDDatabase.Instance, "_aiLeaderboardDataDebug", ai);
 			MatchScene.AddDefaultSkin(CarID.formula);
 			// The formula car's thumbnail prefab (art): a blank object.
 			var thumbnail = new GameObject("Car5");
@@ -243,7 +233,7 @@ namespace Game.Tests
 			TournamentPointsGainedDialog shown = DialogManager.Instance.GetComponentInChildren<TournamentPointsGainedDialog>();
 			Assert.NotNull(shown);
 			Assert.True(shown.gameObject.activeSelf);
-			Assert.Equal("Rival", game.GetString(DatabaseVariables.VariableString.OpponentName));
+			Assert.Contains(game.GetString(DatabaseVariables.VariableString.OpponentName), DDDatabase.Instance.AILeaderboardData.Opponents.Select(o => o.name));
 
 			// Play: the round costs 15 energy, a loss is recorded ahead and the round's level loads.
 			DDSportsEventManager.AddSportsEvent(DDSportsTournamentEvents.TryToStartRound);
@@ -260,6 +250,43 @@ namespace Game.Tests
 			Assert.Equal(1, GameManager.Instance.PlayerData.tournamentRound);
 			Assert.Equal((int)TournamentMatchResult.P2Won, GameManager.Instance.PlayerData.pendingTournamentMatchResult);
 			Assert.Equal(prizePoints + 40, TournamentPrizeManager.Instance.GetPrizePoints());
+		}
+
+		/// <summary>The tournament menu's leaderboard, opened: the UI with its row template and texts; returns the rows' container.</summary>
+		static VerticalLayoutGroup SeasonBoard(out LeaderboardUI ui)
+		{
+			var board = new GameObject("Leaderboard");
+			board.SetActive(false);
+			ui = Child<LeaderboardUI>(board, "LeaderboardUI");
+			var template = new GameObject("ItemTemplate");
+			template.AddComponent<RectTransform>();
+			LeaderboardUIItem item = template.AddComponent<LeaderboardUIItem>();
+			item.PlacementText = Child<Text>(template, "Placement");
+			item.NameText = Child<Text>(template, "Name");
+			item.ScoreText = Child<Text>(template, "Score");
+			item.BG = Child<Image>(template, "BG");
+			Wire(ui, "ItemTemplate", item);
+			VerticalLayoutGroup container = Child<VerticalLayoutGroup>(ui.gameObject, "Container");
+			Wire(ui, "Container", container);
+			foreach (string text in new[] { "LeaderboardName", "You", "YourScore", "YourPlacement" })
+				Wire(ui, text, Child<Text>(ui.gameObject, text));
+			Wire(board.AddComponent<LeaderboardController>(), "DummyLeaderboard", ui);
+			board.SetActive(true);
+			Frames(2);
+			return container;
+		}
+
+		[Fact]
+		public void TheSeasonBoardOpensOnTheBootScenesOpponents()
+		{
+			Boot();
+
+			VerticalLayoutGroup container = SeasonBoard(out _);
+
+			// The opponents and the player, less the last of the sorted list.
+			int opponents = DDDatabase.Instance.AILeaderboardData.Opponents.Count;
+			Assert.Equal(opponents, container.GetComponentsInChildren<LeaderboardUIItem>().Length);
+			Assert.Empty(StandInHost.Faults);
 		}
 
 		[Fact]
@@ -279,25 +306,7 @@ namespace Game.Tests
 			// The player has as many season rank points as "Mid": a tie puts the player ahead.
 			TournamentRankManager.Instance.UpdateRankPoints(20);
 
-			// The tournament menu's leaderboard: the UI with its row template and texts.
-			var board = new GameObject("Leaderboard");
-			board.SetActive(false);
-			LeaderboardUI ui = Child<LeaderboardUI>(board, "LeaderboardUI");
-			var template = new GameObject("ItemTemplate");
-			template.AddComponent<RectTransform>();
-			LeaderboardUIItem item = template.AddComponent<LeaderboardUIItem>();
-			item.PlacementText = Child<Text>(template, "Placement");
-			item.NameText = Child<Text>(template, "Name");
-			item.ScoreText = Child<Text>(template, "Score");
-			item.BG = Child<Image>(template, "BG");
-			Wire(ui, "ItemTemplate", item);
-			VerticalLayoutGroup container = Child<VerticalLayoutGroup>(ui.gameObject, "Container");
-			Wire(ui, "Container", container);
-			foreach (string text in new[] { "LeaderboardName", "You", "YourScore", "YourPlacement" })
-				Wire(ui, text, Child<Text>(ui.gameObject, text));
-			Wire(board.AddComponent<LeaderboardController>(), "DummyLeaderboard", ui);
-			board.SetActive(true);
-			Frames(2);
+			VerticalLayoutGroup container = SeasonBoard(out LeaderboardUI ui);
 
 			string[] Rows() => container.GetComponentsInChildren<LeaderboardUIItem>()
 				.Select(r => r.PlacementText.text + r.NameText.text + " " + r.ScoreText.text + (r.BG.enabled ? " *" : "")).ToArray();
