@@ -124,7 +124,7 @@ namespace Game.Tests
 			// The offer manager's coins offer and the offer dialog prefab, as the scene wires them.
 			var art = new GameObject("CoinsRecruit");
 			art.AddComponent<RectTransform>();
-			Wire(SpecialOfferManager.Instance, "SpecialOfferList", new List<SpecialOffer> { new SpecialOffer { Offer = SpecialOffers.CoinsRecruit, Info = ShopTests.Product(SKUEnum.sku_starter_pack_2, false, coins: 500), OfferObject = art } });
+			Wire(SpecialOfferManager.Instance, "SpecialOfferList", new List<SpecialOffer> { new SpecialOffer { Offer = SpecialOffers.CoinsRecruit, Info = IAPManager.Instance.GetIapInfo(SKUEnum.sku_starter_pack_2), OfferObject = art } });
 			var prefab = new GameObject("SpecialOfferDialog");
 			prefab.SetActive(false);
 			SpecialOfferDialog dialogPrefab = prefab.AddComponent<SpecialOfferDialog>();
