@@ -19,8 +19,7 @@ namespace Game.Tests
 
 			Assert.Equal(1, quality.GetQualityLevel());
 			Assert.Equal(-1, PlayerPrefs.GetInt("EveryplayEnabled"));
-			// Not Assert.Empty: the boot scene leaves DDDatabase's offer data unset, so OfferManager faults each second.
-			Assert.DoesNotContain(StandInHost.Faults, f => f.StackTrace.Contains(nameof(QualitySettingsManager)));
+			Assert.Empty(StandInHost.Faults);
 		}
 
 		[Fact]
