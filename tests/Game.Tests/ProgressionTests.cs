@@ -113,9 +113,10 @@ namespace Game.Tests
 			// Back from mission 101 on the first node: the next node (mission 102) is still locked.
 			game.PlayerData.NodeStates[1] = new TreeNodeDataObject(1, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Unlocked, 101);
 			game.PlayerData.MissionStates[101] = new MissionDataObject(MissionDataObject.MissionStateEnum.Played);
-			game.PlayerData.tickets = 3;
+			game.PlayerData.tickets = 5;
 
 			(MenuHandler handler, SportsNode next, Button play, Button unlock) = BuildProgressionScreen();
+			Wire(next, "nodeCost", 3);
 
 			// The menu opens on the progression screen: entering it finishes the played mission.
 			handler.gameObject.SetActive(true);
@@ -124,12 +125,13 @@ namespace Game.Tests
 			Assert.Equal(TreeNodeDataObject.NodeStateEnum.Done, game.PlayerData.NodeStates[1].NState);
 			Assert.Equal(TreeNodeDataObject.NodeStateEnum.Unlockable, game.PlayerData.NodeStates[2].NState);
 
-			// The player picks the next node and unlocks it for its two tickets.
+			// The player picks the next node, labelled with its cost, and unlocks it for its three tickets.
 			next.GetComponent<Button>().onClick.Invoke();
 			Frames(90);
 			Assert.True(unlock.gameObject.activeSelf);
+			Assert.Equal("3", handler.NewProgressionMenu.GetComponent<NewProgressionMenu>().Trees[0].UnlockCost.text);
 			unlock.onClick.Invoke();
-			Assert.Equal(1, game.PlayerData.tickets);
+			Assert.Equal(2, game.PlayerData.tickets);
 			Assert.Equal(TreeNodeDataObject.NodeStateEnum.Unlocked, game.PlayerData.NodeStates[2].NState);
 			Assert.Equal(2, game.PlayerData.LastSelectedNode[game.activeTree]);
 
@@ -140,29 +142,6 @@ namespace Game.Tests
 			Assert.Equal(102, NewSportsMissionManager.Instance.CurrentMission.MissionID);
 			Assert.Equal(Utils.GameMode.FootballMission, game.matchSettings.gameMode);
 			Assert.Equal(102, game.missionThatWasPlayed);
-			Assert.Empty(StandInHost.Faults);
-		}
-
-		[Fact]
-		public void TheUnlockLabelShowsTheNodesCostAndUnlockingSpendsIt()
-		{
-			Boot();
-			GameManager game = GameManager.Instance;
-			game.SkipOldOnboarding();
-			game.PlayerData.NodeStates[1] = new TreeNodeDataObject(1, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Done, 101);
-			game.PlayerData.NodeStates[2] = new TreeNodeDataObject(2, TreeNodeDataObject.NodeType.MissionNode, TreeNodeDataObject.NodeStateEnum.Unlockable, 102);
-			game.PlayerData.tickets = 5;
-			(MenuHandler handler, SportsNode next, Button play, Button unlock) = BuildProgressionScreen();
-			Wire(next, "nodeCost", 3);
-			handler.gameObject.SetActive(true);
-			handler.StartCoroutine(handler.Init());
-			Frames(90);
-
-			next.GetComponent<Button>().onClick.Invoke();
-			Frames(90);
-			Assert.Equal("3", handler.NewProgressionMenu.GetComponent<NewProgressionMenu>().Trees[0].UnlockCost.text);
-			unlock.onClick.Invoke();
-			Assert.Equal(2, game.PlayerData.tickets);
 			Assert.Empty(StandInHost.Faults);
 		}
 
