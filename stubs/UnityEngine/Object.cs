@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity engine), not the real thing: identity, name, Unity's null after
-// Destroy, Instantiate (copies the object tree and its components' fields, [Serializable] class values by value)
-// and the object finders.
+// Destroy, Instantiate (copies the object tree, the stand-in's own fields and the serialised fields of the
+// game's scripts, [Serializable] class values by value) and the object finders.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -110,7 +110,7 @@ namespace UnityEngine
 				if (t.Assembly == typeof(Object).Assembly && t != from.GetType() && (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly && t.Assembly == typeof(Object).Assembly) continue;
+					if (t.Assembly == typeof(Object).Assembly ? f.IsInitOnly : f.IsInitOnly || !Serialized(f)) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map, Serialized(f)));
 				}
 			}

@@ -73,12 +73,12 @@ namespace Game.Tests
 			Assert.NotNull(counter.ball.GetComponent<SuperSoccerFootball>());
 			Assert.Equal(1f, jumpFill.localScale.x, 3);
 
-			// Both tyres land on the ground.
+			// Both cars' tyres land on the ground.
 			var ground = new GameObject("Ground");
 			ground.tag = "Ground";
 			Collider2D groundCollider = ground.AddComponent<BoxCollider2D>();
-			SecretSoccerTyreBehaviour[] tyres = car.GetComponentsInChildren<SecretSoccerTyreBehaviour>();
-			foreach (SecretSoccerTyreBehaviour tyre in tyres) MatchScene.Enter(tyre, groundCollider);
+			foreach (CarBehavior each in new[] { car, aiCar })
+				foreach (SecretSoccerTyreBehaviour tyre in each.GetComponentsInChildren<SecretSoccerTyreBehaviour>()) MatchScene.Enter(tyre, groundCollider);
 			Assert.Equal(2, car.TyresOnGround);
 
 			// The jump button: one jump costs 50 of the meter and pushes every part up by the jump force.
