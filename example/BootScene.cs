@@ -1,5 +1,6 @@
 // The boot scene's part, as the start and the tests run it: the object that holds ManagerLoader and the
 // manager objects the scene holds, with the fields and assets the scene wires (blank where they are art).
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using NewIAPSetup;
@@ -78,28 +79,65 @@ public static class BootScene
 		// The store's object with its products (placeholders for the game's product assets): one for each product
 		// the code names.
 		IAPInfo fox = Product(4, SKUEnum.sku_character_fox, true, Content("_cars", new[] { CarID.fox }));
+		IAPInfo coins = Product(2, SKUEnum.sku_starter_pack_2, false, Content("_coins", 1000));
 		var store = new GameObject("IAPManager");
 		store.SetActive(false);
 		Wire(store.AddComponent<IAPManager>(), "AllIAPInfos", new List<IAPInfo>
 		{
 			Product(1, SKUEnum.sku_refresh_tickets, false, Content("_refillTickets", true), "iap_ticket_refill"),
-			Product(2, SKUEnum.sku_starter_pack_2, false, Content("_coins", 1000)),
+			coins,
 			Product(3, SKUEnum.sku_starter_pack3, true, Content("_coins", 2000), minutesTheOfferLasts: 60),
 			fox,
 			Product(5, SKUEnum.sku_energy_pack, false, Content("_energy", 50), "get_more_energy_now"),
 		});
 		store.SetActive(true);
-		// The special offers' object with the fox offer and its offer art.
+		// The special offers' object with the fox offer, the two coin offers (the starter pack's coins) and their
+		// offer art.
 		var specialOffers = new GameObject("SpecialOfferManager");
 		specialOffers.SetActive(false);
-		var foxArt = new GameObject("FoxOffer");
-		foxArt.AddComponent<RectTransform>();
-		foxArt.transform.SetParent(prefabs.transform);
 		Wire(specialOffers.AddComponent<SpecialOfferManager>(), "SpecialOfferList", new List<SpecialOffer>
 		{
-			new SpecialOffer { Offer = SpecialOffers.Fox, Info = fox, OfferObject = foxArt },
+			new SpecialOffer { Offer = SpecialOffers.Fox, Info = fox, OfferObject = OfferArt("FoxOffer", prefabs) },
+			new SpecialOffer { Offer = SpecialOffers.CoinsChallenger, Info = coins, OfferObject = OfferArt("CoinsChallengerOffer", prefabs) },
+			new SpecialOffer { Offer = SpecialOffers.CoinsRecruit, Info = coins, OfferObject = OfferArt("CoinsRecruitOffer", prefabs) },
 		});
 		specialOffers.SetActive(true);
+		// The skin manager's object with each car's skin sets (placeholders for the game's skin assets): the default
+		// set (player 1) and the red one (player 2), both from the store, with a blank sprite part on each anchor
+		// that the car's skin groups name.
+		var skins = new GameObject("SkinManager");
+		skins.SetActive(false);
+		SkinManager skinManager = skins.AddComponent<SkinManager>();
+		var anchorKeys = new Dictionary<SkinGroups, List<string>>
+		{
+			{ SkinGroups.Car, new List<string> { "CarBody", "DriverTorso" } },
+			{ SkinGroups.Helmet, new List<string> { "Helmet" } },
+			{ SkinGroups.Effects, new List<string> { "TyreFront", "TyreBack", "Trail", "JumpEffect" } },
+		};
+		var skinGroups = new List<SkinGroup>();
+		foreach (object entry in (IList)Field(skinManager, "AllSkinsets").GetValue(skinManager))
+		{
+			var car = (CarID)entry.GetType().GetField("Character").GetValue(entry);
+			foreach (string colour in new[] { "Default", "Red" })
+			{
+				string id = colour + car + "Skin";
+				var parts = new List<SkinSet.SkinPartGroup>();
+				foreach (List<string> keys in anchorKeys.Values)
+					foreach (string key in keys)
+					{
+						var art = new GameObject(id + key);
+						art.AddComponent<SpriteRenderer>();
+						art.transform.SetParent(prefabs.transform);
+						parts.Add(new SkinSet.SkinPartGroup(key, new List<SkinPart> { new SkinPart(id + key, art) }));
+					}
+				((List<SkinSet>)entry.GetType().GetField("Skinsets").GetValue(entry)).Add(new SkinSet(id, SkinUnlockType.Store, parts));
+			}
+			var types = new List<SkinGroup.SkinGroupType>();
+			foreach (KeyValuePair<SkinGroups, List<string>> pair in anchorKeys) types.Add(new SkinGroup.SkinGroupType(pair.Key, pair.Value));
+			skinGroups.Add(new SkinGroup(car, types));
+		}
+		Wire(skinManager, "CharacterSkinGroups", skinGroups);
+		skins.SetActive(true);
 		// The bobblehead's object with its messages (a placeholder for the game's message assets).
 		var bobblehead = new GameObject("NewBobbleheadManager");
 		bobblehead.SetActive(false);
@@ -161,8 +199,22 @@ public static class BootScene
 		return info;
 	}
 
+	/// <summary>A special offer's art: a blank object kept under the prefabs' holder.</summary>
+	static GameObject OfferArt(string name, GameObject prefabs)
+	{
+		var art = new GameObject(name);
+		art.AddComponent<RectTransform>();
+		art.transform.SetParent(prefabs.transform);
+		return art;
+	}
+
+	static FieldInfo Field(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+	}
+
 	static void Wire(object target, string field, object value)
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+		Field(target, field).SetValue(target, value);
 	}
 }

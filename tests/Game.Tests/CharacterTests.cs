@@ -173,44 +173,31 @@ namespace Game.Tests
 			return new SkinPart(id, prefab);
 		}
 
-		static SkinSet TigerSet(string prefix, SkinUnlockType unlock)
+		/// <summary>The tiger's thumbnail prefab (art): a blank object with the skin anchors, the helmet's on its child.</summary>
+		static void AddTigerThumbnail()
 		{
-			return new SkinSet(prefix + "tigerSkin", unlock, new List<SkinSet.SkinPartGroup>
-			{
-				new SkinSet.SkinPartGroup("CarBody", new List<SkinPart> { SkinPart(prefix + "Body") }),
-				new SkinSet.SkinPartGroup("Helmet", new List<SkinPart> { SkinPart(prefix + "Helmet") }),
-				new SkinSet.SkinPartGroup("TyreFront", new List<SkinPart> { SkinPart(prefix + "Tyre") }),
-			});
-		}
-
-		/// <summary>The boot scene's SkinManager with the tiger's skin sets: two from the store, one still to earn.</summary>
-		static void AddTigerSkins()
-		{
-			var go = new GameObject("SkinManager");
-			go.SetActive(false);
-			SkinManager skins = go.AddComponent<SkinManager>();
-			foreach (object entry in (IList)typeof(SkinManager).GetField("AllSkinsets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(skins))
-				if ((CarID)entry.GetType().GetField("Character").GetValue(entry) == CarID.tiger)
-					((List<SkinSet>)entry.GetType().GetField("Skinsets").GetValue(entry)).AddRange(new[]
-					{
-						TigerSet("Default", SkinUnlockType.Store), TigerSet("Red", SkinUnlockType.Store), TigerSet("Gold", SkinUnlockType.Earned),
-					});
-			Wire(skins, "CharacterSkinGroups", new List<SkinGroup>
-			{
-				new SkinGroup(CarID.tiger, new List<SkinGroup.SkinGroupType>
-				{
-					new SkinGroup.SkinGroupType(SkinGroups.Car, new List<string> { "CarBody" }),
-					new SkinGroup.SkinGroupType(SkinGroups.Helmet, new List<string> { "Helmet" }),
-					new SkinGroup.SkinGroupType(SkinGroups.Effects, new List<string> { "TyreFront" }),
-				}),
-			});
-			go.SetActive(true);
-			// The tiger's thumbnail prefab (art): a blank object with the skin anchors, the helmet's on its child.
 			var thumbnail = new GameObject("Car11");
 			thumbnail.SetActive(false);
 			thumbnail.AddComponent<CarSkinAnchors>().Anchors.Find(a => a.AnchorName == "Helmet").AnchorPoint = Part("Helmet", thumbnail.transform).transform;
 			Object.DontDestroyOnLoad(thumbnail);
 			Resources.Add("CarThumbnailsGenerated/Car11", thumbnail);
+		}
+
+		/// <summary>
+		/// The tiger's third skin set, still to earn, beside the boot scene's two from the store: a part on each anchor
+		/// its skin groups name.
+		/// </summary>
+		static void AddGoldTigerSkin()
+		{
+			SkinManager skins = SkinManager.Instance;
+			var parts = new List<SkinSet.SkinPartGroup>();
+			foreach (string key in new[] { "CarBody", "DriverTorso", "Helmet", "TyreFront", "TyreBack", "Trail", "JumpEffect" })
+				parts.Add(new SkinSet.SkinPartGroup(key, new List<SkinPart> { SkinPart("Gold" + key) }));
+			foreach (object entry in (IList)typeof(SkinManager).GetField("AllSkinsets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(skins))
+				if ((CarID)entry.GetType().GetField("Character").GetValue(entry) == CarID.tiger)
+					((List<SkinSet>)entry.GetType().GetField("Skinsets").GetValue(entry)).Add(new SkinSet("GoldtigerSkin", SkinUnlockType.Earned, parts));
+			IEnumerator reload = skins.Init();
+			while (reload.MoveNext()) { }
 		}
 
 		static bool SaveFileWritten(string dataDir, ref DateTime lastWrite)
@@ -226,8 +213,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheOutfitDialogPutsOnAnUnlockedSkinAndSavesOnlyAChangedOutfit()
 		{
-			AddTigerSkins();
 			Boot();
+			AddGoldTigerSkin();
+			AddTigerThumbnail();
 			GameManager game = GameManager.Instance;
 			var closedEvents = new List<object>();
 			DDEventManager<DDSportsEventManager>.AddObserver(() => "test", e => closedEvents.Add(e), DDSportsTournamentEvents.SkinCustomizationClosed.ToString());
@@ -266,6 +254,8 @@ namespace Game.Tests
 			// The helmet tab shows the helmets, each on its own thumbnail car.
 			dialog.transform.Find("Menu/HelmetTab").GetComponent<Button>().onClick.Invoke();
 			Frames(1);
+			Assert.NotNull(slots.Find("DefaulttigerSkin/Car11(Clone)/Helmet/DefaulttigerSkinHelmet(Clone)"));
+			Assert.NotNull(slots.Find("RedtigerSkin/Car11(Clone)/Helmet/RedtigerSkinHelmet(Clone)"));
 			Assert.NotNull(slots.Find("GoldtigerSkin/Car11(Clone)/Helmet/GoldHelmet(Clone)"));
 			Assert.Equal(0, ((GameObject)Resources.Load("CarThumbnailsGenerated/Car11")).transform.Find("Helmet").childCount);
 
@@ -289,8 +279,8 @@ namespace Game.Tests
 				new CarSkinAnchors.SkinAnchor("TyreFront", Part("Tyre", car.transform).transform),
 			};
 			SkinManager.Instance.LoadCustomOutfit(anchors, (int)CarID.tiger, true);
-			Assert.NotNull(car.transform.Find("Body/RedBody(Clone)"));
-			Assert.NotNull(car.transform.Find("Helmet/DefaultHelmet(Clone)"));
+			Assert.NotNull(car.transform.Find("Body/RedtigerSkinCarBody(Clone)"));
+			Assert.NotNull(car.transform.Find("Helmet/DefaulttigerSkinHelmet(Clone)"));
 
 			// Opened and closed again without a change: nothing is saved.
 			dialog = DialogManager.Instance.GetDialog<CustomizeSkinDialog>();
@@ -309,7 +299,7 @@ namespace Game.Tests
 		[Fact]
 		public void AGainedSkinOpensItsPreviewWithTheTitleOfItsGroup()
 		{
-			AddTigerSkins();
+			AddTigerThumbnail();
 			Boot();
 			var prefab = new GameObject("SkinGainedDialog");
 			prefab.SetActive(false);

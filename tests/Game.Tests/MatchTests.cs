@@ -93,30 +93,9 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The skin manager's serialized skin sets (asset data): the car's default skin, with no parts.</summary>
-		internal static void AddDefaultSkin(CarID character)
-		{
-			SkinManager skins = SkinManager.Instance;
-			var skinsets = (System.Collections.IList)typeof(SkinManager).GetField("AllSkinsets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(skins);
-			foreach (object set in skinsets)
-				if ((CarID)set.GetType().GetField("Character").GetValue(set) == character)
-					((List<SkinSet>)set.GetType().GetField("Skinsets").GetValue(set)).Add(new SkinSet("Default" + character + "Skin", default(SkinUnlockType), new List<SkinSet.SkinPartGroup>()));
-			Set(skins, "CharacterSkinGroups", new List<SkinGroup>
-			{
-				new SkinGroup(character, new List<SkinGroup.SkinGroupType>
-				{
-					new SkinGroup.SkinGroupType(SkinGroups.Car, new List<string>()),
-					new SkinGroup.SkinGroupType(SkinGroups.Helmet, new List<string>()),
-					new SkinGroup.SkinGroupType(SkinGroups.Effects, new List<string>()),
-				}),
-			});
-			System.Collections.IEnumerator reload = skins.Init();
-			while (reload.MoveNext()) { }
-		}
-
 		/// <summary>
 		/// The prefabs a football match loads: car <see cref="CarId"/> (Cars/ with its Body and Helmet, CarsActual/
-		/// with its effects and skin anchors), arena <see cref="LevelId"/> (Levels/ with its spawn points,
+		/// with its effects and skin anchors, each on a child of its name), arena <see cref="LevelId"/> (Levels/ with its spawn points,
 		/// LevelsActual/ with the score counter, its goals under their animators, the ball spawn and launcher), the
 		/// balls, the background screen and the football background.
 		/// </summary>
@@ -139,7 +118,7 @@ namespace Game.Tests
 			dust.AddComponent<Renderer>();
 			GameObject carArt = Prefab("CarsActual/Car" + CarId);
 			Blank(carArt.AddComponent<CarEffectObjects>());
-			carArt.AddComponent<CarSkinAnchors>();
+			foreach (CarSkinAnchors.SkinAnchor anchor in carArt.AddComponent<CarSkinAnchors>().Anchors) anchor.AnchorPoint = Child(carArt, anchor.AnchorName).transform;
 
 			GameObject level = Prefab("Levels/Level" + LevelId);
 			Arena arena = level.AddComponent<Arena>();
@@ -269,7 +248,7 @@ namespace Game.Tests
 			behaviour.autoAddJoints = false;
 			GameObject carArt = Prefab("SecretSoccerCarsActual/Car5");
 			Blank(carArt.AddComponent<CarEffectObjects>());
-			carArt.AddComponent<CarSkinAnchors>();
+			foreach (CarSkinAnchors.SkinAnchor anchor in carArt.AddComponent<CarSkinAnchors>().Anchors) anchor.AnchorPoint = Child(carArt, anchor.AnchorName).transform;
 		}
 
 		/// <summary>
@@ -318,7 +297,6 @@ namespace Game.Tests
 		/// </summary>
 		internal static GameUI BuildFootballScene()
 		{
-			AddDefaultSkin((CarID)CarId);
 			var camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
@@ -395,6 +373,9 @@ namespace Game.Tests
 			BaseScene scene = ui.SceneScript;
 			Assert.Equal(2, scene.cars.Count);
 			Assert.True(scene.cars[1].AIControlled);
+			// Both cars wear their player's skin set: the default for player 1, the red one for the AI.
+			Assert.NotNull(scene.cars[0].GetComponent<CarSkinAnchors>().GetAnchorsAsDictionary()["Helmet"].Find("Defaultmotocross2SkinHelmet(Clone)"));
+			Assert.NotNull(scene.cars[1].GetComponent<CarSkinAnchors>().GetAnchorsAsDictionary()["Helmet"].Find("Redmotocross2SkinHelmet(Clone)"));
 			Assert.Equal(MatchScene.LevelId, scene.mapScript.id);
 			Assert.True(scene._paused);
 			Assert.True(ui.tutorialSplash.activeSelf);

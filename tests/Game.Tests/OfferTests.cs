@@ -118,13 +118,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ThreeWinsInARowAgainstTheAIBringTheCoinsRecruitOffer()
+		public void ThreeWinsInARowAgainstTheAIOrACarWonShortOfCoinsBringTheCoinOffers()
 		{
 			Boot();
-			// The offer manager's coins offer and the offer dialog prefab, as the scene wires them.
-			var art = new GameObject("CoinsRecruit");
-			art.AddComponent<RectTransform>();
-			Wire(SpecialOfferManager.Instance, "SpecialOfferList", new List<SpecialOffer> { new SpecialOffer { Offer = SpecialOffers.CoinsRecruit, Info = IAPManager.Instance.GetIapInfo(SKUEnum.sku_starter_pack_2), OfferObject = art } });
+			// The offer dialog prefab, as the scene wires it.
 			var prefab = new GameObject("SpecialOfferDialog");
 			prefab.SetActive(false);
 			SpecialOfferDialog dialogPrefab = prefab.AddComponent<SpecialOfferDialog>();
@@ -142,6 +139,17 @@ namespace Game.Tests
 			Frames(2);
 			SpecialOfferDialog shown = DialogManager.Instance.GetComponentInChildren<SpecialOfferDialog>();
 			Assert.True(shown != null && shown.gameObject.activeSelf);
+			Assert.NotNull(shown.transform.Find("Area/CoinsRecruitOffer(Clone)"));
+			DialogManager.Instance.CloseDialogWithBackButton();
+			Frames(2);
+
+			// A car won at the casino with under 300 coins left brings the coins challenger offer.
+			GameManager.Instance.PlayerData.coins = 299;
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Car_Unlocked, (int)CarID.tiger);
+			Frames(2);
+			shown = DialogManager.Instance.GetComponentInChildren<SpecialOfferDialog>();
+			Assert.True(shown != null && shown.gameObject.activeSelf);
+			Assert.NotNull(shown.transform.Find("Area/CoinsChallengerOffer(Clone)"));
 			Assert.Empty(StandInHost.Faults);
 		}
 	}

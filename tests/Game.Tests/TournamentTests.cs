@@ -43,7 +43,6 @@ namespace Game.Tests
 				Wire(preview, "_previewImage", Child<RawImage>(preview.gameObject, "Image"));
 				Wire(league, window, preview);
 			}
-			MatchScene.AddDefaultSkin(CarID.formula);
 			// The formula car's thumbnail prefab (art): a blank object.
 			var thumbnail = new GameObject("Car5");
 			thumbnail.SetActive(false);
