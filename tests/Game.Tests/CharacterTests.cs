@@ -27,12 +27,11 @@ namespace Game.Tests
 			{
 				CarBehavior car = SelectionTests.CarPrefab(id);
 				car.unlockedBy = UnlockedBy.SlotMachine;
-				Object.DontDestroyOnLoad(car.gameObject); // an asset, not an object of the scene the boot leaves
 			}
 		}
 
 		/// <summary>The scene's AssetManager with the named sprites of its sprite sheet (blank here).</summary>
-		static void AddAssetManager(params string[] sprites)
+		internal static void AddAssetManager(params string[] sprites)
 		{
 			var go = new GameObject("AssetManager");
 			go.SetActive(false);

@@ -9,10 +9,10 @@ namespace Game.Tests
 {
 	public class SelectionTests : OfflineGameTest, IDisposable
 	{
-		/// <summary>The build's Resources "Cars/" and "Levels/": a few car and arena prefabs the data load reads at boot.</summary>
+		/// <summary>The build's Resources "Cars/" and "Levels/": a few car and arena prefabs the data load reads at boot, the cars in the lists.</summary>
 		static void AddCarsAndArenas()
 		{
-			foreach (int id in new[] { 5, 7 }) CarPrefab(id);
+			foreach (int id in new[] { 5, 7 }) CarPrefab(id).unlockedBy = Utils.UnlockedBy.SlotMachine;
 			var arenaPrefab = new GameObject("level51");
 			arenaPrefab.SetActive(false);
 			Arena arena = arenaPrefab.AddComponent<Arena>();
@@ -30,6 +30,7 @@ namespace Game.Tests
 			car.id = id;
 			car.nameKey = "car" + id;
 			car.localizationKey = "car" + id;
+			UnityEngine.Object.DontDestroyOnLoad(prefab); // an asset, not an object of the scene the boot leaves
 			Resources.Add("Cars/car" + id, prefab);
 			return car;
 		}
@@ -39,6 +40,8 @@ namespace Game.Tests
 			Resources.Add("Cars/car5", null);
 			Resources.Add("Cars/car7", null);
 			Resources.Add("Levels/level51", null);
+			Resources.Add("CarThumbnailsGenerated/Car5", null);
+			Resources.Add("CarThumbnailsGenerated/Car7", null);
 			Dispose();
 		}
 
@@ -49,6 +52,53 @@ namespace Game.Tests
 			return go;
 		}
 
+		/// <summary>
+		/// The car lists' art: the item prefab (name, info button, question mark, flat image), each car's built
+		/// sprites, and each car's thumbnail prefab with its skin anchors, each on a child of its name.
+		/// </summary>
+		static GameObject AddCarListArt()
+		{
+			CharacterTests.AddAssetManager("car5_blue_built", "car5_red_built", "car7_blue_built", "car7_red_built");
+			foreach (int id in new[] { 5, 7 })
+			{
+				var thumbnail = new GameObject("Car" + id);
+				thumbnail.SetActive(false);
+				foreach (CarSkinAnchors.SkinAnchor anchor in thumbnail.AddComponent<CarSkinAnchors>().Anchors) anchor.AnchorPoint = Child(anchor.AnchorName, thumbnail.transform).transform;
+				Resources.Add("CarThumbnailsGenerated/Car" + id, thumbnail);
+			}
+			var prefab = new GameObject("CarItem");
+			prefab.SetActive(false);
+			CarSelectionScrollViewItem item = prefab.AddComponent<CarSelectionScrollViewItem>();
+			item.nameObj = Child("Name", prefab.transform);
+			item.nameObj.AddComponent<Text>();
+			item.infobuttonObj = Child("Info", prefab.transform);
+			item.questionMark = Child("QuestionMark", prefab.transform);
+			item.imageObj = Child("Image", prefab.transform);
+			item.imageObj.AddComponent<SpriteRenderer>();
+			return prefab;
+		}
+
+		/// <summary>A car list's scene objects: its item prefab, its player's portrait, the name label with its buy button, the change-skin button.</summary>
+		static void WireCarList(CarScrollView list, int playerIndex, GameObject itemPrefab)
+		{
+			list.playerIndex = playerIndex;
+			list.scrollViewItemPrefab = itemPrefab;
+			GameObject portrait = Child("Portrait", list.transform);
+			portrait.AddComponent<Image>();
+			if (playerIndex == 1) list.p1Portrait = portrait; else list.p2Portrait = portrait;
+			list.currentItemName = Child("Name", list.transform).AddComponent<Text>();
+			Child("Buy", list.currentItemName.transform).AddComponent<EmergeButtonScript>();
+			Wire(list, "_changeSkinButton", Child("ChangeSkin", list.transform).AddComponent<Base.ChangeSkinButton>());
+		}
+
+		/// <summary>The anchor of the car's thumbnail in the list's item for that car.</summary>
+		static Transform ThumbnailAnchor(GameObject list, int carId, string anchor)
+		{
+			foreach (CarSelectionScrollViewItem item in list.GetComponentsInChildren<CarSelectionScrollViewItem>(true))
+				if (item.objectId == carId) return item.transform.Find("Car" + carId + "(Clone)/" + anchor);
+			return null;
+		}
+
 		[Fact]
 		public void PlayStartsTheVersusMatchWithTheChosenCarsAndArena()
 		{
@@ -56,10 +106,10 @@ namespace Game.Tests
 			Boot();
 			GameManager game = GameManager.Instance;
 			game.PlayerData.gamePhase = 40;
-			game.matchSettings.p1AIOn = true; // as the menu before it leaves them: neither branch of OnEnable
-			game.matchSettings.p2AIOn = true;
+			game.matchSettings.p1AIOn = false; // two players: both lists show
+			game.matchSettings.p2AIOn = false;
 
-			// The car selection screen with its lists (their items are art) and buttons.
+			// The car selection screen on the menu canvas, with its lists and buttons.
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			var canvas = new GameObject("Canvas");
 			var menuObject = new GameObject("CarSelectionMenu");
@@ -88,12 +138,20 @@ namespace Game.Tests
 			menu.bgRed = Resources.Load<Sprite>("Menu/bg_red");
 			menu.bgGray = Resources.Load<Sprite>("Menu/bg_gray");
 			menu.cpuOrP2Text = Child("CpuOrP2", t).AddComponent<Text>();
+			GameObject itemPrefab = AddCarListArt();
+			WireCarList(blue.GetComponent<CarScrollView>(), 1, itemPrefab);
+			WireCarList(red.GetComponent<CarScrollView>(), 2, itemPrefab);
+			canvas.AddComponent<MenuHandler>().carSelectionMenuObj = menuObject;
 			menuObject.SetActive(true);
 			menu.WillEnterMenu();
 			Frames(1);
 
-			// The lists' selections: car 5 for blue, car 7 for the CPU, arena 51.
-			game.matchSettings.p1AIOn = false;
+			// Each list's thumbnails wear their player's skin set: the default one in blue, the red one in red.
+			Assert.NotNull(ThumbnailAnchor(blue, 5, "Helmet").Find("DefaultformulaSkinHelmet(Clone)"));
+			Assert.NotNull(ThumbnailAnchor(blue, 5, "CarBody").Find("DefaultformulaSkinCarBody(Clone)"));
+			Assert.NotNull(ThumbnailAnchor(red, 5, "Helmet").Find("RedformulaSkinHelmet(Clone)"));
+
+			// The lists' selections: car 5 for blue, car 7 for red, arena 51.
 			game.matchSettings.p1Car = 5;
 			game.matchSettings.p2Car = 7;
 			game.matchSettings.level = 51;
