@@ -248,6 +248,7 @@ public class AIBasketballController : ICarController
 		{
 			// Returns -1 when the target is to the right and +1 when it is to the left. These
 			// paths are not swapped by invertMovementDirection.
+			lastPosition = myPos;
 			if (currentTarget.x > myPos.x)
 				return -1f;
 			if (currentTarget.x < myPos.x)
