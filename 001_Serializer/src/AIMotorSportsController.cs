@@ -120,7 +120,7 @@ public class AIMotorSportsController : ICarController
 		}
 
 		// The rotation here has already been folded into 0 to 360.
-		if (tryToJump && rotation > -50 && rotation < -10)
+		if (tryToJump && rotation > 310 && rotation < 350)
 		{
 			if (myBody.velocity.x > 150)
 			{
