@@ -68,9 +68,11 @@ public class AdvancedSyncTransform : SyncTransform {
                 // picks the mode: beyond 0.1 s the objects freeze, otherwise they extrapolate.
                 snapshotTimeOffset = targetTime - nextSnapshot.time;
                 if (snapshotTimeOffset > 0.1f)
+                {
                     stopInterpolation = true;
-                else if (snapshotTimeOffset > 1)
-                    networkManager.NetworkProblemsDetected = true;
+                    if (snapshotTimeOffset > 1)
+                        networkManager.NetworkProblemsDetected = true;
+                }
                 else
                     extrapolate = true;
 				break;
