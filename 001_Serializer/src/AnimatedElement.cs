@@ -50,11 +50,11 @@ public class AnimatedElement : MonoBehaviour
 
     /// <summary>
     /// Starts a new idle pass each time one finishes. This outer loop is never stored, so it ends
-    /// only when the object is deactivated or its coroutines are stopped.
+    /// only when no idle animation is assigned, the object is deactivated or its coroutines are stopped.
     /// </summary>
     public IEnumerator PlayIdleAnimationRoutine()
     {
-        while(true)
+        while(_idleAnimation != null)
             yield return StartCoroutine(GetIdleAnimation());
     }
 
