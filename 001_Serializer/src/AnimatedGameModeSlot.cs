@@ -69,10 +69,7 @@ public class AnimatedGameModeSlot : DisablingButtonContent
         }
         else
         {
-            if (_animationRoutine != null)
-            {
-                StopCoroutine(_animationRoutine);
-            }
+            StopAllCoroutines();
 
             transform.localScale = new Vector3(1f, 1f, 1f);
             GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
