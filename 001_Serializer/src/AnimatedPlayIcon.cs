@@ -51,10 +51,9 @@ public class AnimatedPlayIcon : DisablingButtonContent
         }
         else
         {
-            if (_animationRoutine != null)
-            {
-                StopCoroutine(_animationRoutine);
-            }
+            StopAllCoroutines();
+
+            CancelInvoke("RestartAnim");
 
             transform.localScale = Vector3.zero;
         }

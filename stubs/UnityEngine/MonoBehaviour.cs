@@ -103,6 +103,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { StandInHost.StopCoroutines(this); }
 
 		public void Invoke(string methodName, float time) { StandInHost.AddInvoke(this, methodName, time, -1f); }
+		public void CancelInvoke(string methodName) { StandInHost.CancelInvokes(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
