@@ -139,6 +139,7 @@ public partial class Arena : MonoBehaviour
         // 5, a countdown of -2 gives 3 and nothing fires, while -5 gives 0 and the hazard fires.
         // The returned list holds only the types fired by this call.
         List<Utils.SuddenDeathType> activated = new List<SuddenDeathType>();
+        _suddenDeathAlarmPlayed = false;
 
         foreach (Utils.SuddenDeathType suddenDeath in suddenDeathTypes)
         {
