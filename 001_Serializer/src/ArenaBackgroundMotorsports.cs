@@ -36,6 +36,7 @@ public class ArenaBackgroundMotorsports : MonoBehaviour
 	private float foregroundCloudLastPositionY;
 	private float foregroundCloudYOriginalPosition;
 	private bool isStaticBackground = false;
+	private bool foregroundCloudsHidden = false;
 
 	void Start()
 	{	
@@ -184,14 +185,24 @@ public class ArenaBackgroundMotorsports : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// The clouds may be parented to the camera, so they are destroyed here explicitly; otherwise
-	/// they would outlive this backdrop.
+	/// The clouds may be parented to the camera, so they are hidden here and destroyed in OnDestroy
+	/// explicitly; otherwise they would outlive this backdrop.
 	/// </summary>
 	void OnDisable()
 	{
-		//remove the foreground clouds attached to the camera
+		//hide the foreground clouds attached to the camera
 		if (foregroundClouds != null)
-			Destroy (foregroundClouds);
+		{
+			foregroundClouds.SetActive (false);
+			foregroundCloudsHidden = true;
+		}
+	}
+
+	void OnEnable()
+	{
+		if (foregroundCloudsHidden && foregroundClouds != null)
+			foregroundClouds.SetActive (true);
+		foregroundCloudsHidden = false;
 	}
 	
 	void OnDestroy()
