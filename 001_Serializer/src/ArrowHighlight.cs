@@ -27,7 +27,7 @@ public class ArrowHighlight : MonoBehaviour
 
     public void InitArrow(Vector2 direction, Transform target, float offset = 0)
     {
-        Angle = Vector2.Angle(Vector2.right, direction);        
+        Angle = Vector2.SignedAngle(Vector2.right, direction);
 
         ArrowTransform.Rotate(0, 0, Angle);
         Target = target;
