@@ -178,7 +178,7 @@ public class AudioManager : SingletonBase<AudioManager>
 
             // Waits for the clip's length in seconds and then deactivates the pooled object, so
             // each call holds one pooled source for about as long as its clip runs.
-            StartCoroutine(ReturnAudioSourceToPool(audioSourceObj, clipToPlay.length));
+            StartCoroutine(ReturnAudioSourceToPool(audioSourceObj, pitch > 0f && pitch < 1f ? clipToPlay.length / pitch : clipToPlay.length));
         }
         else
         {
@@ -189,15 +189,15 @@ public class AudioManager : SingletonBase<AudioManager>
 
     public void PlayRandomFXOneShot(params string[] fxSoundFileNames)
     {
-        // Rounds a float taken from 0 to Length-1, so for a non-empty array the index always lands
-        // inside it; with one name it is always 0.
-        int audioFileToPlayIndex = Mathf.RoundToInt(Random.Range(0.0f, fxSoundFileNames.Length - 1));
+        // Picks an integer from 0 to Length-1 with equal chance, so for a non-empty array the index
+        // always lands inside it; with one name it is always 0.
+        int audioFileToPlayIndex = Random.Range(0, fxSoundFileNames.Length);
         this.FXPlayOneShot(fxSoundFileNames[audioFileToPlayIndex]);
     }
 
     public void PlayRandomFXOneShot(string[] fxSoundFileNames, float volume, float pitch = 1f, float pan = 0f)
     {
-        int audioFileToPlayIndex = Mathf.RoundToInt(Random.Range(0.0f, fxSoundFileNames.Length - 1));
+        int audioFileToPlayIndex = Random.Range(0, fxSoundFileNames.Length);
         this.FXPlayOneShot(fxSoundFileNames[audioFileToPlayIndex], volume, pitch, pan);
     }
 
@@ -272,7 +272,7 @@ public class AudioManager : SingletonBase<AudioManager>
         if(musicMuted && floatParam.Equals("ambientVol"))
             return;
 
-        if(fxMuted && floatParam.Equals("fxVol"))
+        if(fxMuted && (floatParam.Equals("fxVol") || floatParam.Equals("carEngineVol")))
             return;
 
         audioMixer.SetFloat(floatParam, value);
