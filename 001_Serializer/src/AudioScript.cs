@@ -37,9 +37,9 @@ public class AudioScript : MonoBehaviour {
          
         if(UseRandomTiming)
         {
-            // The float Range includes both ends, so limits of 5 and 10 give a wait of 5 to 11
+            // The float Range includes both ends, so limits of 5 and 10 give a wait of 5 to 10
             // seconds.
-            currentTime = UnityEngine.Random.Range(RandomTimeMinInSeconds, RandomTimeMaxInSeconds + 1f);
+            currentTime = UnityEngine.Random.Range(RandomTimeMinInSeconds, RandomTimeMaxInSeconds);
         }
         else
         {
@@ -51,7 +51,7 @@ public class AudioScript : MonoBehaviour {
             SingletonBase<AudioManager>.Instance.PlayRandomFXOneShot(effectsToPlay);
             if (UseRandomTiming)
             {
-                currentTime = UnityEngine.Random.Range(RandomTimeMinInSeconds, RandomTimeMaxInSeconds + 1f);
+                currentTime = UnityEngine.Random.Range(RandomTimeMinInSeconds, RandomTimeMaxInSeconds);
             }
             else
             {
