@@ -237,7 +237,7 @@ public class BallLauncher : MonoBehaviour , IWaypointTrigger {
 
         // Releases the shooting flag once the timer has run more than a second past zero with no
         // timer shot reloading it.
-        if(timer < -1)
+        if(UseTimerInsteadOfWaypoints && timer < -1)
         {
             shooting = false;
         }
