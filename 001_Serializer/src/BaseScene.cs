@@ -432,10 +432,10 @@ public partial class BaseScene : MonoBehaviour
                 leadingX = car.Body.position.x;
                 leadingCar = car;
             }
-            // maxX is only replaced when a car is ahead of the current maxX, which already
-            // includes the 150 offset. minX is recomputed from maxX on every iteration, so after
+            // maxX is replaced when a car plus the 150 offset is ahead of the current maxX, which
+            // already includes that offset. minX is recomputed from maxX on every iteration, so after
             // the loop it is maxX - 300.
-            if (car.Body.position.x > maxX)
+            if (car.Body.position.x + 150f > maxX)
                 maxX = car.Body.position.x + 150f;
             minX = maxX - 300f;
             if (car.Body.position.y > maxY)
@@ -742,6 +742,8 @@ public partial class BaseScene : MonoBehaviour
     public void ItemCollected(GameObject item)
     {
         ++_itemsCollected;
+        if (roundOver)
+            return;
         if (_roundSettings.winByCollectingItems && _roundSettings.itemsToCollect <= _itemsCollected)
         {
             PlayerScored?.Invoke(1, _itemsCollected, true);
@@ -831,6 +833,7 @@ public partial class BaseScene : MonoBehaviour
 
         OnGameStateChanged(GameStateEvent.GameStarted);
         gameState = GameStateEvent.GameStarted;
+        CancelInvoke(nameof(RestartRound));
         RestartRound();
         if (_paused)
             Unpause();
@@ -974,7 +977,7 @@ public partial class BaseScene : MonoBehaviour
             mapScript.LightWeight();
         else if (!SingletonBase<GameManager>.Instance.IsTabletResolution())
             mapScript.HeightenMotorsportsClouds();
-        _scoreCounter = FindObjectOfType<ScoreCounter>();
+        _scoreCounter = levelContainer.GetComponentInChildren<ScoreCounter>();
         Destroy(levelObject);
         mapScript.Init();
         return levelById.id;
@@ -1482,6 +1485,7 @@ public partial class BaseScene : MonoBehaviour
         roundOver = false;
         _viewRecording = true;
         _gameTimer = 0.0f;
+        _itemsCollected = 0;
         OnGameStateChanged(GameStateEvent.RoundStarted);
         StopSlowMotion();
         haltCamera = false;
@@ -1517,7 +1521,7 @@ public partial class BaseScene : MonoBehaviour
         else
             _suddenDeathTimer = _gman.suddenDeathTime;
         if (SuddenDeathTimerTick != null)
-            SuddenDeathTimerTick((int)_roundSettings.suddenDeathTime);
+            SuddenDeathTimerTick((int)Mathf.Floor(_suddenDeathTimer));
         if (gameObjectArray != null)
         {
             foreach (GameObject gameObject in gameObjectArray)

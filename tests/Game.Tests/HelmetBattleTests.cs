@@ -110,5 +110,31 @@ namespace Game.Tests
 			Assert.Equal(0, game.PlayerData.statistics.FlawlessVictories);
 			Assert.Empty(StandInHost.Faults);
 		}
+
+		[Fact]
+		public void RetryWhileTheRoundEndsStartsOneFreshRoundThatTheScheduledRestartLeavesAlone()
+		{
+			MatchScene.AddFootballPrefabs();
+			((GameObject)Resources.Load("Cars/Car" + MatchScene.CarId)).transform.Find("Helmet").gameObject.AddComponent<HelmetBehavior>();
+			MatchScene.BootFootball(GameMode.Classic);
+			ClassicScene scene = BuildScene<ClassicScene>(out GameUI ui);
+			scene.helmetHitEffect = MatchScene.Child(scene.gameObject, "HelmetHitEffect").AddComponent<ParticleSystem>();
+			scene.newRoundDelay = 2f;
+			Frames(3);
+			ui.OnTutorialButtonClick();
+			Frames(2);
+
+			// The computer's helmet is hit and the next round is due in 2 s; the player retries meanwhile. The match
+			// starts over with new cars, which stay: the round is not rebuilt again when the 2 s are up.
+			Collide(scene.cars[1].Helmet.GetComponent<HelmetBehavior>(), BodyCollider(scene.cars[0]));
+			Frames(1);
+			Assert.True(scene.roundOver);
+			scene.Retry();
+			Assert.False(scene.roundOver);
+			CarBehavior player = scene.cars[0];
+			Frames(60 * 3);
+			Assert.Same(player, scene.cars[0]);
+			Assert.Empty(StandInHost.Faults);
+		}
 	}
 }
