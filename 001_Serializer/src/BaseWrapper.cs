@@ -88,7 +88,7 @@ public class BaseWrapper : IAnalyticsWrapper
 	// General event with multiple named parameters
 	public void LogEvent(string name, string[,] parameters)
 	{
-		Dictionary<string, string> eventParams = new Dictionary<string, string>();
+		Dictionary<string, object> eventParams = new Dictionary<string, object>();
 
 		// Make dictionary of params with comma-separated values
 		for (int i = 0; i < parameters.GetLength(0); i++)
@@ -105,6 +105,8 @@ public class BaseWrapper : IAnalyticsWrapper
 			}
 			eventParams.Add(param, val);
 		}
+
+		SendAnalytic(name, eventParams, string.Empty);
 	}
 
 
