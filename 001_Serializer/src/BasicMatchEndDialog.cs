@@ -82,6 +82,10 @@ public class BasicMatchEndDialog : Dialog<BasicMatchEndDialog>
     //
     protected void OnBooleanButtonOnClick(bool buttonValue)
     {
+        if (inputGivenAlready)
+        {
+            return;
+        }
         inputGivenAlready = true;
         if (buttonValue)
         {

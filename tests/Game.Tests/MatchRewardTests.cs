@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -82,7 +83,12 @@ namespace Game.Tests
 			Assert.Equal("+60", offer.transform.Find("Amount").GetComponent<Text>().text);
 			Assert.Null(Open<MegaMatchEndDialog>()); // offline: no mega reward
 
-			// Yes plays the ad; watched, it pays the 60 coins and saves. The end menu follows with retry and back.
+			// Yes plays the ad; watched, it pays the 60 coins and saves. The end menu follows with retry and back. A
+			// second tap while the bobblehead scales out pays nothing more.
+			AnimatedElement bobblehead = offer.transform.Find("bobblehead").GetComponent<AnimatedElement>();
+			Wire(bobblehead, "_outAnimation", typeof(AnimatedElement).GetField("_inAnimation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bobblehead));
+			SpecialRulesTests.Press(offer, "Yes");
+			Frames(1);
 			SpecialRulesTests.Press(offer, "Yes");
 			Frames(5);
 			Assert.Equal(170, game.PlayerData.coins);
