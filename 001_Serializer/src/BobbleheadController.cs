@@ -53,6 +53,7 @@ public class BobbleheadController : MonoBehaviour
         {
             gameObject.SetActive(true);
             bubble.gameObject.SetActive(true);
+            _hidden = false;
             ShowBubble();
         }
     }
