@@ -75,9 +75,10 @@ public class BoosterManager : SingletonBase<BoosterManager>, IDDEventObserver
         
         if (lastActiveBooster != Boosters.None && curBooster == Boosters.None)
         {
+            var endedBooster = lastActiveBooster;
             lastActiveBooster = Boosters.None;
             LastPossibleBooster = Boosters.None;
-            DDSportsEventManager.AddSportsEvent(DDSportsAdEvents.BoosterEnded, curBooster);
+            DDSportsEventManager.AddSportsEvent(DDSportsAdEvents.BoosterEnded, endedBooster);
         }
 
         if (curBooster == Boosters.None)
