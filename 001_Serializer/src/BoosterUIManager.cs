@@ -258,14 +258,16 @@ public partial class BoosterUIManager : MonoBehaviour, IDDEventObserver
         {
             if (SingletonBase<BoosterManager>.Instance.GetActiveBooster() != Boosters.None)
             {
-                Show(SingletonBase<BoosterManager>.Instance.GetActiveBooster(), 0.0f);
+                CurrentBooster = SingletonBase<BoosterManager>.Instance.GetActiveBooster();
+                Show(CurrentBooster, 0.0f);
             }
             else
             {
                 Boosters nextBooster = SingletonBase<BoosterManager>.Instance.GetNextPossibleBooster();
                 if(nextBooster != Boosters.None)
                 {
-                    Show(nextBooster, 0.0f);
+                    CurrentBooster = nextBooster;
+                    Show(CurrentBooster, 0.0f);
                 }
             }
         }
