@@ -21,5 +21,6 @@ public class ButtonPop : MonoBehaviour {
 			delta += Time.deltaTime;
 			yield return null;
 		}
+		transform.localScale = new Vector3(curve.Evaluate(1), curve.Evaluate(1), 1);
 	}
 }
