@@ -797,17 +797,17 @@ public class CarBehavior : MonoBehaviour
         else if (input > 0.2f)
         {
             _engineSound.pitch += pitchSpeed * Time.deltaTime;
-            _engineSound.volume += _engineSound.pitch - pitchSpeed * Time.deltaTime;
+            _engineSound.volume += pitchSpeed * Time.deltaTime;
         }
         else if (input < -0.2f)
         {
             _engineSound.pitch += pitchSpeed * Time.deltaTime;
-            _engineSound.volume += _engineSound.pitch - pitchSpeed * Time.deltaTime;
+            _engineSound.volume += pitchSpeed * Time.deltaTime;
         }
         else
         {
-            _engineSound.pitch -= _engineSound.pitch - pitchSpeed * Time.deltaTime;
-            _engineSound.volume -= _engineSound.pitch - pitchSpeed * Time.deltaTime;
+            _engineSound.pitch -= pitchSpeed * Time.deltaTime;
+            _engineSound.volume -= pitchSpeed * Time.deltaTime;
         }
 
         if (AIControlled)
@@ -998,6 +998,7 @@ public class CarBehavior : MonoBehaviour
             {
                 // Every circle collider on a direct child gets friction equal to the multiplier
                 // times the handling friction.
+                boxCollider.sharedMaterial = Instantiate(boxCollider.sharedMaterial);
                 boxCollider.sharedMaterial.friction = difficultyMultiplayer * currentTyreFriction;
             }
         }
@@ -1296,7 +1297,7 @@ public class CarBehavior : MonoBehaviour
                         var trs = childTr.GetComponentsInChildren<Transform>();
                         for (int i = 0; i < trs.Length; i++)
                         {
-                            trs[i].localScale = new Vector3(-trs[i].localScale.x, tr.transform.localScale.y, 1);
+                            trs[i].localScale = new Vector3(-trs[i].localScale.x, trs[i].localScale.y, 1);
                             trs[i].localRotation = new Quaternion(trs[i].localRotation.x, -trs[i].localRotation.y, -trs[i].localRotation.z, trs[i].localRotation.w);
 
                             if (!trs[i].CompareTag("Turret"))

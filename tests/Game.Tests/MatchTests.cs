@@ -366,6 +366,8 @@ namespace Game.Tests
 		public void AMatchStartsPausedFromTheSettingsAndThePlayerPausesRetriesAndGoesBackToTheMenu()
 		{
 			GameManager game = MatchScene.StartFootball();
+			// The car's tyre, on a physics material asset that both cars' copies share.
+			MatchScene.Child(Resources.Load<GameObject>("Cars/Car" + MatchScene.CarId), "Tyre").AddComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D();
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);
 
@@ -376,6 +378,9 @@ namespace Game.Tests
 			// Both cars wear their player's skin set: the default for player 1, the red one for the AI.
 			Assert.NotNull(scene.cars[0].GetComponent<CarSkinAnchors>().GetAnchorsAsDictionary()["Helmet"].Find("Defaultmotocross2SkinHelmet(Clone)"));
 			Assert.NotNull(scene.cars[1].GetComponent<CarSkinAnchors>().GetAnchorsAsDictionary()["Helmet"].Find("Redmotocross2SkinHelmet(Clone)"));
+			// Each car's tyre grips by its own driver: the AI's handling factor (0.5 + 1/30 at the lowest difficulty) stays off player 1's.
+			float Grip(CarBehavior car) => car.GetComponentInChildren<CircleCollider2D>().sharedMaterial.friction;
+			Assert.Equal(Grip(scene.cars[0]) * (0.5f + 1f / 30f), Grip(scene.cars[1]), 3);
 			Assert.Equal(MatchScene.LevelId, scene.mapScript.id);
 			Assert.True(scene._paused);
 			Assert.True(ui.tutorialSplash.activeSelf);
