@@ -404,8 +404,9 @@ public class CarSelectionMenu : MenuScreenBase {
     }
     
     /// <summary>
-    /// Each call toggles showCars. In car mode the button shows helmet sprites and both car lists
-    /// are visible. In the other mode it shows car sprites and hides both car lists.
+    /// Each call toggles showCars. In car mode the button shows helmet sprites and the blue list is
+    /// visible, with the red one unless the CPU plays player 2. In the other mode it shows car
+    /// sprites and hides both car lists.
     /// </summary>
     public void SwapCarsToHelmets() {
 
@@ -417,7 +418,7 @@ public class CarSelectionMenu : MenuScreenBase {
             chooseHelmetButton.GetComponent<SoundButton>().spriteState = mySpriteState;
             chooseHelmetButton.GetComponent<Image>().sprite = helmetUpImage;
             scrollViewCarsBlue.SetActive(true);
-            scrollViewCarsRed.SetActive(true);
+            scrollViewCarsRed.SetActive(!_gman.matchSettings.p2AIOn);
 
         }
         else {

@@ -133,6 +133,10 @@ namespace Game.Tests
 			menu.tapToJoinButton = Child("TapToJoin", t);
 			menu.useCPUButton = Child("UseCPU", t);
 			menu.P2CarName = Child("P2CarName", t);
+			Child("Buy", menu.P2CarName.transform).AddComponent<EmergeButtonScript>();
+			menu.chooseHelmetButton = Child("ChooseHelmet", t);
+			menu.chooseHelmetButton.AddComponent<SoundButton>();
+			menu.chooseHelmetButton.AddComponent<Image>();
 			menu.scrollViewRedArrowsContainer = Child("RedArrows", t);
 			menu.scrollViewBgRed = Child("RedBg", t).AddComponent<Image>();
 			menu.bgRed = Resources.Load<Sprite>("Menu/bg_red");
@@ -150,6 +154,14 @@ namespace Game.Tests
 			Assert.NotNull(ThumbnailAnchor(blue, 5, "Helmet").Find("DefaultformulaSkinHelmet(Clone)"));
 			Assert.NotNull(ThumbnailAnchor(blue, 5, "CarBody").Find("DefaultformulaSkinCarBody(Clone)"));
 			Assert.NotNull(ThumbnailAnchor(red, 5, "Helmet").Find("RedformulaSkinHelmet(Clone)"));
+
+			// Player 2 handed to the CPU: its list hides and stays hidden through the helmet button and back.
+			menu.OnClickUseCPU();
+			menu.SwapCarsToHelmets();
+			menu.SwapCarsToHelmets();
+			Assert.True(blue.activeSelf);
+			Assert.False(red.activeSelf);
+			menu.OnClickTapToJoin();
 
 			// The lists' selections: car 5 for blue, car 7 for red, arena 51.
 			game.matchSettings.p1Car = 5;
