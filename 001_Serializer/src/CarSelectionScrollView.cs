@@ -467,9 +467,6 @@ public class CarSelectionScrollView : ScrollViewBehavior, ScrollViewBehavior.Lis
                                 this.touchEnabled = true;
                             });
 
-                            // UnlockCar runs Refresh once more.
-                            UnlockCar(sItem.objectId);
-
                         }, -1f);
 
                         _menuhandler.ShowPopup(pop, true);
