@@ -41,7 +41,7 @@ public class CarSelectionScrollViewItem : ScrollViewItem{
 	void Update(){
         if (rotate) {
 
-            _timer += Time.deltaTime / Time.timeScale;
+            _timer += Time.unscaledDeltaTime;
             if (_timer >= _rotateInterval) {
                 _timer = 0;
                 if (_image != null) {
