@@ -406,8 +406,6 @@ public class CasinoMenu : MonoBehaviour
             {
                 ButtonDisabler.SetActive(true);
 
-                AnalyticsController.Event("Slot Machine Played", new[] { "Menu" });
-
                 // The saved balance and the cached balance both drop by the bet, so Update does
                 // not treat the change as new coins.
                 GameManager.Instance.PlayerData.coins -= _bet;
