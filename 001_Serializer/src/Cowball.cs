@@ -262,7 +262,7 @@ public class Cowball : Football
 
 		{
 
-			polygonCollider2D.enabled = true;
+			polygonCollider2D.enabled = false;
 
 		}
 
