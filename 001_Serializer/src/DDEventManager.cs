@@ -105,8 +105,8 @@ public class DDEventManager<T> : SingletonBase<DDEventManager<T>> where T : Unit
             for (var i = 0; i < observerCount; i++)
             {
                 var ob = observerQueue.Dequeue();
-                // Null entries are skipped and only written into the log.
-                if (ob != null)
+                // Null or destroyed entries are skipped and only written into the log.
+                if (ob != null && !(ob is UnityEngine.Object && (UnityEngine.Object)ob == null))
                 {
                     ob.EventHappened(se);
                     debugMessage += "\nSent Notice to " + ob.ObserverId();
