@@ -112,7 +112,8 @@ public class DataRequestDialog : Dialog<DataRequestDialog> {
 	private IEnumerator Upload()
 	{
 		WWWForm form = new WWWForm();
-		string ipAddress = SingletonBase<GameManager>.Instance.GetComponentInChildren<NetworkIdentity>(true).connectionToClient.address;
+		NetworkIdentity networkIdentity = SingletonBase<GameManager>.Instance.GetComponentInChildren<NetworkIdentity>(true);
+		string ipAddress = networkIdentity.connectionToClient != null ? networkIdentity.connectionToClient.address : string.Empty;
 		form.AddField("request_type", this.requestType);
 		form.AddField("email", this.emailText.text);
 		form.AddField("advertisingId", this.adId);
