@@ -55,7 +55,7 @@ public partial class DroneMenuItem : MonoBehaviour {
         _moveTimePosition = 0;
         this.positionIndex = positionIndex;
 
-        return _moveTime * Handler.MoveSpeedMultiplier;
+        return _moveTime / Handler.MoveSpeedMultiplier;
     }
 
     public float MoveToHide()
@@ -71,7 +71,7 @@ public partial class DroneMenuItem : MonoBehaviour {
         _movingDirection = -1;
         _moveTimePosition = 0;
 
-        return _moveTime * Handler.MoveSpeedMultiplier;
+        return _moveTime / Handler.MoveSpeedMultiplier;
     }
 
     public virtual void UpdateFlight(float dt)
