@@ -271,7 +271,7 @@ public class Energyball : Football
 
 	{
 
-		if (dontExplode > 0f)
+		if (dontExplode > 0f || exploding)
 
 		{
 
