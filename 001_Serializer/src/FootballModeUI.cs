@@ -993,7 +993,7 @@ public partial class FootballModeUI : MonoBehaviour
         // 3.3 s at 60 fps. The fade speed follows the frame rate, not elapsed time.
         if (_fadeOutSpinner)
         {
-            var img = _activeSpinner.GetComponent<Image>();
+            var img = _activeSpinner.GetComponent<SpriteRenderer>();
 
             if(img != null)
             {
