@@ -51,6 +51,7 @@ public class FootballScene : ClassicScene
     /// check.
     /// </summary>
     private bool suddenDeathStarted;
+    private Coroutine _suddenDeathRoutine;
     private bool suddenDeathAlarmStarted;
     private float crowdSingTime;
     /// <summary>
@@ -137,7 +138,7 @@ public class FootballScene : ClassicScene
         // counter enables it.
         if (_gman.matchSettings.gameMode == Utils.GameMode.Football || _gman.matchSettings.gameMode == Utils.GameMode.FootballMission || _gman.matchSettings.gameMode == Utils.GameMode.FootballKoth || _gman.matchSettings.gameMode == Utils.GameMode.SecretSoccer || _gman.matchSettings.gameMode == Utils.GameMode.Tournament)
         {
-            if (_scoreCounter.useSuddenDeath)
+            if (_scoreCounter.useSuddenDeath && !_gman.gameEnded)
             {
                 // Destroyed or cleared balls leave null slots in the list, so only live entries
                 // are counted against the cap.
@@ -158,7 +159,10 @@ public class FootballScene : ClassicScene
                     // Clearing suddenDeathStarted is what ends the running spawn loop; once balls
                     // are removed and the live count drops below the cap, the branch below can
                     // start a new wave.
-                    StopCoroutine(SpawnSuddenDeathBalls());
+                    if (_suddenDeathRoutine != null)
+                    {
+                        StopCoroutine(_suddenDeathRoutine);
+                    }
                     suddenDeathStarted = false;
                 }
                 else
@@ -183,7 +187,7 @@ public class FootballScene : ClassicScene
                         if (gameTime > timeToSuddenDeath && !suddenDeathStarted)
                         {
                             suddenDeathStarted = true;
-                            StartCoroutine(SpawnSuddenDeathBalls());
+                            _suddenDeathRoutine = StartCoroutine(SpawnSuddenDeathBalls());
                         }
                         // The alarm sound follows the start of sudden death by 3 seconds and plays
                         // only while a ball launcher exists and the score counter is active.
@@ -212,7 +216,11 @@ public class FootballScene : ClassicScene
                             }
                             _scoreCounter.ballLauncher.GetComponent<BallLauncher>().SpeedUpSuddenDeath();
                             SuddenDeathBallInterval = 0.8f;
-                            StartCoroutine(SpawnSuddenDeathBalls());
+                            if (_suddenDeathRoutine != null)
+                            {
+                                StopCoroutine(_suddenDeathRoutine);
+                            }
+                            _suddenDeathRoutine = StartCoroutine(SpawnSuddenDeathBalls());
                             suddenDeathStarted = true;
                         }
                         if (!suddenDeathAlarmStarted && suddenDeathStarted && gameTime > 3)
@@ -351,7 +359,10 @@ public class FootballScene : ClassicScene
         player1Won = false;
         if (_gman.matchSettings.gameMode == Utils.GameMode.Football || _gman.matchSettings.gameMode == Utils.GameMode.FootballMission || _gman.matchSettings.gameMode == Utils.GameMode.FootballKoth || _gman.matchSettings.gameMode == Utils.GameMode.SecretSoccer || _gman.matchSettings.gameMode == Utils.GameMode.Tournament)
         {
-            StopCoroutine(SpawnSuddenDeathBalls());
+            if (_suddenDeathRoutine != null)
+            {
+                StopCoroutine(_suddenDeathRoutine);
+            }
             // Destroyed balls leave null slots in the list instead of being removed, which the
             // null checks elsewhere rely on.
             for (int i = 0; i < _scoreCounter.spawnedSuddenDeathBalls.Count; i++)
@@ -384,7 +395,10 @@ public class FootballScene : ClassicScene
 
     public void CleanOldBalls()
     {
-        StopCoroutine(SpawnSuddenDeathBalls());
+        if (_suddenDeathRoutine != null)
+        {
+            StopCoroutine(_suddenDeathRoutine);
+        }
         // The launcher is dereferenced without a check, so this expects _scoreCounter.ballLauncher
         // to be set.
         _scoreCounter.ballLauncher.GetComponent<BallLauncher>().ClearQueue();
@@ -474,8 +488,8 @@ public class FootballScene : ClassicScene
         else
         {
             StartCoroutine(TryToSpawn(car.GetComponent<CarBehavior>().GetPlayer(),car.GetComponent<CarBehavior>().AIControlled));
+            RemoveCar(car.gameObject, 0f);
         }
-        RemoveCar(car.gameObject, 0f);
     }
 
     /// <summary>

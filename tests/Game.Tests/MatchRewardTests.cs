@@ -96,6 +96,9 @@ namespace Game.Tests
 			Assert.True(ui.panelGameOverMenu.activeSelf);
 			Assert.True(ui.retryButton.activeSelf);
 			Assert.True(ui.backButton.activeSelf);
+			// The end menu stays open: no sudden-death balls come after the game is over.
+			Frames(60 * 30);
+			Assert.Empty(Object.FindObjectOfType<ScoreCounter>().spawnedSuddenDeathBalls);
 			Assert.Empty(StandInHost.Faults);
 
 			Frames(60); // the game writes a requested save within half a second
