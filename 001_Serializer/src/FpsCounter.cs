@@ -23,6 +23,7 @@ public class FpsCounter : MonoBehaviour
     void Start()
     {
         label = GetComponent<Text>();
+        previousMeasureTime = Time.realtimeSinceStartup;
 
         if (measureInterval <= 0)
             measureInterval = 0.5f;
