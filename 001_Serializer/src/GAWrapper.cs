@@ -24,6 +24,10 @@ public class GAWrapper : BaseWrapper {
         if (Debug.isDebugBuild)
         {
             string debugString = finalEventString + " <Start> \n";
+            if (parameters == null)
+            {
+                parameters = new Dictionary<string, object>();
+            }
             foreach (var parameter in parameters.Keys)
             {
                 debugString += parameter + ":" + parameters[parameter].ToString() + "\n";
