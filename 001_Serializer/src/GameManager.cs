@@ -390,7 +390,8 @@ public class GameManager : SingletonBase<GameManager>
 		Debug.Log("session time: " + totalPlayTimeHours + " seconds");
 
 		// save data
-		SaveGame();
+		if (PlayerData != null)
+			SaveGameNow();
 	}
 
 	private void OnApplicationPause(bool pauseStatus)
@@ -1701,7 +1702,7 @@ public class GameManager : SingletonBase<GameManager>
 			// save game
 			var bf = new BinaryFormatter();
 
-			FileStream fs = new FileStream(Application.persistentDataPath + "/" + saveFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, true); // async write
+			FileStream fs = new FileStream(Application.persistentDataPath + "/" + saveFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, true); // async write
 			bf.Serialize(fs, PlayerData);
 			fs.Close();
 			// Log the path of the save file save data location
@@ -1743,8 +1744,18 @@ public class GameManager : SingletonBase<GameManager>
 			var bf = new Utils.Binary.AheadBinaryFormatter ();
 			var fs = File.Open(Application.persistentDataPath + "/" + saveFileName, FileMode.Open);
 
-			PlayerData = (PlayerDataObject)bf.Deserialize(fs);
-			fs.Close();
+			try
+			{
+				PlayerData = (PlayerDataObject)bf.Deserialize(fs);
+			}
+			catch (System.Exception e)
+			{
+				Debug.LogError("Save file load failed: " + e.Message);
+			}
+			finally
+			{
+				fs.Close();
+			}
 		}
 
 		if(!newSaveFileAvailable)
@@ -1837,7 +1848,7 @@ public class GameManager : SingletonBase<GameManager>
 				foreach (Transform subTransform in car ){
 					var renderers = subTransform.GetComponentsInChildren< Transform > ();
 					for ( int i = 0; i < renderers.Length ; ++i ) {
-						renderers [i].localScale = new Vector3 ( -renderers[i].localScale.x, car.transform.localScale.y, 1 );
+						renderers [i].localScale = new Vector3 ( -renderers[i].localScale.x, renderers[i].localScale.y, 1 );
 						renderers [i].localRotation = new Quaternion ( renderers[i].localRotation.x,  -renderers[i].localRotation.y, -renderers[i].localRotation.z, renderers[i].localRotation.w );
 						if ( renderers [i].CompareTag("Turret") == false ){ // hack to fix turret rotation flips visually
 							renderers [i].localPosition = new Vector3 (-renderers[i].localPosition.x, renderers[i].localPosition.y, renderers[i].localPosition.z ); // mirror position
@@ -2648,6 +2659,7 @@ public class GetStoreVersion : ThreadedJob
         {
             if (Time.timeScale == 0)
             {
+                Time.fixedDeltaTime = origFixedTime;
                 _isSloMoing = false;
                 yield break;
             }
