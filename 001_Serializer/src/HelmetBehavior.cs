@@ -45,7 +45,7 @@ public class HelmetBehavior : MonoBehaviour
         // example, a 1000 px level with water level 50 gives -500 + 50 = -450.
         _killZoneHeight = -Utils.GlobalConstants.LevelHeightInPixels / 2f + Utils.GlobalConstants.DefaultMinWaterLevel;
         _sceneScript = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
-        _immuneHelmet = true;
+        _immuneHelmet = false;
     }
 
     // Update is called once per frame
@@ -157,7 +157,7 @@ public class HelmetBehavior : MonoBehaviour
             return true;
         }
 
-        return true;
+        return false;
     }
 
     /// <summary>

@@ -69,16 +69,9 @@ namespace Game.Tests
 			Assert.Equal(-1f, ai.GetControl());
 			Assert.True(StandInHost.StepUntil(() => cpu.Input != 0, 60));
 
-			// The helmets start immune: the player's car touching the computer's helmet scores nothing.
+			// The player's car touching the computer's helmet scores for player 1: the AI gets harder, the hit is
+			// counted and the next round brings new cars.
 			HelmetBehavior cpuHelmet = cpu.Helmet.GetComponent<HelmetBehavior>();
-			Assert.True(cpuHelmet._immuneHelmet);
-			Collide(cpuHelmet, BodyCollider(player));
-			Frames(1);
-			Assert.False(scene.roundOver);
-
-			// Without the immunity the hit scores for player 1: the AI gets harder, the hit is counted and the
-			// next round brings new cars.
-			cpuHelmet._immuneHelmet = false;
 			Collide(cpuHelmet, BodyCollider(player));
 			Assert.False(cpu.alive);
 			Frames(1);
@@ -93,14 +86,12 @@ namespace Game.Tests
 			player = scene.cars[0];
 			cpu = scene.cars[1];
 			HelmetBehavior playerHelmet = player.Helmet.GetComponent<HelmetBehavior>();
-			playerHelmet._immuneHelmet = false;
 			Collide(playerHelmet, BodyCollider(cpu));
 			Frames(1);
 			Assert.Equal(difficulty, game.PlayerData.gameDifficulty);
 			Assert.True(StandInHost.StepUntil(() => !scene.cars.Contains(cpu), 300));
 			Frames(2);
 			cpuHelmet = scene.cars[1].Helmet.GetComponent<HelmetBehavior>();
-			cpuHelmet._immuneHelmet = false;
 			Collide(cpuHelmet, BodyCollider(scene.cars[0]));
 			Frames(3);
 			Assert.True(scene.roundOver);
