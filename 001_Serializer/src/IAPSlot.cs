@@ -217,7 +217,7 @@ public partial class IAPSlot : MonoBehaviour
     IEnumerator OpenAnimatedElements()
     {
         int completedAnimations = 0;
-        bool poll = _playInAnimationsParallel;
+        bool poll = _playInAnimationsParallel && _uiElements.Length > 0;
 
         for (int i = 0; i < _uiElements.Length; i++)
         {
@@ -255,7 +255,7 @@ public partial class IAPSlot : MonoBehaviour
     IEnumerator CloseAnimatedElements()
     {
         int completedAnimations = 0;
-        bool poll = true;
+        bool poll = _uiElements.Length > 0;
         for (int i = 0; i < _uiElements.Length; i++)
         {
             _uiElements[i].gameObject.SetActive(true);
@@ -461,11 +461,11 @@ public partial class IAPSlot : MonoBehaviour
             float evaluatedValue = _outEasing.Evaluate(progress);
 
             // Mirrors the opening tween starting from the full rect: at eased value 0 the anchors
-            // are (1,1) and (0,0), and at 1 they are (1,1) - deltaMax and (0,0) - delta. With a
-            // stored anchorMin of (0.2, 0.4) and zero offsetMin, delta is (-0.2, -0.4), so
-            // anchorMin ends back at (0.2, 0.4).
-            thisRectTransform.anchorMax = new Vector2(1, 1) - deltaMax * evaluatedValue;
-            thisRectTransform.anchorMin = new Vector2(0, 0) - delta * evaluatedValue;
+            // are taargetMax and taargetMin, and at 1 they are taargetMax - deltaMax and
+            // taargetMin - delta. With a stored anchorMin of (0.2, 0.4) and zero offsetMin, delta
+            // is (-0.2, -0.4), so anchorMin ends back at (0.2, 0.4).
+            thisRectTransform.anchorMax = taargetMax - deltaMax * evaluatedValue;
+            thisRectTransform.anchorMin = taargetMin - delta * evaluatedValue;
 
             if (progress >= 1)
             {
