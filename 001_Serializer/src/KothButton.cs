@@ -42,18 +42,21 @@ public class KothButton : MonoBehaviour {
             }
             else {
                 star1Shown = false;
+                Star1.SetActive(false);
             }
             if (starsShown > 1) {
                 star2Shown = true;
             }
             else {
                 star2Shown = false;
+                Star2.SetActive(false);
             }
             if (starsShown > 2) {
                 star3Shown = true;
             }
             else {
                 star3Shown = false;
+                Star3.SetActive(false);
             }
             Animate();
         }
