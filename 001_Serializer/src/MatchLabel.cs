@@ -23,7 +23,7 @@ public class MatchLabel : MonoBehaviour
     private float _inAnimationDuration = 0.5f;
 
     [SerializeField]
-    private AnimationCurve _outAnimationEasing = AnimationCurve.EaseInOut(1, 1, 0, 0);
+    private AnimationCurve _outAnimationEasing = AnimationCurve.EaseInOut(0, 1, 1, 0);
     [SerializeField]
     private float _outAnimationDuration = 0.5f;
 
