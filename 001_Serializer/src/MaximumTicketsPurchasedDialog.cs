@@ -21,7 +21,7 @@ public class MaximumTicketsPurchasedDialog : Dialog<MaximumTicketsPurchasedDialo
 		// Kept non-interactable until the last element callback below enables it.
 		_closeButton.interactable = false;
 
-		AnimatedElement[] animatedElements = GetComponentsInChildren<AnimatedElement>();
+		AnimatedElement[] animatedElements = GetComponentsInChildren<AnimatedElement>(true);
 		foreach (AnimatedElement animatedElement in animatedElements)
 			animatedElement.gameObject.SetActive(false);
 

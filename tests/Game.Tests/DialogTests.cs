@@ -45,7 +45,15 @@ namespace Game.Tests
 				new PotraitEntry { CharcterID = (CarID)5, Potrait = Art("Portrait5"), Thumb = Art("Thumb5") },
 				new PotraitEntry { CharcterID = (CarID)6, Potrait = portrait, Thumb = Art("Thumb6") },
 			});
-			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { character });
+			var notice = new GameObject("MaximumTicketsPurchasedDialog");
+			notice.SetActive(false);
+			MaximumTicketsPurchasedDialog tickets = notice.AddComponent<MaximumTicketsPurchasedDialog>();
+			Button close = Child<Button>(notice, "Close");
+			Wire(tickets, "_closeButton", close);
+			ScaleAnimationScriptable popIn = ScriptableObject.CreateInstance<ScaleAnimationScriptable>();
+			foreach (string axis in new[] { "_xEasing", "_yEasing", "_zEasing" }) Wire(popIn, axis, AnimationCurve.EaseInOut(0, 1, 1, 1));
+			Wire(close.gameObject.AddComponent<AnimatedElement>(), "_inAnimation", popIn);
+			Wire(DialogManager.Instance, "_dialogs", new Dialog[] { character, tickets });
 
 			DDSportsEventManager.AddSportsEvent(DDSportsEvents.Car_Gained, 6);
 			Frames(2);
@@ -53,6 +61,12 @@ namespace Game.Tests
 			CharacterPurchasedDialog shown = DialogManager.Instance.GetComponentsInChildren<CharacterPurchasedDialog>().Single();
 			Assert.Equal(LocalizationManager.Instance.GetString("car6"), shown.transform.Find("Name").GetComponent<Text>().text);
 			Assert.Same(portrait, shown.transform.Find("Portrait").GetComponent<Image>().sprite);
+
+			// A ticket cap gained with the car waits behind it; once the car dialog closes its notice can be closed.
+			DDSportsEventManager.AddSportsEvent(DDSportsEvents.MaxTickets_Gained, 20);
+			DialogManager.Instance.CloseDialog();
+			Frames(30);
+			Assert.True(DialogManager.Instance.GetComponentInChildren<MaximumTicketsPurchasedDialog>().transform.Find("Close").GetComponent<Button>().interactable);
 			Assert.Empty(StandInHost.Faults);
 		}
 
