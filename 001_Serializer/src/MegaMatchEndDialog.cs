@@ -83,6 +83,10 @@ public class MegaMatchEndDialog : Dialog<MegaMatchEndDialog>
     //
     protected void OnBooleanButtonOnClick(bool buttonValue)
     {
+        if (inputGivenAlready)
+        {
+            return;
+        }
         inputGivenAlready = true;
         if (buttonValue)
         {
