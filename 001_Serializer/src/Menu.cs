@@ -34,6 +34,10 @@ public abstract class Menu : MonoBehaviour
 
 	public virtual void ShowMenu(Action OnShowCompleteCallback = null)
 	{
+		if (!gameObject.activeSelf)
+		{
+			gameObject.SetActive(true);
+		}
 		StartCoroutine(ShowRoutine(OnShowCompleteCallback));
 	}
 
