@@ -418,6 +418,7 @@ public class MenuHandler : MonoBehaviour {
             return;
         }
 
+        animationFinished = false;
         lastScreenAnimFinished = false;
         newScreenAnimFinished = false;
 
