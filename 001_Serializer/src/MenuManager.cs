@@ -23,7 +23,7 @@ public class MenuManager : SingletonBase<MenuManager>
 	/// </summary>
 	Dictionary<Type, Menu> _cachedMenus;
 
-	Stack<Menu> _menuHistory;
+	Stack<Menu> _menuHistory = new Stack<Menu>();
 	Menu _activeMenu;
 
 	public IEnumerator Init()
@@ -37,6 +37,8 @@ public class MenuManager : SingletonBase<MenuManager>
 	/// </summary>
 	public void Back()
 	{
+		if (_menuHistory.Count == 0)
+			return;
 		Menu thatMenu = _menuHistory.Pop();
 		thatMenu.ShowMenu(null);
 	}
@@ -47,6 +49,7 @@ public class MenuManager : SingletonBase<MenuManager>
 		// finishes first, and _activeMenu changes at that moment.
 		if (_activeMenu != null)
 		{
+			_menuHistory.Push(_activeMenu);
 			_activeMenu.CloseMenu(() =>
 			{
 				_activeMenu = menu;
@@ -65,7 +68,7 @@ public class MenuManager : SingletonBase<MenuManager>
 	/// </summary>
 	public T GetMenu<T>() where T : Menu<T>
 	{
-		// The cache holds entries from _menus, not the instances created below.
+		// The cache holds the instances created below, not entries from _menus.
 		if (_cachedMenus.ContainsKey(typeof(T)))
 		{
 			return _cachedMenus[typeof(T)] as T;
@@ -81,10 +84,10 @@ public class MenuManager : SingletonBase<MenuManager>
 				GameObject obj = Instantiate(_menus[i].gameObject, Vector3.zero, Quaternion.identity);
 				
 				// Only menus that stay alive on close are cached; later calls for T return that
-				// cached _menus entry instead of a new instance. If no entry matches, the method
+				// cached instance instead of a new instance. If no entry matches, the method
 				// returns null.
 				if (_menus[i].DestroyOnClose == false)
-					_cachedMenus.Add(thisType, _menus[i]);
+					_cachedMenus.Add(thisType, obj.GetComponent<T>());
 				
 				return obj.GetComponent<T>();
 			}
