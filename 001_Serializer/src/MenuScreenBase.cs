@@ -109,7 +109,6 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen
         MenuHandlerScript.FromTransitionFinished();
         DidExitMenu();
         gameObject.SetActive(false);
-        DidExitMenu();
     }
 
     public virtual void WillEnterMenu() { }
