@@ -174,7 +174,7 @@ public class MissionTestingMenu : MonoBehaviour
 				break;
 			case 7:
 				// The month wraps from 12 to 1 without changing the year, and the next case wraps
-				// the day from 31 to 1 for every month.
+				// the day to 1 after the last day of the current month.
 				GameManager.Instance.currentMonth++;
 				if (GameManager.Instance.currentMonth > 12)
 				{
@@ -183,7 +183,7 @@ public class MissionTestingMenu : MonoBehaviour
 				break;
 			case 8:
 				GameManager.Instance.currentDay++;
-				if (GameManager.Instance.currentDay > 31)
+				if (GameManager.Instance.currentDay > System.DateTime.DaysInMonth(GameManager.Instance.currentYear, GameManager.Instance.currentMonth))
 				{
 					GameManager.Instance.currentDay = 1;
 				}
