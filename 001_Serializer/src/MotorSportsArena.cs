@@ -175,6 +175,7 @@ public partial class MotorSportsArena : MonoBehaviour {
                         }
 
                         if (nextPiece == 1 || a <= 0) {
+                            nextPiece = 1;
                             if (piecesFlat.Count <= 0) {
                                 foundExit = false;
                             }
@@ -393,11 +394,15 @@ public partial class MotorSportsArena : MonoBehaviour {
     }
 
     /// <summary>
-    /// Does nothing unless isInfinite, and needs at least one loaded piece. At most one piece is
-    /// added and one removed per call.
+    /// Does nothing unless isInfinite, and places a first infinite piece when none is loaded. At
+    /// most one piece is added and one removed per call.
     /// </summary>
     public void CheckIfWeNeedANewPiece(Transform furthestCar) {
         if (isInfinite) {
+            if (loadedPieces.Count == 0) {
+                CreateNextPiece(piecesInfinite[Random.Range(0, piecesInfinite.Count)]);
+                loadedPieces[0].transform.SetParent(this.transform, true);
+            }
             SpriteRenderer render = loadedPieces[loadedPieces.Count - 1].GetComponent<SpriteRenderer>();
             if (render == null) {
                 render = loadedPieces[loadedPieces.Count - 1].GetComponentInChildren<SpriteRenderer>();
