@@ -28,10 +28,10 @@ public partial class MoveAnimationScriptable : AnimationScriptable
         }
 
         Vector3 origPosition = transform.position;
-        // The offset is origPosition minus _endPoint, scaled by the curve: a start of (2,0,0) and
-        // an _endPoint of (5,0,0) give (-3,0,0), so at a curve value of 0.5 the transform sits at
-        // (0.5,0,0).
-        Vector3 calculatedEndPoint = origPosition - _endPoint;
+        // The offset is _endPoint minus origPosition, scaled by the curve: a start of (2,0,0) and
+        // an _endPoint of (5,0,0) give (3,0,0), so at a curve value of 0.5 the transform sits at
+        // (3.5,0,0).
+        Vector3 calculatedEndPoint = _endPoint - origPosition;
 
         bool runAnimation = true;
 
