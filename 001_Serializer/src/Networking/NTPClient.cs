@@ -56,18 +56,24 @@ namespace Networking
             ntpData[0] = 0x1B; //LeapIndicator = 0 (no warning), VersionNum = 3 (IPv4 only), Mode = 3 (Client Mode) 
             
             var socket = new Socket(ep.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
-
-            //将超时设置为1秒，解决无NTP服务的处理效率
-            socket.ReceiveTimeout = 1000;
-            socket.SendTimeout = 1000;
-
-            socket.Connect(ep);
-            for (var i = 1; i < 48; i++)
+            try
             {
-                ntpData[i] = 0;
+                //将超时设置为1秒，解决无NTP服务的处理效率
+                socket.ReceiveTimeout = 1000;
+                socket.SendTimeout = 1000;
+
+                socket.Connect(ep);
+                for (var i = 1; i < 48; i++)
+                {
+                    ntpData[i] = 0;
+                }
+                socket.Send(ntpData);
+                socket.Receive(ntpData); //获取时间
             }
-            socket.Send(ntpData);
-            socket.Receive(ntpData); //获取时间
+            finally
+            {
+                socket.Close();
+            }
 
             byte offerIndex = 40;
             ulong intPart = 0;
@@ -87,7 +93,6 @@ namespace Networking
 
 
 
-            socket.Close();
             // One tick is 100 ns, so multiplying milliseconds by 10000 gives ticks.
             var timeSpan = TimeSpan.FromTicks((long) milliseconds*10000);
             var dateTime = new DateTime(1900, 1, 1);
