@@ -108,6 +108,10 @@ public class NewBobbleheadManager : SingletonBase<NewBobbleheadManager>
         {
             messageIndx = 0;
         }
+        if (origIndx < 0 || origIndx >= Messages.Count)
+        {
+            origIndx = messageIndx;
+        }
 
         while (!found)
         {

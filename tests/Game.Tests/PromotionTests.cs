@@ -66,6 +66,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewPlayerWhoseMessagesAreAllCrossPromotionsGetsNone()
+		{
+			Boot();
+			BobbleheadMessage promotion = Message(21, "https://example.com/21");
+			Wire(promotion, "parameterType", BobbleheadParameterType.DACrosspromo);
+			Wire(NewBobbleheadManager.Instance, "Messages", new List<BobbleheadMessage> { promotion });
+
+			var search = System.Threading.Tasks.Task.Run(() => NewBobbleheadManager.Instance.GetBobbleMessage());
+			Assert.True(search.Wait(5000)); // the search ends
+			Assert.Null(search.Result);
+		}
+
+		[Fact]
 		public void TheBobbleheadShowsTwoMessagesQuicklyThenOneInFiveMinutesAClickOpensItsLinkAndAPromotionSeenIsRecorded()
 		{
 			Boot();
