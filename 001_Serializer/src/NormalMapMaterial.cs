@@ -12,6 +12,8 @@ public class NormalMapMaterial : MonoBehaviour {
     public bool loadLightSprites;
     public bool enableNormalMaps = false;
 
+    private Material createdMaterial;
+
     // Use this for initialization
     void Start()
     {
@@ -63,6 +65,15 @@ public class NormalMapMaterial : MonoBehaviour {
         m.SetTexture("_BumpMap", t);
 
         sr.material = m;
+        createdMaterial = m;
+    }
+
+    void OnDestroy()
+    {
+        if (createdMaterial != null)
+        {
+            Destroy(createdMaterial);
+        }
     }
 
     private void LoadLightSprites()
