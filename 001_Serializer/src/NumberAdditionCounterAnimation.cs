@@ -1,5 +1,5 @@
 /*
- * Rolls a coin text up to the current balance. PlayAnimation first shows the balance minus number.
+ * Rolls a coin text up to the current balance. When animating, PlayAnimation first shows the balance minus number.
  * A coroutine then adds a fixed step every 0.05 seconds for about 2 seconds and finally writes the
  * exact balance.
  */
@@ -15,6 +15,11 @@ public class NumberAdditionCounterAnimation : MonoBehaviour {
 
 	public void PlayAnimation(int number, bool animate = true)
 	{
+		if (!animate)
+		{
+			text.text = SingletonBase<GameManager>.Instance.PlayerData.coins.ToString();
+			return;
+		}
 		tempValue = (SingletonBase<GameManager>.Instance.PlayerData.coins - number);
         text.text = tempValue.ToString();
 
