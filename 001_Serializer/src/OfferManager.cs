@@ -17,6 +17,7 @@ public class OfferManager : SingletonBase<OfferManager>, IDDEventObserver
 	{
 		DDSportsEventManager.AddObserver(this, DDSportsOfferEvents.OfferOpened);
 		DDSportsEventManager.AddObserver(this, DDSportsOfferEvents.OfferClosed);
+		DDSportsEventManager.AddObserver(this, DDSportsOfferEvents.OfferAccepted);
 		StartCoroutine(UpdateOfferStateConstantly());
 
 		yield return null;
@@ -121,7 +122,15 @@ public class OfferManager : SingletonBase<OfferManager>, IDDEventObserver
 
 	public void EventHappened(DDEvent se)
 	{
-		if (se.EventName == DDSportsOfferEvents.OfferAccepted.ToString())
+		if (se.EventName == DDSportsOfferEvents.OfferOpened.ToString())
+		{
+			holdCheck = true;
+		}
+		else if (se.EventName == DDSportsOfferEvents.OfferClosed.ToString())
+		{
+			holdCheck = false;
+		}
+		else if (se.EventName == DDSportsOfferEvents.OfferAccepted.ToString())
 		{
 			// A saved time of 0 makes the next check expire as soon as Time.time exceeds
 			// SecondsBetweenRotations, so accepting an offer moves on to the next one.
