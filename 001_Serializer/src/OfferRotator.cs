@@ -13,6 +13,8 @@ public class OfferRotator : MonoBehaviour, IDDEventObserver
 
 	private GameObject activeOffer;
 
+	private Coroutine offerChangeRoutine;
+
 	private void Start()
 	{
 		StartCoroutine(SetOffer(SingletonBase<OfferManager>.Instance.GetActiveOffer()));
@@ -32,7 +34,7 @@ public class OfferRotator : MonoBehaviour, IDDEventObserver
 	{
 		if (activeOffer != null)
 		{
-			yield return StartCoroutine(DestroyOldOffer());
+			yield return DestroyOldOffer();
 		}
 
 		yield return StartCoroutine(SetOffer(SingletonBase<OfferManager>.Instance.GetActiveOffer()));
@@ -42,7 +44,11 @@ public class OfferRotator : MonoBehaviour, IDDEventObserver
 	{
 		if (se.EventName == DDSportsOfferEvents.OfferChanged.ToString())
 		{
-			StartCoroutine(OfferChanged());
+			if (offerChangeRoutine != null)
+			{
+				StopCoroutine(offerChangeRoutine);
+			}
+			offerChangeRoutine = StartCoroutine(OfferChanged());
 		}
 	}
 
