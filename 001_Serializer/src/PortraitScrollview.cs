@@ -128,7 +128,7 @@ public class PortraitScrollView : ScrollViewBehavior, ScrollViewBehavior.Listene
             CarSelectionScrollViewItem idk = item.GetComponent<CarSelectionScrollViewItem>();
             // Brings the look of a cached item up to date once its character is owned: hides the
             // info button and clears the tint. Refresh is what clears the isLocked flag itself.
-            if (idk.isLocked && GameManager.Instance.PlayerData.openCarIds.Contains(idk.objectId))
+            if (GameManager.Instance.PlayerData.openCarIds.Contains(idk.objectId))
             {
                 idk.infobuttonObj.SetActive(false);
                 idk.imageObj.GetComponent<Image>().color = Color.white;
