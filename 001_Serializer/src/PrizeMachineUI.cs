@@ -147,6 +147,7 @@ public class PrizeMachineUI : MonoBehaviour
     /// WaitForInput before Init has cached the button images.
     /// </summary>
     private bool isInit;
+    private Coroutine waitForInputRoutine;
 
     /// <summary>
     /// Local count set through SetFreeSpins. While it is positive, a spin costs no coins, End does
@@ -170,7 +171,7 @@ public class PrizeMachineUI : MonoBehaviour
         PrizeMachineButtonImage = PrizeMachineButton.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
         PrizeMachineBackgroundButtonImage = BackgroundButton.GetComponent<UnityEngine.UI.Image>();
 
-        StartCoroutine(WaitForInput());
+        waitForInputRoutine = StartCoroutine(WaitForInput());
 
         // During the first-time flow, the spin button is highlighted. WinAPrize clears the
         // highlight when a spin starts.
@@ -272,7 +273,7 @@ public class PrizeMachineUI : MonoBehaviour
     {
         if (isInit)
         {
-            StartCoroutine(WaitForInput());
+            waitForInputRoutine = StartCoroutine(WaitForInput());
             Renderers[3].sprite = Renderers[0].sprite;
             this.ObjectToMove.localPosition = Vector3.zero;
         }
@@ -284,10 +285,15 @@ public class PrizeMachineUI : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
+        this.animate = false;
         Stop();
         End();
 
-        StopCoroutine(WaitForInput());
+        if (waitForInputRoutine != null)
+        {
+            StopCoroutine(waitForInputRoutine);
+            waitForInputRoutine = null;
+        }
     }
 
     /// <summary>
@@ -390,7 +396,6 @@ public class PrizeMachineUI : MonoBehaviour
             OldPrizeWon = null;
         }
 
-        this.animate = false;
         this.endAnimation = true;
 
         Debug.Log("Stop");

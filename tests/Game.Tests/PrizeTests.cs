@@ -86,6 +86,15 @@ namespace Game.Tests
 			Assert.Equal(0, game.PlayerData.pendingCoins);
 			Assert.Equal("coins75", machine.transform.Find("Strip/Slot3").GetComponent<SpriteRenderer>().sprite.name);
 
+			// A second tap while the strip winds down, after the loop stopped itself, starts no second spin.
+			game.PlayerData.coins = 225;
+			spin.onClick.Invoke();
+			Frames(150);
+			spin.onClick.Invoke();
+			Frames(240);
+			Assert.Equal(200, game.PlayerData.coins);
+			Assert.Equal(0, game.PlayerData.pendingCoins);
+
 			// Too few coins: the button is off. A free spin turns it on and costs no coins.
 			game.PlayerData.coins = 60;
 			Frames(1);
