@@ -59,6 +59,7 @@ public class PrizeSlot : MonoBehaviour
     public void UnlockSlot()
     {
         this.isUnlocked = true;
+        FadeScreen.enabled = false;
         StartCoroutine(ScaleUp(0.25f));
     }
 
