@@ -54,7 +54,7 @@ public class QualitySettingsManager : SingletonBase<QualitySettingsManager> {
 
         var frames = 0;
         float accumulatedTime = 0.0f;
-        float previousMeasureTime = 0;
+        float previousMeasureTime = Time.realtimeSinceStartup;
         var fpsRecords = new List<int>();
 
         _testTime = testTime;
