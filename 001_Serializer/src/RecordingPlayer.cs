@@ -50,7 +50,7 @@ public class RecordingPlayer : MonoBehaviour
     {
         // Example: frame 150 of 300 with maxValue 1 gives a slider value of 0.5. Skipping this
         // while dragging stops the playback position from fighting the user's thumb.
-        if (!_isSliderDragged)
+        if (!_isSliderDragged && _videoPlayer.frameCount > 0)
         {
             // Sync slider with video progress.
             _slider.value = (float)_videoPlayer.frame / (float)_videoPlayer.frameCount * _slider.maxValue;
@@ -88,6 +88,10 @@ public class RecordingPlayer : MonoBehaviour
     public void PauseRecording()
     {
         _videoPlayer.Pause();
+
+        _pauseButton.SetActive(false);
+        _playButton.SetActive(true);
+        _paused = true;
     }
 
     public void Close()
