@@ -29,6 +29,7 @@ public class SceneController : SingletonBase<SceneController> {
     private string _lastScene = string.Empty;
     private string _currentScene = string.Empty;
     private string _nextScene = string.Empty;
+    private bool _skipCommercialBreakCheck;
 
     public string LastScene {
         get { return _lastScene; }
@@ -91,7 +92,7 @@ public class SceneController : SingletonBase<SceneController> {
 
         // The break check runs after the rename and can replace any target, including a reload of
         // the current scene.
-        if(IsRequirementsForCommercialBreakMet()) {
+        if(!_skipCommercialBreakCheck && IsRequirementsForCommercialBreakMet()) {
             Debug.Log("Requirements for commercial break met");
             sceneName = "CommercialBreak";
         }
@@ -101,8 +102,8 @@ public class SceneController : SingletonBase<SceneController> {
 
     /// <summary>
     /// Additive loads skip the transition and are ignored by OnSceneLoaded. The non-additive path
-    /// goes through LoadScene(string), which runs the break check again, so passing
-    /// checkCommercialBreak as false doesn't prevent a break there.
+    /// goes through LoadScene(string), which skips its own break check when checkCommercialBreak
+    /// is false.
     /// </summary>
     public void LoadScene(string sceneName, bool loadAdditive, bool checkCommercialBreak) {
         if(checkCommercialBreak && IsRequirementsForCommercialBreakMet()) {
@@ -113,7 +114,9 @@ public class SceneController : SingletonBase<SceneController> {
         if(loadAdditive) {
             SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
         } else {
+            _skipCommercialBreakCheck = !checkCommercialBreak;
             LoadScene(sceneName);
+            _skipCommercialBreakCheck = false;
         }
     }
 
@@ -249,7 +252,7 @@ public class SceneController : SingletonBase<SceneController> {
 
         // MainMenu and TournamentMenu arrivals post ScreenTransitionEnded at once. Arriving from
         // another menu returns here without a transition-in, while arriving from elsewhere starts
-        // one and carries on into the general branch below.
+        // one, unpaused, and then returns.
         if (scene.name.Equals("MainMenu")) {
             LastScene = CurrentScene;
             CurrentScene = scene.name;
@@ -259,10 +262,10 @@ public class SceneController : SingletonBase<SceneController> {
             DDEventManager<DDSportsEventManager>.AddGenericEvent(DDMenuTransitionEvents.ScreenTransitionEnded, null);
 
             if (!LastScene.Contains("Menu")) {
+                _pauseGame = false;
                 StartCoroutine(StartSceneRoutine());
-            } else {
-                return;
             }
+            return;
         }
 
         if (scene.name.Equals("TournamentMenu")) {
@@ -274,10 +277,10 @@ public class SceneController : SingletonBase<SceneController> {
             DDEventManager<DDSportsEventManager>.AddGenericEvent(DDMenuTransitionEvents.ScreenTransitionEnded, null);
 
             if (!LastScene.Contains("Menu")) {
+                _pauseGame = false;
                 StartCoroutine(StartSceneRoutine());
-            } else {
-                return;
             }
+            return;
         }
 
         // GameUI and Controls1P don't count as the current scene. Only "Game" starts paused after

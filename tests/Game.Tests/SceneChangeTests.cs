@@ -55,6 +55,19 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { "Game", "CommercialBreak" }, ended);
 			Assert.Equal(1f, Time.timeScale);
+
+			// Back in the game, a menu button loads through SceneLoadHelper, which asks for no break: the menu opens.
+			scenes.LoadScene("Game");
+			StandInHost.StepUntil(() => ended.Count > 2, 600);
+			new GameObject("SceneLoadHelper").AddComponent<SceneLoadHelper>();
+			var menuButton = new GameObject("MenuButton");
+			menuButton.SetActive(false);
+			Wire(menuButton.AddComponent<TransitionMenuButton>(), "_menuToLoad", "Menu");
+			menuButton.AddComponent<UnityEngine.UI.Button>();
+			menuButton.SetActive(true);
+			menuButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			StandInHost.StepUntil(() => ended.Count > 3, 600);
+			Assert.Equal(new[] { "Game", "CommercialBreak", "Game", "Menu" }, ended);
 			Assert.Empty(StandInHost.Faults);
 		}
 	}
