@@ -84,7 +84,7 @@ public class SceneLoadHelper : MonoBehaviour {
 
 		float time = 0;
 		while (_waitingFlags.Count > 0) {
-			time += Time.deltaTime;
+			time += Time.unscaledDeltaTime;
 			// Caps the wait: with the default 5 seconds, a stack that never empties still loads
 			// after about 5 seconds of frame time.
 			if (time >= _maxWaitTime)
