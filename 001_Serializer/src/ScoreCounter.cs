@@ -204,6 +204,7 @@ public class ScoreCounter : MonoBehaviour
 			GameObject multiplayerBall = GameObject.FindGameObjectWithTag("Football");
 			if (multiplayerBall != null) {
 				ball = multiplayerBall;
+				currentBall = multiplayerBall;
 				multiplayerBall.transform.parent = transform;
 			}
 
@@ -262,8 +263,10 @@ public class ScoreCounter : MonoBehaviour
 				if(forceGoal == false && scoreIsTime == false) {
 
 					sceneScript.CollectItem();
-					other.GetComponent<BallExplosion>().Explode(4500);
-					sceneScript.BallOutOfBounds();
+					if(other != null) {
+						other.GetComponent<BallExplosion>().Explode(4500);
+						sceneScript.BallOutOfBounds();
+					}
 
 					return;
 				} else if(trophiesToCollect > 0)
@@ -576,6 +579,7 @@ public class ScoreCounter : MonoBehaviour
 			Destroy(ball.gameObject);
 		}
 		ball = SpawnBall(type);
+		currentBall = ball;
 	}
 
 	/// <summary>
