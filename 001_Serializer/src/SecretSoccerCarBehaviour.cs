@@ -805,7 +805,7 @@ public class SecretSoccerCarBehaviour : CarBehavior
                     _fullAirTimer = 0;
                     Body.AddTorque(singleWheelForce);
                     
-                    Body.AddForce(Mathf.Abs(_input) * 1000000 * -_transform.up);
+                    Body.AddForce(Mathf.Abs(_input) * 1000000 * -Body.transform.up);
                 }
                 else if ((tyreAngularVel < 0 && Body.angularVelocity < rotationSpeedCurr))
                 {
