@@ -52,6 +52,8 @@ public partial class SecretSoccerScene : ClassicScene
 	/// </summary>
 	private bool suddenDeathStarted;
 
+	private Coroutine _suddenDeathRoutine;
+
 	/// <summary>
 	/// Makes the sudden-death counter sound play at most once per round.
 	/// </summary>
@@ -149,7 +151,7 @@ public partial class SecretSoccerScene : ClassicScene
 		// The sudden-death logic runs only in these five football-style modes, and only when the
 		// score counter enables sudden death.
 		if (_gman.matchSettings.gameMode == Utils.GameMode.Football || _gman.matchSettings.gameMode == Utils.GameMode.SecretSoccer || _gman.matchSettings.gameMode == Utils.GameMode.Tournament || _gman.matchSettings.gameMode == Utils.GameMode.FootballMission || _gman.matchSettings.gameMode == Utils.GameMode.FootballKoth) {
-			if (_scoreCounter.useSuddenDeath) {
+			if (_scoreCounter.useSuddenDeath && !_gman.gameEnded) {
 				// Destroyed balls were either nulled by this class or compare equal to null as
 				// destroyed Unity objects, so only live balls are counted.
 				int num = 0;
@@ -160,12 +162,14 @@ public partial class SecretSoccerScene : ClassicScene
 						}
 					}
 				}
-				// Once the cap is reached, clearing suddenDeathStarted makes the spawning
-				// coroutine stop at its next wake. If balls later drop below the cap while
+				// Once the cap is reached, the spawning coroutine is stopped and
+				// suddenDeathStarted is cleared. If balls later drop below the cap while
 				// gameTime is still past the threshold, the timed branch below starts a new
 				// spawning coroutine.
 				if (num >= maxNumberOfSuddenDeathBalls) {
-					StopCoroutine(SpawnSuddenDeathBalls());
+					if (_suddenDeathRoutine != null) {
+						StopCoroutine(_suddenDeathRoutine);
+					}
 					suddenDeathStarted = false;
 				} else if (!_scoreCounter.suddenDeathNow) {
 					float num2 = 20f;
@@ -178,7 +182,10 @@ public partial class SecretSoccerScene : ClassicScene
 					}
 					if (gameTime > num3 && !suddenDeathStarted) {
 						suddenDeathStarted = true;
-						StartCoroutine(SpawnSuddenDeathBalls());
+						if (_suddenDeathRoutine != null) {
+							StopCoroutine(_suddenDeathRoutine);
+						}
+						_suddenDeathRoutine = StartCoroutine(SpawnSuddenDeathBalls());
 					}
 					if (gameTime > num3 + 3f && !suddenDeathAlarmStarted) {
 						// The sound plays only while a ball launcher exists and the score counter
@@ -198,7 +205,10 @@ public partial class SecretSoccerScene : ClassicScene
                         }
 						_scoreCounter.ballLauncher.GetComponent<BallLauncher>().SpeedUpSuddenDeath();
 						SuddenDeathBallInterval = 0.8f;
-						StartCoroutine(SpawnSuddenDeathBalls());
+						if (_suddenDeathRoutine != null) {
+							StopCoroutine(_suddenDeathRoutine);
+						}
+						_suddenDeathRoutine = StartCoroutine(SpawnSuddenDeathBalls());
 						suddenDeathStarted = true;
 					}
 					// In forced mode the counter sound waits until gameTime passes 3 s, so it
@@ -390,8 +400,8 @@ public partial class SecretSoccerScene : ClassicScene
 			}
 		} else {
 			StartCoroutine(TryToSpawn(car.GetComponent<CarBehavior>().GetPlayer()));
+			RemoveCar(car.gameObject, 0f);
 		}
-		RemoveCar(car.gameObject, 0f);
 	}
 
     /// <summary>
@@ -653,6 +663,7 @@ public partial class SecretSoccerScene : ClassicScene
 		} else if (this._p2Goal) {
 			bool footballLose = false;
 			if (GameManager.Instance.footballScore2 >= GameManager.Instance.matchLength) {
+				footballLose = true;
 				// A player-2 win is logged under player 1's car key with value "0", which records
 				// it as player 1's loss.
 				string nameKey = _gman.GetCar(_gman.ActiveP1Car).nameKey;
