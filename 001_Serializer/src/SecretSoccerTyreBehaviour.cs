@@ -253,7 +253,7 @@ public class SecretSoccerTyreBehaviour : TyreBehaviour
 
     private void ToggleCollisionDetectionMode()
     {
-        GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+        GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Discrete;
     }
 
     #region Jump Related

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public enum ForceMode2D { Force = 0, Impulse = 1 }
 
-	public enum CollisionDetectionMode2D { Continuous = 1 }
+	public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
 
 	public enum RigidbodyConstraints2D { None = 0, FreezeAll = 7 }
 
