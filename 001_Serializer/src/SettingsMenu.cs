@@ -284,7 +284,7 @@ public class SettingsMenu : MenuScreenBase
     void ToggleSetting(string key, int buttonID)
     {
         int settingValue = PlayerPrefs.GetInt(key);
-        settingValue *= -1;
+        settingValue = settingValue == 1 ? -1 : 1;
         PlayerPrefs.SetInt(key, settingValue);
         if (settingValue == 1)
         {
