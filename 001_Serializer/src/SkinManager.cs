@@ -373,11 +373,10 @@ public class SkinManager : SingletonBase<SkinManager> {
         // Saved outfits are keyed by the vehicle name plus "P1" or "P2".
         string id = character.ToString() + (isPlayer1 ? "P1" : "P2");
 
-        // An outfit created here holds only the groups set through this method, unlike
-        // GetCustomOufit, which fills every group when it creates one.
+        // An outfit created here comes from GetCustomOufit, which fills every group when it
+        // creates one.
         if (!GameManager.instance.PlayerData.CustomOutfits.ContainsKey(id)) {
-            GameManager.instance.PlayerData.CustomOutfits.Add(id, new SportsCustomOutfit());
-            GameManager.instance.PlayerData.CustomOutfits[id].character = character;
+            GetCustomOufit(character, isPlayer1);
         }
 
         if (GameManager.instance.PlayerData.CustomOutfits[id].SkinsetGroupToSkinsetID == null) {
