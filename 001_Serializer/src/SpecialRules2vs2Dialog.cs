@@ -82,6 +82,10 @@ public class SpecialRules2vs2Dialog : Dialog<SpecialRules2vs2Dialog>
     //
     protected void OnBooleanButtonOnClick(bool buttonValue)
     {
+        if (inputGivenAlready)
+        {
+            return;
+        }
         inputGivenAlready = true;
         if (buttonValue)
         {

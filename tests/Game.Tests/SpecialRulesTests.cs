@@ -108,6 +108,12 @@ namespace Game.Tests
 			Assert.Equal(2, scene.cars.Count);
 
 			// Yes plays the rewarded ad; once watched, the 2vs2 rules are set up: five goals, an AI double per side.
+			// A second tap while the offer's bobblehead pops out changes nothing.
+			ScaleAnimationScriptable popOut = ScriptableObject.CreateInstance<ScaleAnimationScriptable>();
+			foreach (string axis in new[] { "_xEasing", "_yEasing", "_zEasing" }) Wire(popOut, axis, new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 1, 0, 0)));
+			Wire(popOut, "_animationLength", 0.05f);
+			Wire(offer.transform.Find("bobblehead").GetComponent<AnimatedElement>(), "_outAnimation", popOut);
+			Press(offer, "Yes");
 			Press(offer, "Yes");
 			Frames(5);
 			Assert.Equal(SpecialRules.TwoVSTwo, game.matchSettings.rules);
