@@ -83,6 +83,10 @@ public class SpecialRulesCrazyDialog : Dialog<SpecialRulesCrazyDialog>
     //
     protected void OnBooleanButtonOnClick(bool buttonValue)
     {
+        if (inputGivenAlready)
+        {
+            return;
+        }
         inputGivenAlready = true;
         if (buttonValue)
         {
