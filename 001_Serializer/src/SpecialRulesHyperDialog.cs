@@ -71,6 +71,8 @@ public class SpecialRulesHyperDialog : Dialog<SpecialRulesHyperDialog>
 	//OK or Cancel buttons, close the dialog
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{	
+		if (inputGivenAlready)
+			return;
 		inputGivenAlready = true;
 		
 		if (buttonValue)
