@@ -119,7 +119,7 @@ public class SportsAchievementManager
                 // WinSoccerGames with progress 5, the 10-win entry gets 50 and the 200-win entry
                 // gets 2 (2.5 truncated). The value is not capped, so 300 wins against 200 gives
                 // 150, and the callback result is ignored.
-                GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(_achievements[a].achievementKey, (int)((double)progress / (double)_achievements[a].requiredAmount * 100d), (bool success) =>
+                UnityEngine.Social.ReportProgress(_achievements[a].achievementKey, (int)((double)progress / (double)_achievements[a].requiredAmount * 100d), (bool success) =>
                 {
                 });
             }
