@@ -205,10 +205,10 @@ public class SportsNode : GameObjectNode
         }
         if(this.nodeType == TreeNodeDataObject.NodeType.RewardNode)
         {
-            if (this.nodeType == TreeNodeDataObject.NodeType.RewardNode)
+            if (this.status == TreeNodeDataObject.NodeStateEnum.Unlockable)
             {
-                // Going through the Status setter redraws the node as Unlocked right away.
-                this.Status = TreeNodeDataObject.NodeStateEnum.Unlocked;
+                // Only the status field changes, so NowUnlocked can play the transition and redraw.
+                this.status = TreeNodeDataObject.NodeStateEnum.Unlocked;
             }
             this.NowUnlocked();
         }
