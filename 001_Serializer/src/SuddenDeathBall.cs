@@ -125,10 +125,10 @@ public class SuddenDeathBall : Football
 
 		// The timer drops in 0.4 s steps until under 0.5 s remain, then in 0.05 s steps. Starting
 		// from 8, it goes 8, 7.6 and so on down to about 0.4, then 0.35, 0.3 and on to zero. Color
-		// updates only while at least 0.2 s remain.
+		// updates on every step, flashing once under 0.2 s remain.
 		while(SuddenDeathTimer > 0)
 		{
-			if(SuddenDeathTimer >= 0.2f)
+			if(SuddenDeathTimer > 0f)
 				ColorBall(SuddenDeathTimer/MaxTimer);
 			if(SuddenDeathTimer < 0.5f)
 			{
@@ -236,12 +236,12 @@ public class SuddenDeathBall : Football
 				newColor = new Color(1f, (99f * fraction + 156f)/255f, (204f * fraction + 51f) / 255f);
 				if(lightWeight == false)
 				{
-					trail.material.SetColor("_Color", new Color(1f, (80f * fraction + 88f)/255f, (144f * fraction + 111f) / 255f));
+					trail.material.SetColor("_Color", new Color(1f, (99f * fraction + 156f)/255f, (204f * fraction + 51f) / 255f));
 				}
 			}
 			if(_BallType == BallType.AmericanFootballSuddenDeath)
 			{
-				newColor = new Color(1f, fraction * 187f / 255f, 0f);
+				newColor = new Color(1f, (80f * fraction + 88f)/255f, (144f * fraction + 111f) / 255f);
 				if(lightWeight == false)
 				{
 					trail.material.SetColor("_Color", new Color(1f, (80f * fraction + 88f)/255f, (144f * fraction + 111f) / 255f));

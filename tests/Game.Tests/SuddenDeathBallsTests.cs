@@ -124,8 +124,8 @@ namespace Game.Tests
 			Assert.Equal(250f, velocity.magnitude, 2);
 			Assert.True(velocity.y < -200f);
 
-			// The fired ball's fuse (8 to 14 s) turns it from orange to red; then it explodes where it is and is gone.
-			// Meanwhile the spawning stops at ten live balls.
+			// The fired ball's fuse (8 to 14 s) turns it from orange to red and flashes white in its last 0.2 s; then it
+			// explodes where it is and is gone. Meanwhile the spawning stops at ten live balls.
 			SpriteRenderer fuse = ball.transform.GetChild(0).GetComponent<SpriteRenderer>();
 			Frames(1);
 			Assert.Equal(new Color(1f, 187f / 255f, 0f), fuse.color);
@@ -135,13 +135,16 @@ namespace Game.Tests
 			Vector3 where = ball.transform.position;
 			float lit = Time.time;
 			int most = 0;
+			bool flashed = false;
 			Assert.True(StandInHost.StepUntil(() =>
 			{
 				most = Math.Max(most, Live(counter));
+				flashed |= ball != null && fuse.color.Equals(Color.white);
 				return ball == null;
 			}, 60 * 12));
 			Assert.InRange(Time.time - lit + 4f, 7.9f, 15.1f);
 			Assert.Equal(10, most);
+			Assert.True(flashed);
 			GameObject blast = GameObject.Find("SuddenDeathBlast(Clone)");
 			Assert.NotNull(blast);
 			Assert.Equal(where, blast.transform.position);
