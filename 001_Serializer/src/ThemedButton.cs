@@ -46,6 +46,10 @@ public class ThemedButton : MonoBehaviour
     private Sprite originalDown;
     private ThemeDateDelegate startDateDel = null;
     private ThemeDateDelegate endDateDel = null;
+    /// <summary>
+    /// True while DisableAfterEvent is hidden ahead of the tease window.
+    /// </summary>
+    private bool teaseHidden = false;
 
     public delegate DateTime ThemeDateDelegate();
 
@@ -104,6 +108,7 @@ public class ThemedButton : MonoBehaviour
             // Reached only outside the range. After LastDay, date plus a non-negative tease count
             // is never before dayFirst, so these objects are hidden only ahead of the tease
             // window.
+            teaseHidden = true;
             if (DisableAfterEvent != null && DisableAfterEvent.Length > 0)
             {
                 foreach (GameObject g in DisableAfterEvent)
@@ -170,6 +175,7 @@ public class ThemedButton : MonoBehaviour
                 EventIsOn = false;
                 if (date.AddDays(TeaseEventDaysBefore) < dayFirst)
                 {
+                    teaseHidden = true;
                     if (DisableAfterEvent != null && DisableAfterEvent.Length > 0)
                     {
                         foreach (GameObject g in DisableAfterEvent)
@@ -184,6 +190,17 @@ public class ThemedButton : MonoBehaviour
             // While the theme is off and the event is still more than TeaseEventDaysBefore days
             // away, nothing can change, so Update returns early.
             if (date.AddDays(TeaseEventDaysBefore) < dayFirst) return;
+            if (teaseHidden)
+            {
+                teaseHidden = false;
+                if (DisableAfterEvent != null && DisableAfterEvent.Length > 0)
+                {
+                    foreach (GameObject g in DisableAfterEvent)
+                    {
+                        g.SetActive(true);
+                    }
+                }
+            }
             if (date >= dayFirst && date <= dayLast)
             {
                 // The originals are captured again at this moment, so the later revert restores
