@@ -110,11 +110,14 @@ public class TicketCountUpdater : CountUpdater
         }
         else
         {
+            int sourceCount = PositionListWhereTicketsAreComingFrom.Count;
+            int remainder = diff % sourceCount;
             foreach (Vector3 vec in PositionListWhereTicketsAreComingFrom)
             {
-                // Integer division splits the gain between the sources, so 7 tickets from 3
-                // sources sends 2 particles from each.
-                ParticleGenerator.CreateParticleAttraction(itemImage.transform, vec, diff / PositionListWhereTicketsAreComingFrom.Count, () => { ItemAdded(1); });
+                // The gain is split between the sources, with the remainder going one each to the
+                // first sources, so 7 tickets from 3 sources sends 3, 2 and 2 particles.
+                int share = diff / sourceCount + (remainder-- > 0 ? 1 : 0);
+                ParticleGenerator.CreateParticleAttraction(itemImage.transform, vec, share, () => { ItemAdded(1); });
             }
             PositionListWhereTicketsAreComingFrom.Clear();
         }
