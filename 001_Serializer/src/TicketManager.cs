@@ -195,6 +195,8 @@ public class TicketManager : SingletonBase<TicketManager>
         // Counts down to 8 hours after lastTicketGiven, formatted as hh:mm:ss from the span's
         // hour, minute and second parts.
         var timeSpan = GameManager.instance.PlayerData.lastTicketGiven.AddHours(8) - GameManager.instance.GetServerOrDeviceTime();
+        if (timeSpan < System.TimeSpan.Zero)
+            timeSpan = System.TimeSpan.Zero;
 
         return timeSpan.Hours.ToString("00") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00");
     }

@@ -102,6 +102,15 @@ namespace Game.Tests
 			Frames(2);
 			Assert.Equal(1, game.PlayerData.UnclaimedTickets);
 			Assert.Equal(2, game.PlayerData.tickets);
+
+			// Seven more tickets reach the cap with the one unclaimed: nine hours on no ticket comes, and the
+			// countdown stops at zero.
+			game.PlayerData.tickets += 7;
+			MoveClock(TimeSpan.FromHours(9));
+			Frames(70);
+			Assert.Equal(1, game.PlayerData.UnclaimedTickets);
+			Assert.Equal("00:00:00", TicketManager.Instance.TimeUntilNextTicketAsString());
+			Assert.True(TicketManager.Instance.UseTickets(7));
 			Assert.True(TicketManager.Instance.UseTickets(2));
 			Assert.False(TicketManager.Instance.UseTickets(1));
 			Frames(200); // the save tick
