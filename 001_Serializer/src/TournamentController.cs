@@ -197,9 +197,9 @@ public class TournamentController : MonoBehaviour
                                  _possibleBonusPointsMap.Add(SingletonBase<LocalizationManager>.Instance.GetString("booster_bonus"), (int)((10 + _currentRound * 100) * PointBoosterBonusMultiplier) - (10 + _currentRound * 100));
                              }
                             _pointsDialog.Show(SingletonBase<LocalizationManager>.Instance.GetString("star_points_gained"), _possibleBonusPointsMap, (_currentRound * 10 * 2));
-                            DDSportsEventManager.AddSportsEvent(DDSportsTournamentEvents.RoundStarted, _currentRound);
+                            DDSportsEventManager.AddSportsEvent(DDSportsTournamentEvents.RoundStarted, _currentRound + 1);
 
-                            // Incremented only after winners are resolved and the events carry the
+                            // Incremented only after winners are resolved and the win event carries the
                             // finished round's number. The save then stores the new round with the
                             // pending result cleared.
                             _currentRound = _currentRound + 1;
@@ -513,7 +513,7 @@ public class TournamentController : MonoBehaviour
                 int _icon = UnityEngine.Random.Range(0, _playerIconEntries.Length);
                 int _colorSet = 1;
 
-                _player1 = new TournamentPlayer(_playerID, _cpuNames[UnityEngine.Random.Range(0, _cpuNames.Length - 1)], TournamentPlayerType.CPU, _playerIconEntries[_icon].PlayerIcon, _icon, GetBackgroundIcon(), GetBorder(), _tournamentPlayerColorsSets[_colorSet], _colorSet);
+                _player1 = new TournamentPlayer(_playerID, _cpuNames[UnityEngine.Random.Range(0, _cpuNames.Length)], TournamentPlayerType.CPU, _playerIconEntries[_icon].PlayerIcon, _icon, GetBackgroundIcon(), GetBorder(), _tournamentPlayerColorsSets[_colorSet], _colorSet);
                 _playerID = _playerID + 1;
             }
 
@@ -532,7 +532,7 @@ public class TournamentController : MonoBehaviour
                 int _icon = UnityEngine.Random.Range(0, _playerIconEntries.Length);
                 int _colorSet = 1;
 
-                _player2 = new TournamentPlayer(_playerID, _cpuNames[UnityEngine.Random.Range(0, _cpuNames.Length - 1)], TournamentPlayerType.CPU, _playerIconEntries[_icon].PlayerIcon, _icon, GetBackgroundIcon(), GetBorder(), _tournamentPlayerColorsSets[_colorSet], _colorSet);
+                _player2 = new TournamentPlayer(_playerID, _cpuNames[UnityEngine.Random.Range(0, _cpuNames.Length)], TournamentPlayerType.CPU, _playerIconEntries[_icon].PlayerIcon, _icon, GetBackgroundIcon(), GetBorder(), _tournamentPlayerColorsSets[_colorSet], _colorSet);
                 _playerID = _playerID + 1;
             }
 
