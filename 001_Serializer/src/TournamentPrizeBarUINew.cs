@@ -50,6 +50,8 @@ public class TournamentPrizeBarUINew : MonoBehaviour, IDDEventObserver
 	private bool isMaxed;
 	private bool isInit;
 	private bool holdCounters;
+	private bool fillRunning;
+	private bool fillPending;
 
 	private TournamentPrize currentPrize;
 	/// <summary>
@@ -196,6 +198,7 @@ public class TournamentPrizeBarUINew : MonoBehaviour, IDDEventObserver
 
 
 			oldPointAmount = prizePoints;
+			SingletonBase<GameManager>.Instance.SetInt("oldPrizeAmount", prizePoints);
 
 			yield break;
 		}
@@ -364,6 +367,8 @@ public class TournamentPrizeBarUINew : MonoBehaviour, IDDEventObserver
 	/// </summary>
 	private void OnEnable()
 	{
+		fillRunning = false;
+		fillPending = false;
 		DDSportsEventManager.AddObserver(this, DDSportsTournamentEvents.PrizePointsUpdated);
 		DDSportsEventManager.AddObserver(this, DDSportsEvents.HoldCounters);
 		DDSportsEventManager.AddObserver(this, DDSportsEvents.ResumeCounters);
@@ -395,8 +400,26 @@ public class TournamentPrizeBarUINew : MonoBehaviour, IDDEventObserver
 
 		if (!holdCounters)
 		{
-			StartCoroutine(UpdateFill(0.8f));
+			if (fillRunning)
+			{
+				fillPending = true;
+			}
+			else
+			{
+				StartCoroutine(RunFills());
+			}
 		}
+	}
+
+	private IEnumerator RunFills()
+	{
+		fillRunning = true;
+		do
+		{
+			fillPending = false;
+			yield return StartCoroutine(UpdateFill(0.8f));
+		} while (fillPending);
+		fillRunning = false;
 	}
 
 	public string ObserverId()
