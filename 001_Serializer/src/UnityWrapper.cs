@@ -35,9 +35,12 @@ public class UnityWrapper : BaseWrapper
         if (Debug.isDebugBuild)
         {
             string debugString = DDExtensionMethods.DDExtensions.ToColored("UnityAnalytics->" + finalEventString + " <Start> ", "Green") + "\n";
-            foreach (var parameter in parameters.Keys)
+            if (parameters != null)
             {
-                debugString += parameter + ":" + parameters[parameter].ToString() + "\n";
+                foreach (var parameter in parameters.Keys)
+                {
+                    debugString += parameter + ":" + parameters[parameter].ToString() + "\n";
+                }
             }
             debugString += "UnityAnalytics->" + finalEventString + " <End>";
             Debug.Log(debugString);
