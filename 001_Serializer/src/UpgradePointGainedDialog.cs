@@ -81,7 +81,7 @@ public class UpgradePointGainedDialog : Dialog<UpgradePointGainedDialog> {
 		{
 			// Element i starts after i * 0.05 seconds, so ten elements start between 0 and 0.45 s.
 			// The shared counter reaching animatedElements.Length marks the last completion.
-			StartCoroutine(animatedElements[i].GetInAnimation(i * 0.05f, null, null, () => {completedAnimations++; if (completedAnimations >= animatedElements.Length) { _closeButton.interactable = true;}})); //stagger play time
+			StartCoroutine(animatedElements[i].GetInAnimation(i * 0.05f, null, null, () => {completedAnimations++; if (completedAnimations >= animatedElements.Length) { _closeButton.gameObject.SetActive(true); _closeButton.interactable = true;}})); //stagger play time
 		}
 	}
 
