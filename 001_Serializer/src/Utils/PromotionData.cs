@@ -104,9 +104,9 @@ namespace Utils
                         GameManager gm          = SingletonBase<GameManager>.Instance;
                         var numOpenLevelsCars   = gm.PlayerData.openCarIds.Count + gm.PlayerData.openLevelIds.Count;
                         // Example: 2 open cars and 3 open levels give 5; 4 locked cars and 2
-                        // locked levels give 4 + 2 + 2 = 8, so with at least 300 coins the item
+                        // locked levels give 4 + 2 = 6, so with at least 300 coins the item
                         // shows.
-                        var numAllLevelsCars    = gm.GetLockedItems(ItemType.Car, UnlockedBy.SlotMachine).Count + gm.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count + gm.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count;
+                        var numAllLevelsCars    = gm.GetLockedItems(ItemType.Car, UnlockedBy.SlotMachine).Count + gm.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count;
 
                         // The coin check is inclusive: exactly 300 coins qualifies.
                         if (gm.PlayerData.coins >= 300 && numOpenLevelsCars < numAllLevelsCars)
