@@ -47,12 +47,15 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
     /// </summary>
     private ClickCloseDelegate OnClickClose;
 
+    private int rewardCoinAmount;
+
     #endregion
 
     #region Public Functions
 
     public void Show(int coinAmount, int energyAmount)
     {
+        rewardCoinAmount = coinAmount;
         // energyAmount is displayed only in this branch; the coins-only layout ignores it.
         if (WillGiveTickets()) { 
             coinText.text = "+" + coinAmount.ToString();
@@ -148,9 +151,9 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
         }
 
         // The coin fly-in starts from the coin image, converted from screen to world space through
-        // the main camera. A fixed 10 coins is credited.
+        // the main camera. The coin amount given to Show is credited.
         CoinCountUpdater.CoinsAddedFrom(Camera.main.ScreenToWorldPoint(coinImage.transform.position));
-        SingletonBase<GameManager>.Instance.PlayerData.coins += 10;
+        SingletonBase<GameManager>.Instance.PlayerData.coins += rewardCoinAmount;
 
         // WillGiveTickets is checked again at close: while it still holds, one ticket and 10
         // energy tagged "Interstitial" are paid.
