@@ -48,8 +48,8 @@ public class WinStreakUIManager : MonoBehaviour {
 			yield break;
 		}
 
-		// When the stored streak is zero or less, no update happens at all.
-		if (currentStreak < 1)
+		// When the stored streak is negative, no update happens at all.
+		if (currentStreak < 0)
 		{
 			yield break;
 		}
@@ -132,7 +132,7 @@ public class WinStreakUIManager : MonoBehaviour {
 			// Guard so GetChild is only called on an index that exists.
 			if (this.StreakContainer.transform.childCount >= i + 1)
 			{
-				Destroy (this.StreakContainer.transform.GetChild (i).gameObject);
+				DestroyImmediate (this.StreakContainer.transform.GetChild (i).gameObject);
 			}
 			CreateEmptySlot (i, max);		
 		}
@@ -141,7 +141,7 @@ public class WinStreakUIManager : MonoBehaviour {
 		{	
 			if (this.StreakContainer.transform.childCount >= i + 1)
 			{
-				Destroy (this.StreakContainer.transform.GetChild (i).gameObject);
+				DestroyImmediate (this.StreakContainer.transform.GetChild (i).gameObject);
 			}
 			CreateGainedSlot (i, max);
 

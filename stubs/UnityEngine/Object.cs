@@ -42,6 +42,11 @@ namespace UnityEngine
 			StandInHost.ScheduleDestroy(obj, t);
 		}
 
+		public static void DestroyImmediate(Object obj)
+		{
+			if (!IsNull(obj)) obj.DestroyNow();
+		}
+
 		internal virtual void DestroyNow() { destroyed = true; }
 
 		public static void DontDestroyOnLoad(Object target)

@@ -114,12 +114,11 @@ namespace Game.Tests
 			// Base 10, round 50, victory 450 and the cleared bonus 490: 1000 in all, with the 200 rank points.
 			Assert.Equal(new[] { "10", "50", "450", "490", "1000", "200" }, Rows(points).Select(r => r.Split(' ').Last().TrimStart('+')));
 
-			// Closing it animates the streak back to round one: the first place won, the other four empty
-			// (the refill leaves the old empty slots under the new ones at the same places).
+			// Closing it animates the streak back to round one: the first place won, the other four empty.
 			Press(points, "OK");
 			Frames(120);
 			Assert.Null(Open<TournamentPointsGainedDialog>());
-			Assert.Equal(new[] { "StreakTemplate 0", "StreakEmptyTemplate 20", "StreakEmptyTemplate 40", "StreakEmptyTemplate 60", "StreakFinalEmptyTemplate 80" }, Slots(streak).Distinct().OrderBy(s => int.Parse(s.Split(' ')[1])));
+			Assert.Equal(new[] { "StreakTemplate 0", "StreakEmptyTemplate 20", "StreakEmptyTemplate 40", "StreakEmptyTemplate 60", "StreakFinalEmptyTemplate 80" }, Slots(streak));
 			Assert.Empty(StandInHost.Faults);
 
 			// Saved: the next run finds the trophy and the league back at round one.
