@@ -55,9 +55,8 @@ public partial class ZoomInText : MonoBehaviour
 
         float offset = horizontalOffset.Evaluate(timePassed * horizontalSpeed) * maxOffset;
         
-        // x is set as an absolute world coordinate from the curve rather than as an offset from
-        // the original position; y and z are kept.
-        _transform.position = new Vector3(offset, _transform.position.y, _transform.position.z);
+        // x is set as an offset from the original position; y and z are kept.
+        _transform.position = new Vector3(origPos.x + offset, _transform.position.y, _transform.position.z);
     }
 
     private void OnEnable()
