@@ -93,7 +93,7 @@ public class DorvarixRecorder : IVideoRecorder
         renrilix.NextGenRecorder.RecordingExported += RecordingExported;
         
         // Fast / Slow motion logic.
-        if (Application.targetFrameRate > RecorderConfig.TargetFrameRate)
+        if (Application.targetFrameRate < 0 || Application.targetFrameRate > RecorderConfig.TargetFrameRate)
         {
             // Example: the app targets 60 and the config 30, so recording runs at 30 with frame
             // skipping. If the app targets 30 and the config 60, recording uses 30 with no
@@ -111,12 +111,12 @@ public class DorvarixRecorder : IVideoRecorder
         // if device screen resolution is too high then half the VideoScale.
         if(Mathf.Max(Screen.width, Screen.height) > fullHDWidth)
         {
-            // Only the longer screen side counts. A 2560x1440 screen gives 2560 > 1920 and scale
-            // 0.5, while 1920x1080 is not greater and gives 1.
-            renrilix.NextGenRecorder.VideoScale = 0.5f;
+            // Only the longer screen side counts. A 2560x1440 screen gives 2560 > 1920 and halves
+            // the scale, while 1920x1080 is not greater and keeps the configured scale.
+            renrilix.NextGenRecorder.VideoScale = RecorderConfig.VideoScale * 0.5f;
         } else
         {
-            renrilix.NextGenRecorder.VideoScale = 1;
+            renrilix.NextGenRecorder.VideoScale = RecorderConfig.VideoScale;
         }
 
         // Set video bitrate.
