@@ -720,10 +720,15 @@ namespace renrilix
 			{
 				if (focus)
 				{
-					s_NativeBridge.ResumeRecording ();
+					if (s_PausedByFocus)
+					{
+						s_PausedByFocus = false;
+						s_NativeBridge.ResumeRecording ();
+					}
 				}
 				else
 				{
+					s_PausedByFocus = s_NativeBridge.IsRecording () && !s_NativeBridge.IsPaused ();
 					s_NativeBridge.PauseRecording ();
 				}
 			}
@@ -734,6 +739,7 @@ namespace renrilix
 		static VideoRecorderBase s_VideoRecordingBase = null;
 		static AudioRecorderBase s_AudioRecordingBase = null;
 		static bool? s_Supported = null;
+		static bool s_PausedByFocus = false;
 		static GameObject m_GameObject = null;
 
 		static INextGenRecorderNativeBridge s_NativeBridge = null;
@@ -817,7 +823,7 @@ namespace renrilix
 			return 0;
 		}
 
-		[MonoPInvokeCallback(typeof(CustomVideoBitrateCallback))]
+		[MonoPInvokeCallback(typeof(CustomAudioBitrateCallback))]
 		private static int CustomAudioBitrateNative (long sessionId, int sampleRate, int channelCount)
 		{
 			if (CustomAudioBitrate != null)
