@@ -237,7 +237,7 @@ public class LeagueManager : MonoBehaviour, IDDEventObserver
 
                         pointDialog.Show(LocalizationManager.Instance.GetString("star_points_gained"), breakdown, currentRound * 10 * 2);
 
-                        DDSportsEventManager.AddSportsEvent(DDSportsTournamentEvents.RoundStarted, currentRound);   // Send analytics event
+                        DDSportsEventManager.AddSportsEvent(DDSportsTournamentEvents.RoundStarted, currentRound + 1);   // Send analytics event
 
                         currentRound++;
 
