@@ -55,11 +55,12 @@ public class HidableIAPShopElement : MonoBehaviour
 
     /// <summary>
     /// Starts each idle pass as its own coroutine and begins the next when it ends. The loop itself
-    /// is never stored and runs until the object is deactivated or its coroutines are stopped.
+    /// is never stored and runs while an idle animation is assigned, until the object is deactivated
+    /// or its coroutines are stopped.
     /// </summary>
     public IEnumerator PlayIdleAnimationRoutine()
     {
-        while (true)
+        while (_idleAnimation != null)
             yield return StartCoroutine(GetIdleAnimation());
     }
 
