@@ -13,6 +13,8 @@ public class AdsAgreementDialog : Dialog<AdsAgreementDialog> {
 
 	private AdsAgreementDialog.OnClickNo DoOnClickNo;
 
+	private bool inputGivenAlready;
+
 	public AdsAgreementDialog()
 	{
 	}
@@ -42,6 +44,9 @@ public class AdsAgreementDialog : Dialog<AdsAgreementDialog> {
 
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		if (buttonValue)
 		{
 			if (this.DoOnClickYes != null)

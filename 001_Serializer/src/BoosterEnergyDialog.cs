@@ -14,6 +14,8 @@ public class BoosterEnergyDialog : Dialog<BoosterEnergyDialog> {
 	[SerializeField]
 	private Text Description;
 
+	private bool inputGivenAlready;
+
 	public BoosterEnergyDialog()
 	{
 	}
@@ -42,6 +44,9 @@ public class BoosterEnergyDialog : Dialog<BoosterEnergyDialog> {
 
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		if (buttonValue)
 		{
 			DDSportsEventManager.AddSportsEvent(DDSportsAdEvents.BoosterTryToActivate, Boosters.Energy);

@@ -14,6 +14,8 @@ public class BoosterPointsDialog : Dialog<BoosterPointsDialog> {
 	[SerializeField]
 	private Text Description;
 
+	private bool inputGivenAlready;
+
 	public BoosterPointsDialog()
 	{
 	}
@@ -45,6 +47,9 @@ public class BoosterPointsDialog : Dialog<BoosterPointsDialog> {
 
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		if (buttonValue)
 		{
 			DDSportsEventManager.AddSportsEvent(DDSportsAdEvents.BoosterTryToActivate, Boosters.Points);

@@ -12,6 +12,7 @@ public class LastChanceDialog : Dialog<LastChanceDialog>
 	public delegate void OnClickNo();
 	OnClickYes DoOnClickYes = null;
 	OnClickNo DoOnClickNo = null;
+	bool inputGivenAlready = false;
 	
 	//Show, open the popup
 	public void Show(OnClickYes onYes, OnClickNo onNo)
@@ -41,6 +42,9 @@ public class LastChanceDialog : Dialog<LastChanceDialog>
 	//OK or Cancel buttons, close the dialog
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{	
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		// Either callback may be null. The dialog is closed in both cases.
 		if (buttonValue)
 		{

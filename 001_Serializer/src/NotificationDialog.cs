@@ -15,6 +15,7 @@ public class NotificationDialog : Dialog<NotificationDialog>
 	
 	OnClickYes DoOnClickYes = null;
 	OnClickNo DoOnClickNo = null;
+	bool inputGivenAlready = false;
 	
 	//Show, open the popup
 	public void Show(string message, OnClickYes onYes, OnClickNo onNo)
@@ -45,6 +46,9 @@ public class NotificationDialog : Dialog<NotificationDialog>
 	//OK or Cancel buttons, close the dialog
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{	
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		// Either callback may be null. The dialog is closed in both cases.
 		if (buttonValue)
 		{

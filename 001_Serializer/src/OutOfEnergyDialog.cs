@@ -10,6 +10,7 @@ public class OutOfEnergyDialog : Dialog<OutOfEnergyDialog>
 	[SerializeField] Text Title;
  	[SerializeField] Text MoreEnergySoon;
 	[SerializeField] Text MoreEnergyNow;
+	bool inputGivenAlready = false;
 	
 	//Show, open the popup
 	public void Show(int minutes)
@@ -39,6 +40,9 @@ public class OutOfEnergyDialog : Dialog<OutOfEnergyDialog>
 	//OK or Cancel buttons, close the dialog
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{	
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		// OK, send to more energy
 		if (buttonValue)
 		{

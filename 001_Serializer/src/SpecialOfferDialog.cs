@@ -20,6 +20,7 @@ public class SpecialOfferDialog : Dialog<SpecialOfferDialog>
 	public delegate void OnClickNo();
 	OnClickYes DoOnClickYes = null;
 	OnClickNo DoOnClickNo = null;
+	bool inputGivenAlready = false;
 	
 	//Show, open the popup
 	public void Show(GameObject specialOfferObject, SKUEnum sku, OnClickYes onYes, OnClickNo onNo, string price)
@@ -61,6 +62,9 @@ public class SpecialOfferDialog : Dialog<SpecialOfferDialog>
 	//OK or Cancel buttons, close the dialog
 	protected void OnBooleanButtonOnClick(bool buttonValue)
 	{	
+		if (inputGivenAlready)
+			return;
+		inputGivenAlready = true;
 		if (buttonValue)
 		{
 			if (DoOnClickYes != null)

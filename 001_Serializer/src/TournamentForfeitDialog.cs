@@ -14,6 +14,7 @@ public class TournamentForfeitDialog : Dialog<TournamentForfeitDialog>
 
     private OnClickYes DoOnClickYes;
     private OnClickNo DoOnClickNo;
+    private bool inputGivenAlready;
 
     public void Show(OnClickYes onYes, OnClickNo onNo)
     {
@@ -42,6 +43,9 @@ public class TournamentForfeitDialog : Dialog<TournamentForfeitDialog>
      */
     protected void OnBooleanButtonOnClick(bool buttonValue)
     {
+        if (inputGivenAlready)
+            return;
+        inputGivenAlready = true;
         if (buttonValue)
         {
             if (DoOnClickYes != null)

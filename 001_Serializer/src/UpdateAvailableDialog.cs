@@ -11,6 +11,8 @@ public class UpdateAvailableDialog : Dialog<UpdateAvailableDialog> {
     [SerializeField]
     private Text Description;
 
+    private bool inputGivenAlready;
+
     public void Show(string versionChangeText)
     {
         Description.text = versionChangeText;
@@ -35,6 +37,9 @@ public class UpdateAvailableDialog : Dialog<UpdateAvailableDialog> {
      */
     protected void OnBooleanButtonOnClick(bool buttonValue)
     {
+        if (inputGivenAlready)
+            return;
+        inputGivenAlready = true;
         if (buttonValue)
         {
             Application.OpenURL("https://play.google.com/store/apps/details?id=com.pribevik.driveaheadsports");
