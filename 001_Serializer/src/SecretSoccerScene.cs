@@ -154,11 +154,11 @@ public partial class SecretSoccerScene : ClassicScene
 			if (_scoreCounter.useSuddenDeath && !_gman.gameEnded) {
 				// Destroyed balls were either nulled by this class or compare equal to null as
 				// destroyed Unity objects, so only live balls are counted.
-				int num = 0;
+				int exist = 0;
 				if (_scoreCounter.spawnedSuddenDeathBalls != null) {
 					for (int i = 0; i < _scoreCounter.spawnedSuddenDeathBalls.Count; i++) {
 						if (_scoreCounter.spawnedSuddenDeathBalls[i] != null) {
-							num++;
+							exist++;
 						}
 					}
 				}
@@ -166,28 +166,28 @@ public partial class SecretSoccerScene : ClassicScene
 				// suddenDeathStarted is cleared. If balls later drop below the cap while
 				// gameTime is still past the threshold, the timed branch below starts a new
 				// spawning coroutine.
-				if (num >= maxNumberOfSuddenDeathBalls) {
+				if (exist >= maxNumberOfSuddenDeathBalls) {
 					if (_suddenDeathRoutine != null) {
 						StopCoroutine(_suddenDeathRoutine);
 					}
 					suddenDeathStarted = false;
 				} else if (!_scoreCounter.suddenDeathNow) {
-					float num2 = 20f;
-					float num3 = 12f;
+					float timeToCrowdSing = 20f;
+					float timeToSuddenDeath = 12f;
 					if (_gman.matchSettings.gameMode == Utils.GameMode.FootballMission) {
-						num3 = _gman.matchSettings.suddenDeathTime;
+						timeToSuddenDeath = _gman.matchSettings.suddenDeathTime;
 					}
-					if (gameTime > num2 && !crowdSinging) {
+					if (gameTime > timeToCrowdSing && !crowdSinging) {
 						crowdSinging = true;
 					}
-					if (gameTime > num3 && !suddenDeathStarted) {
+					if (gameTime > timeToSuddenDeath && !suddenDeathStarted) {
 						suddenDeathStarted = true;
 						if (_suddenDeathRoutine != null) {
 							StopCoroutine(_suddenDeathRoutine);
 						}
 						_suddenDeathRoutine = StartCoroutine(SpawnSuddenDeathBalls());
 					}
-					if (gameTime > num3 + 3f && !suddenDeathAlarmStarted) {
+					if (gameTime > timeToSuddenDeath + 3f && !suddenDeathAlarmStarted) {
 						// The sound plays only while a ball launcher exists and the score counter
 						// is active, but the flag is set either way, so it is never retried.
 						if (_scoreCounter.ballLauncher != null && _scoreCounter.gameObject.activeInHierarchy) {
@@ -498,40 +498,40 @@ public partial class SecretSoccerScene : ClassicScene
 		// step, it probes offsets (0,0), (0,15), (0,30), (0,45), then moves 15 along x and raises
 		// the step to 18: (15,0), (15,18), and so on. Player 1 moves toward +x and player 2 toward
 		// -x. The 200 probes cover 50 columns, the last one 735 units out.
-		int num = 200;
-		int num2 = 0;
-		int num3 = 15;
-		Vector3 vector = Vector3.zero;
-		while (num > 0) {
+		int tryCount = 200;
+		int subCount = 0;
+		int step = 15;
+		Vector3 addSpawn = Vector3.zero;
+		while (tryCount > 0) {
 			if (player == 1) {
-				if (Physics2D.OverlapCircleAll(position + vector, 30f, layerMask).Length == 0) {
-					return position + vector;
+				if (Physics2D.OverlapCircleAll(position + addSpawn, 30f, layerMask).Length == 0) {
+					return position + addSpawn;
 				}
-				if (num2 < 3) {
-					vector.y += num3;
-					num2++;
-				} else if (num2 >= 3) {
-					vector.x += 15f;
-					num2 = 0;
-					vector.y = 0f;
-					num3 += 3;
+				if (subCount < 3) {
+					addSpawn.y += step;
+					subCount++;
+				} else if (subCount >= 3) {
+					addSpawn.x += 15f;
+					subCount = 0;
+					addSpawn.y = 0f;
+					step += 3;
 				}
 			}
 			if (player == 2) {
-				if (Physics2D.OverlapCircleAll(position + vector, 30f, layerMask).Length == 0) {
-					return position + vector;
+				if (Physics2D.OverlapCircleAll(position + addSpawn, 30f, layerMask).Length == 0) {
+					return position + addSpawn;
 				}
-				if (num2 < 3) {
-					vector.y += num3;
-					num2++;
-				} else if (num2 >= 3) {
-					vector.x -= 15f;
-					num2 = 0;
-					vector.y = 0f;
-					num3 += 3;
+				if (subCount < 3) {
+					addSpawn.y += step;
+					subCount++;
+				} else if (subCount >= 3) {
+					addSpawn.x -= 15f;
+					subCount = 0;
+					addSpawn.y = 0f;
+					step += 3;
 				}
 			}
-			num--;
+			tryCount--;
 		}
 		// When every probe is blocked, or player is neither 1 nor 2 so the offset never changes,
 		// the world origin is returned.
@@ -650,9 +650,9 @@ public partial class SecretSoccerScene : ClassicScene
 				// replay button is hidden.
 				if (!RecordingManager.Instance.IsSupported()) {
 					Debug.Log("Disabling Replay UI");
-					Text component2 = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
-					if (component2 != null) {
-						component2.color = new Color(1f, 1f, 1f, 0f);
+					Text txt = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
+					if (txt != null) {
+						txt.color = new Color(1f, 1f, 1f, 0f);
 					}
 					gameUI.GoalMenu.transform.Find("Buttons").transform.Find("WatchReplay").gameObject.SetActive(value: false);
 				}
@@ -687,9 +687,9 @@ public partial class SecretSoccerScene : ClassicScene
 				Debug.Log("PlayerPrefs: " + PlayerPrefs.GetInt("EveryplayEnabled"));
 				if (!RecordingManager.Instance.IsSupported()) {
 					Debug.Log("Disabling Replay UI");
-					Text component2 = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
-					if (component2 != null) {
-						component2.color = new Color(1f, 1f, 1f, 0f);
+					Text txt = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
+					if (txt != null) {
+						txt.color = new Color(1f, 1f, 1f, 0f);
 					}
 					gameUI.GoalMenu.transform.Find("Buttons").transform.Find("WatchReplay").gameObject.SetActive(value: false);
 				}
@@ -706,7 +706,7 @@ public partial class SecretSoccerScene : ClassicScene
 	/// </summary>
 	private void SetRandomGoalText(int player) {
 		GameUI gameUI = FindObjectOfType<GameUI>();
-		string text = string.Empty;
+		string txt = string.Empty;
 		if (player == 1) {
 			List<string> list = new List<string>();
 			list.Add("wow");
@@ -719,19 +719,19 @@ public partial class SecretSoccerScene : ClassicScene
 			if (mapScript.theme != Utils.LevelTheme.MotorSports) {
 				list.Add("great_shot");
 			}
-			int index = UnityEngine.Random.Range(0, list.Count);
-			text = list[index];
+			int randomNumber = UnityEngine.Random.Range(0, list.Count);
+			txt = list[randomNumber];
 		} else {
-			List<string> list2 = new List<string>();
-			list2.Add("red_scores");
-			list2.Add("whoops");
+			List<string> list = new List<string>();
+			list.Add("red_scores");
+			list.Add("whoops");
 			if (mapScript.theme == Utils.LevelTheme.Football) {
-				list2.Add("goal");
+				list.Add("goal");
 			}
-			int index2 = UnityEngine.Random.Range(0, list2.Count);
-			text = list2[index2];
+			int randomNumber = UnityEngine.Random.Range(0, list.Count);
+			txt = list[randomNumber];
 		}
-		gameUI.GoalMenu.transform.Find("GoalText").GetComponent<LocalizedLabel>().SetKey(text);
+		gameUI.GoalMenu.transform.Find("GoalText").GetComponent<LocalizedLabel>().SetKey(txt);
 	}
 
 	/// <summary>
@@ -771,9 +771,9 @@ public partial class SecretSoccerScene : ClassicScene
 				Debug.Log("PlayerPrefs: " + PlayerPrefs.GetInt("EveryplayEnabled"));
 				if (!RecordingManager.Instance.IsSupported()) {
 					Debug.Log("Disabling Replay UI");
-					Text component2 = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
-					if (component2 != null) {
-						component2.color = new Color(1f, 1f, 1f, 0f);
+					Text txt = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
+					if (txt != null) {
+						txt.color = new Color(1f, 1f, 1f, 0f);
 					}
 					gameUI.GoalMenu.transform.Find("Buttons").transform.Find("WatchReplay").gameObject.SetActive(value: false);
 				}
@@ -806,9 +806,9 @@ public partial class SecretSoccerScene : ClassicScene
 				Debug.Log("PlayerPrefs: " + PlayerPrefs.GetInt("EveryplayEnabled"));
 				if (!RecordingManager.Instance.IsSupported()) {
 					Debug.Log("Disabling Replay UI");
-					Text component2 = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
-					if (component2 != null) {
-						component2.color = new Color(1f, 1f, 1f, 0f);
+					Text txt = gameUI.GoalMenu.transform.Find("WatchReplayText").GetComponent<Text>();
+					if (txt != null) {
+						txt.color = new Color(1f, 1f, 1f, 0f);
 					}
 					gameUI.GoalMenu.transform.Find("Buttons").transform.Find("WatchReplay").gameObject.SetActive(value: false);
 				}
@@ -830,55 +830,55 @@ public partial class SecretSoccerScene : ClassicScene
 		DailyKothChallenge kothChallenge = GameManager.Instance.kothChallengeManager.GetKothChallenge();
 		// The previous score is saved in oldKothScore before it may be overwritten below.
 		GameManager.Instance.oldKothScore = GameManager.Instance.PlayerData.currentKothScore;
-		int num = itemsCollected;
+		int newScore = itemsCollected;
 		if (kothChallenge.scoreIsTime) {
-			num = (int)(_gameTimer * 100f);
+			newScore = (int)(_gameTimer * 100f);
 		}
 		if (kothChallenge.scoreIsLength) {
-			num = (int)_length;
+			newScore = (int)_length;
 		}
 		// Rewards are granted only when the new score beats the stored one and changes the star
 		// count. It awards one reward kind per star gained, chosen at random among the kinds not
 		// yet earned, each at most once. For example, rising from 1 to 3 stars with all three
 		// kinds unearned awards two different kinds.
-		if (kothChallenge.isBetterThan(num, GameManager.Instance.PlayerData.currentKothScore) && kothChallenge.getStars(GameManager.Instance.PlayerData.currentKothScore) != kothChallenge.getStars(num)) {
+		if (kothChallenge.isBetterThan(newScore, GameManager.Instance.PlayerData.currentKothScore) && kothChallenge.getStars(GameManager.Instance.PlayerData.currentKothScore) != kothChallenge.getStars(newScore)) {
 			if (!_gman.PlayerData.kothCoins || !_gman.PlayerData.kothTickets || !_gman.PlayerData.kothUpgradePoints) {
-				int num2 = kothChallenge.getStars(num) - kothChallenge.getStars(GameManager.Instance.PlayerData.currentKothScore);
-				List<string> list = new List<string>();
+				int difference = kothChallenge.getStars(newScore) - kothChallenge.getStars(GameManager.Instance.PlayerData.currentKothScore);
+				List<string> possibleAwards = new List<string>();
 				if (!_gman.PlayerData.kothTickets) {
-					list.Add("tickets");
+					possibleAwards.Add("tickets");
 				}
 				if (!_gman.PlayerData.kothCoins) {
-					list.Add("coins");
+					possibleAwards.Add("coins");
 				}
 				if (!_gman.PlayerData.kothUpgradePoints) {
-					list.Add("upgrades");
+					possibleAwards.Add("upgrades");
 				}
-				while (num2 > 0 && list.Count > 0) {
-					int index = UnityEngine.Random.Range(0, list.Count);
-					if (list[index] == "tickets") {
+				while (difference > 0 && possibleAwards.Count > 0) {
+					int index = UnityEngine.Random.Range(0, possibleAwards.Count);
+					if (possibleAwards[index] == "tickets") {
 						GameManager.Instance.kothChallengeManager.AwardTickets = true;
-					} else if (list[index] == "coins") {
+					} else if (possibleAwards[index] == "coins") {
 						GameManager.Instance.kothChallengeManager.AwardCoins = true;
 					} else {
 						GameManager.Instance.kothChallengeManager.AwardUpgradePoints = true;
 					}
-					list.RemoveAt(index);
-					num2--;
+					possibleAwards.RemoveAt(index);
+					difference--;
 				}
 			}
 		}
 		// A stored score of -1 or below means no score yet, so the first result is always stored.
 		// The per-challenge high score is added and reported on first play, and later only when
 		// beaten.
-		if (GameManager.Instance.PlayerData.currentKothScore <= -1 || kothChallenge.isBetterThan(num, GameManager.Instance.PlayerData.currentKothScore)) {
-			GameManager.Instance.PlayerData.currentKothScore = num;
+		if (GameManager.Instance.PlayerData.currentKothScore <= -1 || kothChallenge.isBetterThan(newScore, GameManager.Instance.PlayerData.currentKothScore)) {
+			GameManager.Instance.PlayerData.currentKothScore = newScore;
 			if (!GameManager.Instance.PlayerData.kothHighScores.ContainsKey(kothChallenge.id)) {
-				GameManager.Instance.PlayerData.kothHighScores.Add(kothChallenge.id, num);
-				GameManager.Instance.GetLeaderBoard.ReportScore(num, kothChallenge.leaderboardIdAndroid);
-			} else if (kothChallenge.isBetterThan(num, GameManager.Instance.PlayerData.kothHighScores[kothChallenge.id])) {
-				GameManager.Instance.PlayerData.kothHighScores[kothChallenge.id] = num;
-				GameManager.Instance.GetLeaderBoard.ReportScore(num, kothChallenge.leaderboardIdAndroid);
+				GameManager.Instance.PlayerData.kothHighScores.Add(kothChallenge.id, newScore);
+				GameManager.Instance.GetLeaderBoard.ReportScore(newScore, kothChallenge.leaderboardIdAndroid);
+			} else if (kothChallenge.isBetterThan(newScore, GameManager.Instance.PlayerData.kothHighScores[kothChallenge.id])) {
+				GameManager.Instance.PlayerData.kothHighScores[kothChallenge.id] = newScore;
+				GameManager.Instance.GetLeaderBoard.ReportScore(newScore, kothChallenge.leaderboardIdAndroid);
 			}
 		}
 		EndGame();
@@ -973,9 +973,9 @@ public partial class SecretSoccerScene : ClassicScene
 						carBehavior = LoadCar(car2, -1, 2, p2AI, newSpawnPoint);
 					}
 					for (int j = 0; j < carBehavior.Body.transform.parent.childCount; j++) {
-						Rigidbody2D component2 = carBehavior.Body.transform.parent.GetChild(j).GetComponent<Rigidbody2D>();
-						if (component2 != null) {
-							component2.velocity = forceOnStart;
+						Rigidbody2D carRigidbody = carBehavior.Body.transform.parent.GetChild(j).GetComponent<Rigidbody2D>();
+						if (carRigidbody != null) {
+							carRigidbody.velocity = forceOnStart;
 						}
 					}
 					GameManager.Instance.Player2Jumped = false;
