@@ -708,10 +708,10 @@ public partial class BaseScene : MonoBehaviour
         List<SuddenDeathType> suddenDeathTypeList = null;
         if (_roundSettings != null && _roundSettings.suddenDeathEnabled && (!_gman.suddenDeathDisabledInDebug || !Debug.isDebugBuild) && !roundOver)
         {
-            int num = (int)Mathf.Floor(_suddenDeathTimer);
+            int secondsLeftBefore = (int)Mathf.Floor(_suddenDeathTimer);
             _suddenDeathTimer -= Time.deltaTime;
             int secondsLeft = (int)Mathf.Floor(_suddenDeathTimer);
-            if (secondsLeft != num && SuddenDeathTimerTick != null)
+            if (secondsLeft != secondsLeftBefore && SuddenDeathTimerTick != null)
                 SuddenDeathTimerTick(secondsLeft);
             suddenDeathTypeList = mapScript.TryActivateSuddenDeath(_suddenDeathTimer);
         }

@@ -33,19 +33,19 @@ public class CharacterPurchasedDialog : Dialog<CharacterPurchasedDialog> {
 	{
 		Sprite potrait = null;
 		Sprite thumb = null;
-		int num = 0;
+		int i = 0;
 		// This is a linear search: the first entry whose CharcterID equals carId wins, and any
 		// later duplicates are ignored.
-		while (num < (int)this._potraits.Length)
+		while (i < (int)this._potraits.Length)
 		{
-			if ((int)this._potraits[num].CharcterID != carId)
+			if ((int)this._potraits[i].CharcterID != carId)
 			{
-				num++;
+				i++;
 			}
 			else
 			{
-				potrait = this._potraits[num].Potrait;
-				thumb = this._potraits[num].Thumb;
+				potrait = this._potraits[i].Potrait;
+				thumb = this._potraits[i].Thumb;
 				break;
 			}
 		}

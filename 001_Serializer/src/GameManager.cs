@@ -2019,12 +2019,12 @@ public class GameManager : SingletonBase<GameManager>
 	public HashSet<int> GetAllUnlockableItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
 		var cars = new HashSet<int>();
-		int num;
+		int count;
 		switch (itemType)
 		{
 			case ItemType.Car:
-				num = StaticDataObjects.Cars.Length;
-				for (int i = 0; i < num; i++)
+				count = StaticDataObjects.Cars.Length;
+				for (int i = 0; i < count; i++)
 				{
 					if (StaticDataObjects.Cars[i].unlockedBy == unlockedBy)
 					{
@@ -2033,8 +2033,8 @@ public class GameManager : SingletonBase<GameManager>
 				}
 				break;
 			case ItemType.Level:
-				num = StaticDataObjects.Levels.Length;
-				for (int i = 0; i < num; i++)
+				count = StaticDataObjects.Levels.Length;
+				for (int i = 0; i < count; i++)
 				{
 					if (StaticDataObjects.Levels[i].unlockedBy == unlockedBy)
 					{
@@ -2064,12 +2064,12 @@ public class GameManager : SingletonBase<GameManager>
 	public HashSet<int> GetLockedItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
 		var lockedCars = new HashSet<int>();
-		int num;
+		int count;
 		switch (itemType)
 		{
 			case ItemType.Car:
-				num = StaticDataObjects.Cars.Length;
-				for (int i = 0; i < num; i++)
+				count = StaticDataObjects.Cars.Length;
+				for (int i = 0; i < count; i++)
 				{
 					if (StaticDataObjects.Cars[i].unlockedBy == unlockedBy)
 					{
@@ -2079,8 +2079,8 @@ public class GameManager : SingletonBase<GameManager>
 				lockedCars.ExceptWith(PlayerData.openCarIds);
 				return lockedCars;
 			case ItemType.Level:
-				num = StaticDataObjects.Levels.Length;
-				for (int i = 0; i < num; i++)
+				count = StaticDataObjects.Levels.Length;
+				for (int i = 0; i < count; i++)
 				{
 					if (StaticDataObjects.Levels[i].unlockedBy == unlockedBy)
 					{
