@@ -867,7 +867,7 @@ public class CarBehavior : MonoBehaviour
         SetPlayer(player, helmetID, player);
         AIControlled = ai;
 
-        float difficultyMultiplayer = 1f;
+        float difficultyMultiplier = 1f;
 
         // A Multiplayer instance takes priority over the ai flag.
         if (multiplayer != null)
@@ -936,24 +936,24 @@ public class CarBehavior : MonoBehaviour
             {
                 if (_sceneScript.mapScript.theme == global::Utils.LevelTheme.Volleyball)
                 {
-                    difficultyMultiplayer = 0.25f + ((float)GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
+                    difficultyMultiplier = 0.25f + ((float)GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
                 }
                 else
                 {
-                    difficultyMultiplayer = 0.5f + ((float)GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
+                    difficultyMultiplier = 0.5f + ((float)GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
                 }
             }
             else if (GameManager.Instance.PlayerData.AIDifficulty < _sceneScript.mapScript.aiMinDifficulty)
             {
-                difficultyMultiplayer = 0.5f + ((float)_sceneScript.mapScript.aiMinDifficulty / 30f);
+                difficultyMultiplier = 0.5f + ((float)_sceneScript.mapScript.aiMinDifficulty / 30f);
             }
             else if (_sceneScript.mapScript.id == 1) //tutorial
             {
-                difficultyMultiplayer = 1;
+                difficultyMultiplier = 1;
             }
             else
             {
-                difficultyMultiplayer = 0.5f + ((float)GameManager.Instance.PlayerData.AIDifficulty / 30f);
+                difficultyMultiplier = 0.5f + ((float)GameManager.Instance.PlayerData.AIDifficulty / 30f);
             }
         }
 
@@ -974,15 +974,15 @@ public class CarBehavior : MonoBehaviour
             CircleCollider2D circCollider = tr.gameObject.GetComponent<CircleCollider2D>();
             if (polyCollider != null)
             {
-                polyCollider.density *= difficultyMultiplayer * GetCurrentDensityValue(density);
+                polyCollider.density *= difficultyMultiplier * GetCurrentDensityValue(density);
             }
             else if (boxCollider != null)
             {
-                boxCollider.density *= difficultyMultiplayer * GetCurrentDensityValue(density);
+                boxCollider.density *= difficultyMultiplier * GetCurrentDensityValue(density);
             }
             else if (circCollider != null)
             {
-                circCollider.density *= difficultyMultiplayer * GetCurrentDensityValue(density);
+                circCollider.density *= difficultyMultiplier * GetCurrentDensityValue(density);
             }
         }
 
@@ -999,23 +999,23 @@ public class CarBehavior : MonoBehaviour
                 // Every circle collider on a direct child gets friction equal to the multiplier
                 // times the handling friction.
                 boxCollider.sharedMaterial = Instantiate(boxCollider.sharedMaterial);
-                boxCollider.sharedMaterial.friction = difficultyMultiplayer * currentTyreFriction;
+                boxCollider.sharedMaterial.friction = difficultyMultiplier * currentTyreFriction;
             }
         }
 
         // The handling level drives rotation speed, air torque, friction and jump force, while the
         // acceleration level drives speed and jump frequency.
-        rotationSpeed = difficultyMultiplayer * GetCurrentRotationSpeedValue(handling);
-        tyreAngularVelocity *= difficultyMultiplayer;
-        bodyTorqueFactorAir *= difficultyMultiplayer;
-        bodyTorqueFactorGround *= difficultyMultiplayer;
+        rotationSpeed = difficultyMultiplier * GetCurrentRotationSpeedValue(handling);
+        tyreAngularVelocity *= difficultyMultiplier;
+        bodyTorqueFactorAir *= difficultyMultiplier;
+        bodyTorqueFactorGround *= difficultyMultiplier;
 
         JumpForce = GetCurrentJumpForceValue(handling);
         // Jump force scales half as much as the multiplier: 1.5 gives a factor of 1.25, so 250
         // becomes 312.5.
-        if (difficultyMultiplayer != 1)
+        if (difficultyMultiplier != 1)
         {
-            JumpForce *= 0.5f + difficultyMultiplayer / 2;
+            JumpForce *= 0.5f + difficultyMultiplier / 2;
         }
 
         _timeBetweenJumps = GetCurrentJumpFrequencyValue(currentLevel);

@@ -1122,7 +1122,7 @@ public class FootballScene : ClassicScene
         int tryCount = 200;
 
         int subCount = 0;
-        int subClount = 15;
+        int step = 15;
         Vector3 addSpawn = Vector3.zero;
 
         // Each probe that fails moves up by the current step; after a fourth failure in a column,
@@ -1142,7 +1142,7 @@ public class FootballScene : ClassicScene
                 {
                     if (subCount < 3)
                     {
-                        addSpawn.y += subClount;
+                        addSpawn.y += step;
                         subCount++;
                     }
                     else if (subCount >= 3)
@@ -1150,7 +1150,7 @@ public class FootballScene : ClassicScene
                         addSpawn.x += 15;
                         subCount = 0;
                         addSpawn.y = 0;
-                        subClount += 3;
+                        step += 3;
                     }
                 }
             }
@@ -1166,7 +1166,7 @@ public class FootballScene : ClassicScene
                 {
                     if (subCount < 3)
                     {
-                        addSpawn.y += subClount;
+                        addSpawn.y += step;
                         subCount++;
                     }
                     else if (subCount >= 3)
@@ -1174,7 +1174,7 @@ public class FootballScene : ClassicScene
                         addSpawn.x -= 15;
                         subCount = 0;
                         addSpawn.y = 0;
-                        subClount += 3;
+                        step += 3;
                     }
 
                 }

@@ -1846,12 +1846,12 @@ public class GameManager : SingletonBase<GameManager>
 				car.transform.localPosition = new Vector3 ( -tempPos.x, tempPos.y, tempPos.z);
 					
 				foreach (Transform subTransform in car ){
-					var renderers = subTransform.GetComponentsInChildren< Transform > ();
-					for ( int i = 0; i < renderers.Length ; ++i ) {
-						renderers [i].localScale = new Vector3 ( -renderers[i].localScale.x, renderers[i].localScale.y, 1 );
-						renderers [i].localRotation = new Quaternion ( renderers[i].localRotation.x,  -renderers[i].localRotation.y, -renderers[i].localRotation.z, renderers[i].localRotation.w );
-						if ( renderers [i].CompareTag("Turret") == false ){ // hack to fix turret rotation flips visually
-							renderers [i].localPosition = new Vector3 (-renderers[i].localPosition.x, renderers[i].localPosition.y, renderers[i].localPosition.z ); // mirror position
+					var trs = subTransform.GetComponentsInChildren< Transform > ();
+					for ( int i = 0; i < trs.Length ; ++i ) {
+						trs [i].localScale = new Vector3 ( -trs[i].localScale.x, trs[i].localScale.y, 1 );
+						trs [i].localRotation = new Quaternion ( trs[i].localRotation.x,  -trs[i].localRotation.y, -trs[i].localRotation.z, trs[i].localRotation.w );
+						if ( trs [i].CompareTag("Turret") == false ){ // hack to fix turret rotation flips visually
+							trs [i].localPosition = new Vector3 (-trs[i].localPosition.x, trs[i].localPosition.y, trs[i].localPosition.z ); // mirror position
 						}
 					}
 				}
@@ -1915,21 +1915,21 @@ public class GameManager : SingletonBase<GameManager>
 			
 		}
 
-		var copyTohEyeBalls = GetAllComponentRecursively<SpriteRenderer>(thumbnail.transform );
+		var spriteRenderers = GetAllComponentRecursively<SpriteRenderer>(thumbnail.transform );
 			
-		foreach (var copyTheTransform in copyTohEyeBalls )
+		foreach (var spriteRenderer in spriteRenderers )
 		{
-			copyTheTransform.gameObject.layer = LayerMask.NameToLayer(sortingLayerName);
-			copyTheTransform.sortingLayerName = sortingLayerName;
-			copyTheTransform.sortingOrder += sortingOrder;
+			spriteRenderer.gameObject.layer = LayerMask.NameToLayer(sortingLayerName);
+			spriteRenderer.sortingLayerName = sortingLayerName;
+			spriteRenderer.sortingOrder += sortingOrder;
 			if ( visibleInsideMask ){
-				copyTheTransform.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+				spriteRenderer.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
 			} else {
-				copyTheTransform.maskInteraction = SpriteMaskInteraction.VisibleOutsideMask;
+				spriteRenderer.maskInteraction = SpriteMaskInteraction.VisibleOutsideMask;
 			}
 			
 			if ( darken && giveTheseUpgrades == null ){
-				copyTheTransform.color = new Color(0.25f,0.25f,0.25f);
+				spriteRenderer.color = new Color(0.25f,0.25f,0.25f);
 			}
 
 		}
@@ -2018,7 +2018,7 @@ public class GameManager : SingletonBase<GameManager>
 	
 	public HashSet<int> GetAllUnlockableItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
-		var cars = new HashSet<int>();
+		var items = new HashSet<int>();
 		int count;
 		switch (itemType)
 		{
@@ -2028,7 +2028,7 @@ public class GameManager : SingletonBase<GameManager>
 				{
 					if (StaticDataObjects.Cars[i].unlockedBy == unlockedBy)
 					{
-						cars.Add(StaticDataObjects.Cars[i].id);
+						items.Add(StaticDataObjects.Cars[i].id);
 					}
 				}
 				break;
@@ -2038,32 +2038,32 @@ public class GameManager : SingletonBase<GameManager>
 				{
 					if (StaticDataObjects.Levels[i].unlockedBy == unlockedBy)
 					{
-						cars.Add(StaticDataObjects.Levels[i].id);
+						items.Add(StaticDataObjects.Levels[i].id);
 					}
 				}
 				break;
 		}
-		return cars;
+		return items;
 	}
 	
 	public HashSet<int> GetUnlockedItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
-		var allUnlockableCars = GetAllUnlockableItems(itemType, unlockedBy);
+		var allUnlockableItems = GetAllUnlockableItems(itemType, unlockedBy);
 		switch (itemType)
 		{
 			case ItemType.Car:
-				allUnlockableCars.IntersectWith(PlayerData.openCarIds);
+				allUnlockableItems.IntersectWith(PlayerData.openCarIds);
 				break;
 			case ItemType.Level:
-				allUnlockableCars.IntersectWith(PlayerData.openLevelIds);
+				allUnlockableItems.IntersectWith(PlayerData.openLevelIds);
 				break;
 		}
-		return allUnlockableCars;
+		return allUnlockableItems;
 	}
 	
 	public HashSet<int> GetLockedItems(ItemType itemType, UnlockedBy unlockedBy)
 	{
-		var lockedCars = new HashSet<int>();
+		var lockedItems = new HashSet<int>();
 		int count;
 		switch (itemType)
 		{
@@ -2073,24 +2073,24 @@ public class GameManager : SingletonBase<GameManager>
 				{
 					if (StaticDataObjects.Cars[i].unlockedBy == unlockedBy)
 					{
-						lockedCars.Add(StaticDataObjects.Cars[i].id);
+						lockedItems.Add(StaticDataObjects.Cars[i].id);
 					}
 				}
-				lockedCars.ExceptWith(PlayerData.openCarIds);
-				return lockedCars;
+				lockedItems.ExceptWith(PlayerData.openCarIds);
+				return lockedItems;
 			case ItemType.Level:
 				count = StaticDataObjects.Levels.Length;
 				for (int i = 0; i < count; i++)
 				{
 					if (StaticDataObjects.Levels[i].unlockedBy == unlockedBy)
 					{
-						lockedCars.Add(StaticDataObjects.Levels[i].id);
+						lockedItems.Add(StaticDataObjects.Levels[i].id);
 					}
 				}
-				lockedCars.ExceptWith(PlayerData.openLevelIds);
-				return lockedCars;
+				lockedItems.ExceptWith(PlayerData.openLevelIds);
+				return lockedItems;
 		}
-		return lockedCars;
+		return lockedItems;
 		
 	}
 
