@@ -936,16 +936,16 @@ public class CarBehavior : MonoBehaviour
             {
                 if (_sceneScript.mapScript.theme == global::Utils.LevelTheme.Volleyball)
                 {
-                    difficultyMultiplier = 0.25f + ((float)GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
+                    difficultyMultiplier = 0.25f + (GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
                 }
                 else
                 {
-                    difficultyMultiplier = 0.5f + ((float)GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
+                    difficultyMultiplier = 0.5f + (GameManager.Instance.PlayerData.AIDifficultyChallenges / 30f);
                 }
             }
             else if (GameManager.Instance.PlayerData.AIDifficulty < _sceneScript.mapScript.aiMinDifficulty)
             {
-                difficultyMultiplier = 0.5f + ((float)_sceneScript.mapScript.aiMinDifficulty / 30f);
+                difficultyMultiplier = 0.5f + (_sceneScript.mapScript.aiMinDifficulty / 30f);
             }
             else if (_sceneScript.mapScript.id == 1) //tutorial
             {
@@ -953,7 +953,7 @@ public class CarBehavior : MonoBehaviour
             }
             else
             {
-                difficultyMultiplier = 0.5f + ((float)GameManager.Instance.PlayerData.AIDifficulty / 30f);
+                difficultyMultiplier = 0.5f + (GameManager.Instance.PlayerData.AIDifficulty / 30f);
             }
         }
 

@@ -36,7 +36,7 @@ public class CharacterPurchasedDialog : Dialog<CharacterPurchasedDialog> {
 		int i = 0;
 		// This is a linear search: the first entry whose CharcterID equals carId wins, and any
 		// later duplicates are ignored.
-		while (i < (int)this._potraits.Length)
+		while (i < this._potraits.Length)
 		{
 			if ((int)this._potraits[i].CharcterID != carId)
 			{
@@ -84,7 +84,7 @@ public class CharacterPurchasedDialog : Dialog<CharacterPurchasedDialog> {
 		{
 			// Element i starts i*0.15 s late, so i=3 waits 0.45 s. The shared counter makes the
 			// button clickable when the last completion callback arrives.
-			base.StartCoroutine(animatedElements[i].GetInAnimation((float)i * 0.15f, null, null, () => {
+			base.StartCoroutine(animatedElements[i].GetInAnimation(i * 0.15f, null, null, () => {
 				animationsCompleted++;
 				if (animationsCompleted >= animatedElements.Length)
 				{

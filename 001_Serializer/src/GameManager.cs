@@ -2383,7 +2383,7 @@ public class GetStoreVersion : ThreadedJob
 
     public GameObject BobbleHeadPrefab;
     public GameObject CreateBobbleHead(){
-        return GameObject.Instantiate(BobbleHeadPrefab) as GameObject;
+        return GameObject.Instantiate(BobbleHeadPrefab);
     }
 
     private IEnumerator SaveGameCoroutine()

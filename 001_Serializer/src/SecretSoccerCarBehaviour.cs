@@ -437,7 +437,6 @@ public class SecretSoccerCarBehaviour : CarBehavior
         }
 
         Vector2 jumpDirection = Vector2.zero;
-        float jumpForceYouCannotSeee = JumpForce;
         bool hasForfeited = false;
         Vector3 targetPos = Vector3.zero;
         Transform selectedBall = null;
@@ -533,7 +532,6 @@ public class SecretSoccerCarBehaviour : CarBehavior
         }
 
         Vector2 jumpDirection = Vector2.zero;
-        float jumpForceYouCannotSeee = JumpForce;
         bool hasForfeited = false;
 
         // Picks the ball nearest the body. With no balls, selectedBall stays null and distance
@@ -613,7 +611,7 @@ public class SecretSoccerCarBehaviour : CarBehavior
                 {
                     rb.velocity = Vector2.zero;
                 }
-                rb.AddForce(jumpDirection * rb.mass * jumpForceYouCannotSeee + jumpDirection * rb.mass * superJumpForce,
+                rb.AddForce(jumpDirection * rb.mass * JumpForce + jumpDirection * rb.mass * superJumpForce,
                     ForceMode2D.Impulse);
             }
         }
@@ -895,7 +893,7 @@ public class SecretSoccerCarBehaviour : CarBehavior
             }
             else if ((SingletonBase<GameManager>.Instance.PlayerData.AIDifficulty < (float)_sceneScript.mapScript.aiMinDifficulty))
             {
-                difficulty = 0.5f + (float)_sceneScript.mapScript.aiMinDifficulty / 30.0f;
+                difficulty = 0.5f + _sceneScript.mapScript.aiMinDifficulty / 30.0f;
             }
             else if (_sceneScript.mapScript.id == 1)
             {
@@ -903,7 +901,7 @@ public class SecretSoccerCarBehaviour : CarBehavior
             }
             else
             {
-                difficulty = 0.5f + (float)SingletonBase<GameManager>.Instance.PlayerData.AIDifficulty / 30.0f;
+                difficulty = 0.5f + SingletonBase<GameManager>.Instance.PlayerData.AIDifficulty / 30.0f;
             }
         }
 
