@@ -30,7 +30,7 @@ public class AdsAgreementDialog : Dialog<AdsAgreementDialog> {
 	private void SubscribeToButtons(bool subscribe)
 	{
 		BooleanDialogButton[] componentsInChildren = base.GetComponentsInChildren<BooleanDialogButton>();
-		for (int i = 0; i < (int)componentsInChildren.Length; i++)
+		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			// The handler is removed before it is added, so a second Show on the same instance
 			// cannot subscribe it twice.

@@ -76,7 +76,7 @@ public class ArenaBackgroundMotorsports : MonoBehaviour
 		// width of 500 that takes 9 copies, covering 504, because 8 copies cover only 448.
 		while (placedWidth < width - 50)
 		{
-			GameObject temp = (GameObject) GameObject.Instantiate (audienceMiddle, nextAudiencePosition, Quaternion.identity);
+			GameObject temp = GameObject.Instantiate (audienceMiddle, nextAudiencePosition, Quaternion.identity);
 			temp.transform.SetParent (this.transform);
 			nextAudiencePosition = new Vector3 (temp.transform.position.x + audienceMiddleWidth, temp.transform.position.y, temp.transform.position.z);
 			placedWidth += audienceMiddleWidth;

@@ -300,7 +300,7 @@ public class AudioManager : SingletonBase<AudioManager>
 
         // Loads every AudioClip under any Resources/Audio folder; the clip's asset name becomes
         // its key.
-        AudioClip[] mainResources = Resources.LoadAll<AudioClip>("Audio") as AudioClip[];
+        AudioClip[] mainResources = Resources.LoadAll<AudioClip>("Audio");
 
         for (int i = 0; i < mainResources.Length; i++)
         {

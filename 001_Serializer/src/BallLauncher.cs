@@ -370,7 +370,7 @@ public class BallLauncher : MonoBehaviour , IWaypointTrigger {
         {
             GameObject ball = Balls.Dequeue();
 
-            ball.transform.parent = (Transform)null;
+            ball.transform.parent = null;
             ball.GetComponent<Rigidbody2D>().isKinematic = false;
             // Example: a rotation of 0 with a force of 250 gives a velocity of (0, -250).
             ball.GetComponent<Rigidbody2D>().velocity = direction * CannonShootForce;

@@ -335,7 +335,7 @@ public partial class BgScreen : MonoBehaviour
 				_canvas = null;
 			}
 
-			_canvas = (GameObject) GameObject.Instantiate(canvasPrefab);
+			_canvas = GameObject.Instantiate(canvasPrefab);
 
 			ArenaBackground background = FindObjectOfType<ArenaBackground>();
 			_canvas.transform.SetParent(background.screenPlaceHolder.transform.parent);

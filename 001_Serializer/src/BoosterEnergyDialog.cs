@@ -31,7 +31,7 @@ public class BoosterEnergyDialog : Dialog<BoosterEnergyDialog> {
 	private void SubscribeToButtons(bool subscribe)
 	{
 		BooleanDialogButton[] componentsInChildren = base.GetComponentsInChildren<BooleanDialogButton>();
-		for (int i = 0; i < (int)componentsInChildren.Length; i++)
+		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			// Removing before adding keeps a repeated Show from subscribing the handler twice.
 			componentsInChildren[i].OnBooleanDialogButtonOnClick -= new BooleanDialogButton.DoOnBooleanDialogButtonOnClick(this.OnBooleanButtonOnClick);

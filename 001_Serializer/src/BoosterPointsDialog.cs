@@ -34,7 +34,7 @@ public class BoosterPointsDialog : Dialog<BoosterPointsDialog> {
 	private void SubscribeToButtons(bool subscribe)
 	{
 		BooleanDialogButton[] componentsInChildren = base.GetComponentsInChildren<BooleanDialogButton>();
-		for (int i = 0; i < (int)componentsInChildren.Length; i++)
+		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			// Removing before adding means a repeated Show cannot attach the handler twice.
 			componentsInChildren[i].OnBooleanDialogButtonOnClick -= new BooleanDialogButton.DoOnBooleanDialogButtonOnClick(this.OnBooleanButtonOnClick);

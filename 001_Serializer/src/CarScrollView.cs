@@ -235,7 +235,7 @@ public class CarScrollView : ScrollViewBehavior, ScrollViewBehavior.Listener
 	GameObject CreateScrollViewItem(string name, Sprite[] sprites, bool hasButton, int objectId, bool isBlue)
 	{
 		//add the car prefab
-		GameObject item = GameObject.Instantiate(scrollViewItemPrefab) as GameObject;
+		GameObject item = GameObject.Instantiate(scrollViewItemPrefab);
 		GameObject carPrefab = null;
 		
 		// Only real cars, with an id above 0, get a 3D thumbnail; the random entry shows only its

@@ -227,7 +227,7 @@ public class CarSelectionScrollView : ScrollViewBehavior, ScrollViewBehavior.Lis
         }
 
         // The random entry gets objectId 0, which later code uses to tell it apart from real cars.
-        return CreateScrollViewItem(name, sprites.ToArray(), locked, car == null ? 0 : (int)car.id, isBlue);
+        return CreateScrollViewItem(name, sprites.ToArray(), locked, car == null ? 0 : car.id, isBlue);
     }
     
     
@@ -272,7 +272,7 @@ public class CarSelectionScrollView : ScrollViewBehavior, ScrollViewBehavior.Lis
         // its image and gets the same sorting order as the thumbnails.
         if (objectId != 0 && item.imageObj != null)
         {
-            Image spriteImage = item.imageObj.GetComponent<Image>() as Image;
+            Image spriteImage = item.imageObj.GetComponent<Image>();
 
             if (spriteImage != null)
             {

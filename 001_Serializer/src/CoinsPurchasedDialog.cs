@@ -110,7 +110,7 @@ public class CoinsPurchasedDialog : Dialog<CoinsPurchasedDialog> {
 		{
 			// Element j starts j*0.15 s late. The close button turns interactable when the counter
 			// reaches the element count.
-			base.StartCoroutine(animatedElements[j].GetInAnimation((float)j * 0.15f, null, null, () => {
+			base.StartCoroutine(animatedElements[j].GetInAnimation(j * 0.15f, null, null, () => {
 				completedAnimations++;
 				if (completedAnimations >= animatedElements.Length)
 				{

@@ -88,7 +88,7 @@ public class CustomizeSkinDialog : Dialog<CustomizeSkinDialog> {
 		}
 		for (int j = 0; j < animatedElements.Length; j++)
 		{
-			base.StartCoroutine(animatedElements[j].GetInAnimation((float)j * this.delay, null, null, () => {
+			base.StartCoroutine(animatedElements[j].GetInAnimation(j * this.delay, null, null, () => {
 				completedAnimations++;
 				if (completedAnimations >= animatedElements.Length)
 				{

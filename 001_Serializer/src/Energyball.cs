@@ -208,7 +208,7 @@ public class Energyball : Football
 			}
 
 			// Above 10,000,000 × 10 × 1.5 = 150,000,000 a single hit fills the charge at once.
-			if (impactForce > RequiredImpactForceToPowerUp * (float)PowerUpStepsBeforeBlast * 1.5f)
+			if (impactForce > RequiredImpactForceToPowerUp * PowerUpStepsBeforeBlast * 1.5f)
 
 			{
 
@@ -496,7 +496,7 @@ public class Energyball : Football
 
 	{
 
-		float fadeAmount = alphaStep * (float)currentPowerUpStep;
+		float fadeAmount = alphaStep * currentPowerUpStep;
 
 		Color color = middleRenderer.color;
 

@@ -44,7 +44,7 @@ public class FpsCounter : MonoBehaviour
         {
             // Frames divided by elapsed real time, truncated: 31 frames over 0.52 s gives 59.6,
             // shown as 59.
-            int fps = (int)((float)frames / accumulatedTime);
+            int fps = (int)(frames / accumulatedTime);
             label.text = "Fps " + fps;
 
             accumulatedTime = 0f;

@@ -223,7 +223,7 @@ public class IAPShopMenu : MonoBehaviour {
     {
         // The source prefab is activated before copying, and the copy is activated again.
         buttonPrefab.SetActive(true);
-        GameObject buttonPref = GameObject.Instantiate(buttonPrefab) as GameObject;
+        GameObject buttonPref = GameObject.Instantiate(buttonPrefab);
         buttonPref.SetActive(true);
         // Children are optional except "Button", which is used without a null check below; the
         // root must carry IAPButtonHandler.

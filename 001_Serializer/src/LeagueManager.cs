@@ -91,18 +91,18 @@ public class LeagueManager : MonoBehaviour, IDDEventObserver
     {
         // Registration is paired with removal in OnDisable, so tournament events are handled only
         // while this screen is enabled; enabling also reopens the play gate.
-        DDSportsEventManager.AddObserver(this as IDDEventObserver, DDSportsTournamentEvents.PointPopupClosed);
-        DDSportsEventManager.AddObserver(this as IDDEventObserver, DDSportsTournamentEvents.TryToStartRound);
-        DDSportsEventManager.AddObserver(this as IDDEventObserver, DDSportsTournamentEvents.SkinCustomizationClosed);
+        DDSportsEventManager.AddObserver(this, DDSportsTournamentEvents.PointPopupClosed);
+        DDSportsEventManager.AddObserver(this, DDSportsTournamentEvents.TryToStartRound);
+        DDSportsEventManager.AddObserver(this, DDSportsTournamentEvents.SkinCustomizationClosed);
 
         listenToPlayButton = true;
     }
 
     private void OnDisable()
     {
-        DDSportsEventManager.RemoveObserver(this as IDDEventObserver, DDSportsTournamentEvents.PointPopupClosed);
-        DDSportsEventManager.RemoveObserver(this as IDDEventObserver, DDSportsTournamentEvents.TryToStartRound);
-        DDSportsEventManager.RemoveObserver(this as IDDEventObserver, DDSportsTournamentEvents.SkinCustomizationClosed);
+        DDSportsEventManager.RemoveObserver(this, DDSportsTournamentEvents.PointPopupClosed);
+        DDSportsEventManager.RemoveObserver(this, DDSportsTournamentEvents.TryToStartRound);
+        DDSportsEventManager.RemoveObserver(this, DDSportsTournamentEvents.SkinCustomizationClosed);
 
         listenToPlayButton = false;
     }

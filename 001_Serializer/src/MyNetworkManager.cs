@@ -125,7 +125,7 @@ public class MyNetworkManager : NetworkLobbyManager
 
     public override GameObject OnLobbyServerCreateGamePlayer(NetworkConnection conn, short playerControllerId)
     {
-        GameObject prefab = GameObject.Instantiate(gamePlayerPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject prefab = GameObject.Instantiate(gamePlayerPrefab, Vector3.zero, Quaternion.identity);
         Multiplayer player = prefab.GetComponent<Multiplayer>();
         players.Add(player);
         // Connection id 0 is the host's local client, so only remote players are added to
@@ -139,7 +139,7 @@ public class MyNetworkManager : NetworkLobbyManager
     
     public override GameObject OnLobbyServerCreateLobbyPlayer(NetworkConnection conn, short playerControllerId)
     {
-        GameObject prefab = GameObject.Instantiate(lobbyPlayerPrefab.gameObject) as GameObject;
+        GameObject prefab = GameObject.Instantiate(lobbyPlayerPrefab.gameObject);
         return prefab;
     }
     public override void OnLobbyClientConnect(NetworkConnection conn)

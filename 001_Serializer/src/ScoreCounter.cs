@@ -532,7 +532,7 @@ public class ScoreCounter : MonoBehaviour
 			}
 		}
 
-		GameObject newBall = (GameObject)Instantiate(SingletonBase<MatchSettingsManager>.Instance.GetBallPrefabWithType(type).gameObject);
+		GameObject newBall = Instantiate(SingletonBase<MatchSettingsManager>.Instance.GetBallPrefabWithType(type).gameObject);
 
 		// A Colored ball in ice hockey gets fixed main and sub colors plus a trail.
 		if(sportsType == SportsType.Icehockey)

@@ -248,7 +248,7 @@ public abstract class ScrollViewBehavior : MonoBehaviour
 			HideItem(index);
 		}
 
-		Transform parent = _content != null ? (Transform)_content : transform;
+		Transform parent = _content != null ? _content : transform;
 		for (int i = first; i <= last; i++)
 		{
 			GameObject item = ObjectAtIndex(i, true);

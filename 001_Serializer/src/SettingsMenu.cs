@@ -153,7 +153,7 @@ public class SettingsMenu : MenuScreenBase
     /// </summary>
     private GameObject MakeButton(int buttonID, string description, Sprite normalSprite, Sprite pressedSprite)
     {
-        GameObject buttonObj = (GameObject)Instantiate(settingItemPrefab);
+        GameObject buttonObj = Instantiate(settingItemPrefab);
         _settingsButtons.Add(buttonObj);
         
         SetButtonSprites(buttonObj, normalSprite, pressedSprite);

@@ -23,7 +23,7 @@ public class SuperSoccerModeMenu : MenuScreenBase
 
 		// Only an exact phase of 30 advances, to 31, so a later entry finds 31 and skips this
 		// block. The game is saved before the analytics log, which reports the new phase.
-		if ((int)SingletonBase<GameManager>.Instance.PlayerData.gamePhase == 30)
+		if (SingletonBase<GameManager>.Instance.PlayerData.gamePhase == 30)
 		{
 			SingletonBase<GameManager>.Instance.PlayerData.gamePhase++;
 			SingletonBase<GameManager>.Instance.SaveGame();

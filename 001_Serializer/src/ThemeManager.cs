@@ -54,18 +54,18 @@ public class ThemeManager : SingletonBase<ThemeManager>, IDDEventObserver
     {
         if (_defaultThemeData.Id.Equals(id))
         {
-            loadedTheme = Instantiate(_defaultThemeData) as ThemeDataScriptableObject;
+            loadedTheme = Instantiate(_defaultThemeData);
         }
         else
         {
             ThemeDataScriptableObject theme = LoadThemeFromAssetBundle(id);
             if (theme != null)
             {
-                loadedTheme = Instantiate(theme) as ThemeDataScriptableObject;
+                loadedTheme = Instantiate(theme);
             }
             else
             {
-                loadedTheme = Instantiate(_defaultThemeData) as ThemeDataScriptableObject; 
+                loadedTheme = Instantiate(_defaultThemeData); 
             }
         }
     }

@@ -97,7 +97,7 @@ public class TournamentInfoUI : MonoBehaviour,IDDEventObserver {
     /// </summary>
     public void OnClickSkinSelection()
     {
-        CustomizeSkinDialog customizeSkinDialog = SingletonBase<DialogManager>.Instance.GetDialog<CustomizeSkinDialog>() as CustomizeSkinDialog;
+        CustomizeSkinDialog customizeSkinDialog = SingletonBase<DialogManager>.Instance.GetDialog<CustomizeSkinDialog>();
         customizeSkinDialog.Show(CarID.formula, true);
     }
 

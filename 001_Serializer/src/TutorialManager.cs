@@ -171,7 +171,7 @@ public class TutorialManager : SingletonBase<TutorialManager>, IDDEventObserver
         // saved when already present.
         if (!SingletonBase<GameManager>.Instance.PlayerData.CompletedTutorials.Contains(tutorial.TutorialName))
         {
-            SingletonBase<AnalyticsManagerV2>.Instance.TutorialStep(tutorial.TutorialName, tutorial.TutorialStep, (int)tutorial.TutorialGroup);
+            SingletonBase<AnalyticsManagerV2>.Instance.TutorialStep(tutorial.TutorialName, tutorial.TutorialStep, tutorial.TutorialGroup);
         }
         SingletonBase<GameManager>.Instance.PlayerData.CompletedTutorials.Add(tutorial.TutorialName);
         SingletonBase<GameManager>.Instance.SaveGame();

@@ -178,11 +178,11 @@ public class WinStreakUIManager : MonoBehaviour {
 		// The last position, for example place 4 when max is 5, uses the final template.
 		if (place == max-1)
 		{
-			temp = Instantiate (this.StreakFinalTemplate) as GameObject;
+			temp = Instantiate (this.StreakFinalTemplate);
 		}
 		else
 		{
-			temp = Instantiate (this.StreakTemplate) as GameObject;
+			temp = Instantiate (this.StreakTemplate);
 		}
 
 		temp.transform.SetParent(this.StreakContainer.transform);
@@ -199,11 +199,11 @@ public class WinStreakUIManager : MonoBehaviour {
 		GameObject temp = null;
 		if (place == max-1)
 		{
-			temp = Instantiate (this.StreakFinalEmptyTemplate) as GameObject;
+			temp = Instantiate (this.StreakFinalEmptyTemplate);
 		}
 		else
 		{
-			temp = Instantiate (this.StreakEmptyTemplate) as GameObject;
+			temp = Instantiate (this.StreakEmptyTemplate);
 		}
 
 		temp.transform.SetParent(this.StreakContainer.transform);

@@ -327,7 +327,7 @@ namespace Serializer
 			int reward = CoinRewardAmount();
 			// Takes a quarter of the coin reward, rounded up to a multiple of 5. For 100: 100/5 =
 			// 20, 20/4 = 5, ceil 5 × 5 = 25. For 30: 6, 1.5, ceil 2 × 5 = 10.
-			float roundNo = (float)reward / (float)5;
+			float roundNo = (float)reward / 5;
 			int rew = (int)(Mathf.Ceil(roundNo / 4) * 5);
             return rew;
 		}
