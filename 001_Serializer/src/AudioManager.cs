@@ -407,7 +407,6 @@ public class AudioManager : SingletonBase<AudioManager>
         float vol1current = volume;
         float vol2 = 0.0f;
 
-        float steps = volume / time;
         fadeIn.volume = vol2;
         AudioClip newClip = GetAudioClip(newSong);
 

@@ -209,8 +209,6 @@ public class CarSelectionMenu : MenuScreenBase {
         _gman.selectedGameMode = Utils.GameMode.Football;
         _gman.footballScore1 = 0;
         _gman.footballScore2 = 0;
-        
-        System.Random rand = new System.Random();
 
         //reset car helmets in football, so that NPOT cars will appear in the FB team car skin instead of globe.
         _gman.matchSettings.p1Helmet = -1;

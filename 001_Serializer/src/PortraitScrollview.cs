@@ -156,7 +156,6 @@ public class PortraitScrollView : ScrollViewBehavior, ScrollViewBehavior.Listene
     
     private GameObject CreateCarScrollViewItem(bool isBlue, CarBehavior car)
     {
-        StringBuilder strbuilder = new System.Text.StringBuilder ();
         string name = string.Empty;
         List<Sprite> originalSprites = new List<Sprite>();
         bool hasButton = false;

@@ -334,7 +334,6 @@ public class TournamentPrizeBarUINew : MonoBehaviour, IDDEventObserver
 		// scale is restored so repeated pops do not accumulate.
 		Vector3 startScale = ProgressBar.transform.localScale;
 		float scale = 0;
-		float scaleAmount = 0.2f;
 
 		while (timer < 0.5f)
 		{

@@ -147,7 +147,7 @@ public class DorvarixRecorder : IVideoRecorder
 			_videoPath = path;
 
 			// Start replay.
-            AsyncOperation op = SceneManager.LoadSceneAsync("ReplayScene", LoadSceneMode.Additive);
+            SceneManager.LoadSceneAsync("ReplayScene", LoadSceneMode.Additive);
 		}
 		else 
 		{
