@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using DDExtensionMethods;
 
 /// <summary>
 /// A simple class to act as the listener when you press the Secret Soccer button for a mode.
@@ -92,13 +93,13 @@ public class LaunchSecretSoccer : MonoBehaviour
             // objects and special balls are forced off and continuous matches on. A stored 0,
             // which is also what a missing key reads as, passes neither test and is left as it is.
             if (PlayerPrefs.GetInt("RandomObjectsEnabled") > 0)
-              PlayerPrefs.SetInt("RandomObjectsEnabled", -1);
+              PlayerPrefs.SetInt("RandomObjectsEnabled", MiscBoolean.False);
 
             if (PlayerPrefs.GetInt("ContinousMatchesEnabled") < 0)
-              PlayerPrefs.SetInt("ContinousMatchesEnabled", 1);
+              PlayerPrefs.SetInt("ContinousMatchesEnabled", MiscBoolean.True);
 
             if (PlayerPrefs.GetInt("SpecialBallsEnabled") > 0)
-              PlayerPrefs.SetInt("SpecialBallsEnabled", -1);
+              PlayerPrefs.SetInt("SpecialBallsEnabled", MiscBoolean.False);
 
             int superSoccerCounter = SingletonBase<GameManager>.Instance.PlayerData.superSoccerStreak;
                 superSoccerCounter++;

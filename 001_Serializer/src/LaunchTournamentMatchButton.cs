@@ -7,6 +7,7 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
+using DDExtensionMethods;
 
 public class LaunchTournamentMatchButton : MonoBehaviour
 {
@@ -59,19 +60,19 @@ public class LaunchTournamentMatchButton : MonoBehaviour
         {
             // These options use 1 for on and -1 for off; an unset key reads 0 and is left
             // untouched by these checks.
-            PlayerPrefs.SetInt("RandomObjectsEnabled", -1);
+            PlayerPrefs.SetInt("RandomObjectsEnabled", MiscBoolean.False);
         }
 
         // Turn the continueous matches on
         if (PlayerPrefs.GetInt("ContinousMatchesEnabled") < 0)
         {
-            PlayerPrefs.SetInt("ContinousMatchesEnabled", 1);
+            PlayerPrefs.SetInt("ContinousMatchesEnabled", MiscBoolean.True);
         }
 
         // Turn the special balls enabled off
         if (PlayerPrefs.GetInt("SpecialBallsEnabled") > 0)
         {
-            PlayerPrefs.SetInt("SpecialBallsEnabled", -1);
+            PlayerPrefs.SetInt("SpecialBallsEnabled", MiscBoolean.False);
         }
 
         int streak = SingletonBase<GameManager>.Instance.PlayerData.superSoccerStreak;

@@ -11,6 +11,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using DDExtensionMethods;
 
 public class LeagueManager : MonoBehaviour, IDDEventObserver
 {
@@ -438,15 +439,15 @@ public class LeagueManager : MonoBehaviour, IDDEventObserver
             // These settings use positive for on and negative for off: random objects and special
             // balls are switched off and continuous matches on. A key never set reads as 0 and is
             // left as it is.
-            PlayerPrefs.SetInt("RandomObjectsEnabled", -1);
+            PlayerPrefs.SetInt("RandomObjectsEnabled", MiscBoolean.False);
         }
         if (PlayerPrefs.GetInt("ContinousMatchesEnabled") < 0)
         {
-            PlayerPrefs.SetInt("ContinousMatchesEnabled", 1);
+            PlayerPrefs.SetInt("ContinousMatchesEnabled", MiscBoolean.True);
         }
         if (PlayerPrefs.GetInt("SpecialBallsEnabled") > 0)
         {
-            PlayerPrefs.SetInt("SpecialBallsEnabled", -1);
+            PlayerPrefs.SetInt("SpecialBallsEnabled", MiscBoolean.False);
         }
 
         // Logs the chosen level with the tournament start event.
