@@ -85,14 +85,13 @@ public class TicketManager : SingletonBase<TicketManager>
                 if (GameManager.instance.isOnline || GameManager.instance.PlayerData.gamePhase < 30)
                 {
                     var need = false;
-                    var hoursBetweenTickets = 8;
 
                     // Checks each 8-hour step up to three. For example, 17 hours after
                     // lastTicketGiven passes i=1 (8h) and i=2 (16h), adding two tickets, and then
                     // fails i=3 (24h). The loop stops at the first add that is refused.
                     for (int i = 1; i <= 3; i++)
                     {
-                        if (GameManager.instance.GetServerOrDeviceTime() > GameManager.instance.PlayerData.lastTicketGiven.AddHours(hoursBetweenTickets * i))
+                        if (GameManager.instance.GetServerOrDeviceTime() > GameManager.instance.PlayerData.lastTicketGiven.AddHours(DriveAheadStoreAssets.HOURS_BETWEEN_TICKETS * i))
                         {
                             if (TryToAddUnclaimedTicket())
                                 need = true;
@@ -121,7 +120,7 @@ public class TicketManager : SingletonBase<TicketManager>
     {
         // Refuses when tickets plus unclaimed already reach MaxTickets, or when the unclaimed pool
         // already holds three.
-        if (!HasMaxTickets() && GameManager.instance.PlayerData.UnclaimedTickets < 3)
+        if (!HasMaxTickets() && GameManager.instance.PlayerData.UnclaimedTickets < DriveAheadStoreAssets.MAX_UNCLAIMED_TICKETS)
         {
             GameManager.instance.PlayerData.UnclaimedTickets += 1;
             return true;
@@ -167,7 +166,7 @@ public class TicketManager : SingletonBase<TicketManager>
         {
             // With the pool full, CheckTime had stopped adding, so restarting the clock here makes
             // the next 8-hour wait begin at this claim.
-            if (GetUnclaimedTicketAmount() == 3)
+            if (GetUnclaimedTicketAmount() == DriveAheadStoreAssets.MAX_UNCLAIMED_TICKETS)
             {
                 //if full, we should always start fresh
                 GameManager.instance.PlayerData.lastTicketGiven = GameManager.instance.GetServerOrDeviceTime();
@@ -189,12 +188,12 @@ public class TicketManager : SingletonBase<TicketManager>
     public string TimeUntilNextTicketAsString()
     {
         // An empty string tells the caller that no countdown is running because the pool is full.
-        if (GetUnclaimedTicketAmount() >= 3)
+        if (GetUnclaimedTicketAmount() >= DriveAheadStoreAssets.MAX_UNCLAIMED_TICKETS)
             return string.Empty;
 
         // Counts down to 8 hours after lastTicketGiven, formatted as hh:mm:ss from the span's
         // hour, minute and second parts.
-        var timeSpan = GameManager.instance.PlayerData.lastTicketGiven.AddHours(8) - GameManager.instance.GetServerOrDeviceTime();
+        var timeSpan = GameManager.instance.PlayerData.lastTicketGiven.AddHours(DriveAheadStoreAssets.HOURS_BETWEEN_TICKETS) - GameManager.instance.GetServerOrDeviceTime();
         if (timeSpan < System.TimeSpan.Zero)
             timeSpan = System.TimeSpan.Zero;
 
@@ -250,10 +249,10 @@ public class TicketManager : SingletonBase<TicketManager>
             // Minutes needed to refill the unclaimed pool to three, at 480 minutes each, without
             // subtracting time already elapsed. For example, one unclaimed ticket gives 2 × 480 =
             // 960. Returns -1 when at the cap or when the pool is full.
-            var need = 3 - GameManager.instance.PlayerData.UnclaimedTickets;
+            var need = DriveAheadStoreAssets.MAX_UNCLAIMED_TICKETS - GameManager.instance.PlayerData.UnclaimedTickets;
             if (need > 0)
             {
-                return need * 60 * 8;
+                return need * 60 * DriveAheadStoreAssets.HOURS_BETWEEN_TICKETS;
             }
         }
 
