@@ -26,6 +26,17 @@ namespace Game.Tests
 			return new GameObject(Loader.SCENE_MANAGER_NAME).AddComponent<T>();
 		}
 
+		/// <summary>The classic helmet battle booted and built, on car prefabs whose helmet carries its HelmetBehavior.</summary>
+		static ClassicScene BuildBattle(out GameManager game, out GameUI ui)
+		{
+			MatchScene.AddFootballPrefabs();
+			((GameObject)Resources.Load("Cars/Car" + MatchScene.CarId)).transform.Find("Helmet").gameObject.AddComponent<HelmetBehavior>();
+			game = MatchScene.BootFootball(GameMode.Classic);
+			ClassicScene scene = BuildScene<ClassicScene>(out ui);
+			scene.helmetHitEffect = MatchScene.Child(scene.gameObject, "HelmetHitEffect").AddComponent<ParticleSystem>();
+			return scene;
+		}
+
 		/// <summary>What the engine calls when the collider touches the behaviour's collider.</summary>
 		static void Collide(MonoBehaviour target, Collider2D other)
 		{
@@ -42,13 +53,8 @@ namespace Game.Tests
 		[Fact]
 		public void AHelmetHitInTheClassicBattleScoresRestartsTheRoundAndEndsTheMatchAtTheWinLimit()
 		{
-			MatchScene.AddFootballPrefabs();
-			// The car prefab's helmet carries its HelmetBehavior.
-			((GameObject)Resources.Load("Cars/Car" + MatchScene.CarId)).transform.Find("Helmet").gameObject.AddComponent<HelmetBehavior>();
-			GameManager game = MatchScene.BootFootball(GameMode.Classic);
+			ClassicScene scene = BuildBattle(out GameManager game, out GameUI ui);
 			int difficulty = game.PlayerData.gameDifficulty = 5;
-			ClassicScene scene = BuildScene<ClassicScene>(out GameUI ui);
-			scene.helmetHitEffect = MatchScene.Child(scene.gameObject, "HelmetHitEffect").AddComponent<ParticleSystem>();
 			scene.winLimit = 2;
 			Frames(3);
 			ui.OnTutorialButtonClick();
@@ -105,11 +111,7 @@ namespace Game.Tests
 		[Fact]
 		public void RetryWhileTheRoundEndsStartsOneFreshRoundThatTheScheduledRestartLeavesAlone()
 		{
-			MatchScene.AddFootballPrefabs();
-			((GameObject)Resources.Load("Cars/Car" + MatchScene.CarId)).transform.Find("Helmet").gameObject.AddComponent<HelmetBehavior>();
-			MatchScene.BootFootball(GameMode.Classic);
-			ClassicScene scene = BuildScene<ClassicScene>(out GameUI ui);
-			scene.helmetHitEffect = MatchScene.Child(scene.gameObject, "HelmetHitEffect").AddComponent<ParticleSystem>();
+			ClassicScene scene = BuildBattle(out _, out GameUI ui);
 			scene.newRoundDelay = 2f;
 			Frames(3);
 			ui.OnTutorialButtonClick();
