@@ -1346,14 +1346,14 @@ public partial class BaseScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Redraws until the car is not unlocked by DEFAULT. The pool must hold at least one such car:
-    /// an empty pool fails on indexing, and a pool of only DEFAULT cars never ends the loop.
+    /// Redraws until the car is not unlocked by DEFAULT, while the pool holds such a car; a pool of
+    /// only DEFAULT cars keeps the first draw. An empty pool fails on indexing.
     /// </summary>
     protected int GetRandomCarFromPool(int[] pool)
     {
         int index = UnityEngine.Random.Range(0, pool.Length);
         var carBehavior = _gman.GetCar(pool[index]);
-        while (carBehavior.unlockedBy == UnlockedBy.None)
+        while (carBehavior.unlockedBy == UnlockedBy.None && Array.Exists(pool, id => _gman.GetCar(id).unlockedBy != UnlockedBy.None))
         {
             index = UnityEngine.Random.Range(0, pool.Length);
             carBehavior = _gman.GetCar(pool[index]);
