@@ -1326,9 +1326,9 @@ public class CarBehavior : MonoBehaviour
                 if (hingeJoints[i].isActiveAndEnabled && hingeJoints[i].useLimits)
                 {
                     var limits = hingeJoints[i].limits;
-                    // With a zero reference angle the limits are simply negated (min -30, max 45
-                    // become 30, -45); otherwise each limit becomes reference + 180 - limit, so
-                    // reference 10 and min -30 give 220.
+                    // With a zero reference angle the limits are negated and swapped (min -30,
+                    // max 45 become -45, 30); otherwise each limit becomes reference + 180 - the
+                    // other, so reference 10, min -30 and max 45 give 145, 220.
                     if (hingeJoints[i].referenceAngle > 0 || hingeJoints[i].referenceAngle < 0)
                     {
                         limits.min = hingeJoints[i].referenceAngle + 180f - limits.min;
@@ -1339,6 +1339,7 @@ public class CarBehavior : MonoBehaviour
                         limits.min = -limits.min;
                         limits.max = -limits.max;
                     }
+                    (limits.min, limits.max) = (limits.max, limits.min);
                     hingeJoints[i].limits = limits;
                 }
             }
