@@ -368,6 +368,10 @@ namespace Game.Tests
 			GameManager game = MatchScene.StartFootball();
 			// The car's tyre, on a physics material asset that both cars' copies share.
 			MatchScene.Child(Resources.Load<GameObject>("Cars/Car" + MatchScene.CarId), "Tyre").AddComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D();
+			// A limited hinge, which player 2's mirrored car turns the other way.
+			HingeJoint2D hinge = MatchScene.Child(Resources.Load<GameObject>("Cars/Car" + MatchScene.CarId), "Arm").AddComponent<HingeJoint2D>();
+			hinge.useLimits = true;
+			hinge.limits = new JointAngleLimits2D { min = -30, max = 45 };
 			GameUI ui = MatchScene.BuildFootballScene();
 			Frames(3);
 
@@ -382,6 +386,8 @@ namespace Game.Tests
 			float Grip(CarBehavior car) => car.GetComponentInChildren<CircleCollider2D>().sharedMaterial.friction;
 			Assert.Equal(Grip(scene.cars[0]) * (0.5f + 1f / 30f), Grip(scene.cars[1]), 3);
 			Assert.Equal(MatchScene.LevelId, scene.mapScript.id);
+			JointAngleLimits2D mirrored = scene.cars[1].GetComponentInChildren<HingeJoint2D>().limits;
+			Assert.Equal((-45f, 30f), (mirrored.min, mirrored.max));
 			Assert.True(scene._paused);
 			Assert.True(ui.tutorialSplash.activeSelf);
 			Assert.Equal(3, game.matchLength);
@@ -422,6 +428,18 @@ namespace Game.Tests
 			Assert.Equal(Scenes.Menu, game.activeScene);
 			Assert.Equal(new[] { Menus.GameModesMenu }, game.initialMenuOrder);
 			Assert.Empty(StandInHost.Faults);
+		}
+
+		[Fact]
+		public void TheRandomCarOfAPlayerWhoseOpenCarsAreAllDefaultOnesIsOneOfThem()
+		{
+			GameManager game = MatchScene.StartFootball();
+			game.matchSettings.p1Car = 0;
+			game.PlayerData.openCarIds.Clear();
+			game.PlayerData.openCarIds.Add(MatchScene.CarId);
+			GameUI ui = MatchScene.BuildFootballScene();
+			Frames(3);
+			Assert.Equal(MatchScene.CarId, ui.SceneScript.cars[0].id);
 		}
 
 		[Fact]
