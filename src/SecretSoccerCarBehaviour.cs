@@ -860,7 +860,8 @@ public class SecretSoccerCarBehaviour : CarBehavior
     /// <summary>
     /// Sets the player identity and creates either an AISuperSoccerController, given the scene's
     /// cars and level type, or a HumanController. AI controls start off until Update sees the game
-    /// started. Always returns an empty list.
+    /// started, and an AI car's tyre speed and body torques are scaled by its difficulty. Always
+    /// returns an empty list.
     /// </summary>
     public override List<string> InitCar(int player, int helmetID, bool ai, Multiplayer multiplayer)
     {
@@ -903,6 +904,9 @@ public class SecretSoccerCarBehaviour : CarBehavior
             {
                 difficulty = 0.5f + SingletonBase<GameManager>.Instance.PlayerData.AIDifficulty / 30.0f;
             }
+            tyreAngularVelocity *= difficulty;
+            bodyTorqueFactorAir *= difficulty;
+            bodyTorqueFactorGround *= difficulty;
         }
 
 

@@ -72,6 +72,10 @@ namespace Game.Tests
 			ScoreCounter counter = Object.FindObjectOfType<ScoreCounter>();
 			Assert.NotNull(counter.ball.GetComponent<SuperSoccerFootball>());
 			Assert.Equal(1f, jumpFill.localScale.x, 3);
+			// The AI car drives by its difficulty: tyre speed and torques scaled by 0.5 + 1/30 at the lowest one.
+			float difficulty = 0.5f + 1f / 30f;
+			Assert.Equal(car.tyreAngularVelocity * difficulty, aiCar.tyreAngularVelocity, 3);
+			Assert.Equal(car.bodyTorqueFactorAir * difficulty, aiCar.bodyTorqueFactorAir, 3);
 
 			// Both cars' tyres land on the ground.
 			var ground = new GameObject("Ground");
