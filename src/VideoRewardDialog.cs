@@ -48,6 +48,7 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
     private ClickCloseDelegate OnClickClose;
 
     private int rewardCoinAmount;
+    private int rewardEnergyAmount;
 
     #endregion
 
@@ -56,6 +57,7 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
     public void Show(int coinAmount, int energyAmount)
     {
         rewardCoinAmount = coinAmount;
+        rewardEnergyAmount = energyAmount;
         // energyAmount is displayed only in this branch; the coins-only layout ignores it.
         if (WillGiveTickets()) { 
             coinText.text = "+" + coinAmount.ToString();
@@ -155,13 +157,13 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
         CoinCountUpdater.CoinsAddedFrom(Camera.main.ScreenToWorldPoint(coinImage.transform.position));
         SingletonBase<GameManager>.Instance.PlayerData.coins += rewardCoinAmount;
 
-        // WillGiveTickets is checked again at close: while it still holds, one ticket and 10
-        // energy tagged "Interstitial" are paid.
+        // WillGiveTickets is checked again at close: while it still holds, one ticket and the
+        // energy amount given to Show, tagged "Interstitial", are paid.
         if (WillGiveTickets())
         {
             TicketCountUpdater.TicketsAddedFrom(Camera.main.ScreenToWorldPoint(ticketImage.transform.position));
             SingletonBase<GameManager>.Instance.PlayerData.tickets += 1;
-            SingletonBase<ResourceManager>.Instance.GiveRawEnergy(10, "Interstitial");
+            SingletonBase<ResourceManager>.Instance.GiveRawEnergy(rewardEnergyAmount, "Interstitial");
         }
     }
 
