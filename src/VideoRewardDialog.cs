@@ -2,8 +2,8 @@
  * Reward dialog shown around a video ad. Show picks the coins-plus-energy layout when the player
  * is below both the ticket and energy caps, or the coins-only layout otherwise, then queues the
  * dialog. The show routine hides the item elements, runs the in-animation and reveals the items
- * one by one. Closing, by button or back key, runs the stored callback or closes the dialog, then
- * credits coins, plus a ticket and energy when the caps still allow it.
+ * one by one. The first close, by button or back key, runs the stored callback or closes the
+ * dialog, then credits coins, plus a ticket and energy when the caps still allow it.
  */
 using UnityEngine;
 using System.Collections;
@@ -49,6 +49,7 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
 
     private int rewardCoinAmount;
     private int rewardEnergyAmount;
+    private bool inputGivenAlready;
 
     #endregion
 
@@ -143,6 +144,9 @@ public class VideoRewardDialog : Dialog<VideoRewardDialog> {
 
     public void OnClickedClose()
     {
+        if (inputGivenAlready)
+            return;
+        inputGivenAlready = true;
         if (OnClickClose != null)
         {
             OnClickClose();

@@ -47,6 +47,7 @@ namespace Game.Tests
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			shown.OnClickedClose();
+			shown.OnClickedClose(); // a second tap while it closes pays nothing more
 			Frames(2);
 
 			Assert.Equal(110, game.PlayerData.coins);
