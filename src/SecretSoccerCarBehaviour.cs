@@ -643,8 +643,8 @@ public class SecretSoccerCarBehaviour : CarBehavior
     }
 
     /// <summary>
-    /// When the first tyre lands (count becomes 1), the air timer resets and the body's spin is
-    /// stopped.
+    /// When the first tyre lands (count becomes 1), the air timer and the ground-air ratio reset
+    /// and the body's spin is stopped.
     /// </summary>
     public override void TyreTouchedGround(GameObject tyre)
     {
@@ -653,6 +653,7 @@ public class SecretSoccerCarBehaviour : CarBehavior
         if (_onGroundTyres.Count == 1)
         {
             _fullAirTimer = 0;
+            _groundAirRatio = 0;
             Body.angularVelocity = 0f;
         }
     }

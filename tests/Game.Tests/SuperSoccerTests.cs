@@ -84,6 +84,8 @@ namespace Game.Tests
 			foreach (CarBehavior each in new[] { car, aiCar })
 				foreach (SecretSoccerTyreBehaviour tyre in each.GetComponentsInChildren<SecretSoccerTyreBehaviour>()) MatchScene.Enter(tyre, groundCollider);
 			Assert.Equal(2, car.TyresOnGround);
+			Frames(1);
+			Assert.Equal(0f, car.GroundAirRatio); // landed, the car counts as on the ground again
 
 			// The jump button: one jump costs 50 of the meter and pushes every part up by the jump force.
 			Rigidbody2D body = car.Body;
